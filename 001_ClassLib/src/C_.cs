@@ -1,0 +1,53 @@
+using System;
+using ah = BelvaRia.User.User;
+using System.Runtime.Serialization;
+namespace BelveVex
+{
+    [DataContract]
+    public class Administration : IAdministration
+    {
+        DBSettings _DBSettings;
+        PasswordRules _PasswordRules;        
+        SMTPSettings _SMTPSettings;        
+        ah CurrentUser;
+        internal Administration( ah currentUser)
+        {
+            CurrentUser= currentUser;
+            _DBSettings = new DBSettings(CurrentUser);
+            _PasswordRules = new PasswordRules(CurrentUser);
+            _SMTPSettings = new SMTPSettings(CurrentUser);
+        }
+        
+        [DataMember]
+        public DBSettings DBSettings{get{return _DBSettings;} set{_DBSettings = value;}}
+        public IServers GetServers()
+        {
+            throw new Exception("Not Implemented");
+        }                
+        [DataMember]
+        public PasswordRules PasswordRules { get { return _PasswordRules; }set{}}
+        [DataMember]
+        public SMTPSettings SMTPSettings { get { return _SMTPSettings; } set { _SMTPSettings = value; } }
+    }
+}
+
+namespace BelveVex
+{
+    public partial class Approvals : IApprovals
+    {
+    }
+
+    public partial class AssignedRoles : IAssignedRoles
+    {
+        string wfsName = string.Empty;
+        internal AssignedRoles(string IFullName)
+        {
+            wfsName = IFullName;
+        }
+        internal string UserName()
+        {
+            return wfsName;
+        }
+    }
+            
+}

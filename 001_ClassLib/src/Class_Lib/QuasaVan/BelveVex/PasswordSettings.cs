@@ -1,0 +1,345 @@
+using System;
+using System.Text;
+using System.Runtime.Serialization;
+using System.Security;
+using System.Security.Cryptography;
+using QuasaVan.Properties;
+
+namespace BelveVex
+{
+    [DataContract]
+    public class PasswordSettings : IPasswordRule 
+    {
+        static readonly RandomNumberGenerator secureRandom = new RNGCryptoServiceProvider();
+
+        int countUpper;
+        int countLower ;
+        int countNumber ;
+        int countSymbols ;
+        Random random; 
+        string[] Symbol;
+        string[] chars;
+
+        string _Guid;
+        string _Name;
+        int _Length;
+        Int64 _DefaulPasswordChangeTime;
+        SymbolSettings _FirstSymbols;
+        SymbolSettings _MiddleSymbols;
+        SymbolSettings _LastSymbols;
+        int _MinimumUpperCaseCount;
+        int _MinimumLowerCaseCount;
+        int _MinimumNumbersCount;
+        int _MinimumSymbolsCount;
+        AuthParams CurrentUser; 
+
+        #region IPasswordRule Members
+
+        [DataMember]
+        public string Guid
+        {
+            get { return _Guid; }
+            set { }
+        }
+        [DataMember]
+        public string Name
+        {
+            get { return _Name; }
+            set { _Name = value; }
+        }
+        [DataMember]
+        public int Length
+        {
+            get { return _Length; }
+            set { _Length = value; }
+        }
+        [DataMember]
+        public Int64 DefaulPasswordChangeTime
+        {
+            get { return _DefaulPasswordChangeTime; }
+            set { _DefaulPasswordChangeTime = value; }
+        }
+        [DataMember]
+        public SymbolSettings FirstSymbols
+        {
+            get { return _FirstSymbols; }
+            set { _FirstSymbols = value; }
+        }
+        [DataMember]
+        public SymbolSettings MiddleSymbols
+        {
+            get { return _MiddleSymbols; }
+            set { _MiddleSymbols = value; }
+        }
+        [DataMember]
+        public SymbolSettings LastSymbols
+        {
+            get { return _LastSymbols; }
+            set { _LastSymbols = value; }
+        }
+        [DataMember]
+        public int MinimumUpperCaseCount
+        {
+            get { return _MinimumUpperCaseCount; }
+            set
+            {
+                if (value<0)
+                    value=0;
+                _MinimumUpperCaseCount = value;
+            }
+        }
+        [DataMember]
+        public int MinimumLowerCaseCount
+        {
+            get { return _MinimumLowerCaseCount; }
+            set 
+            {
+                if (value<0)
+                    value=0;
+                _MinimumLowerCaseCount = value;
+            }
+        }
+        [DataMember]
+        public int MinimumNumbersCount
+        {
+            get { return _MinimumNumbersCount; }
+            set 
+            {
+                if (value<0)
+                    value=0;
+                _MinimumNumbersCount = value;
+            }
+        }
+        [DataMember]
+        public int MinimumSymbolsCount
+        {
+            get { return _MinimumSymbolsCount; }
+            set 
+            {
+                if (value<0)
+                    value=0;
+                _MinimumSymbolsCount = value; 
+            }
+        }
+
+        public void Delete()
+        {
+            if (String.IsNullOrEmpty(Guid))
+                return;
+            
+            CurrentUser.checkAccess(string.Format(Resources.STR_ERROR_PASSWORDSETTINGSDELETE, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);                        
+
+            DataBaseManager.DeletePasswordSettings(this);
+            EventLogManager.LogEvent(CurrentUser.getAuthMetod(), string.Format(Resources.STR_PASSWORDRULEDELETE, Name), true, "", Guid, LogSourceType.PasswordRule);
+        }
+
+        public void Load()
+        {
+            if (String.IsNullOrEmpty(Guid))
+                return;
+
+            CurrentUser.checkAccess(string.Format(Resources.STR_ERROR_PASSWORDSETTINGSLOAD, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
+
+            PasswordSettings tempPass = DataBaseManager.GetPasswordSettings(Guid,CurrentUser);
+            _Name = tempPass.Name;
+            _Length = tempPass.Length;
+            _DefaulPasswordChangeTime = tempPass.DefaulPasswordChangeTime;
+            _FirstSymbols = tempPass.FirstSymbols;
+            _MiddleSymbols = tempPass.MiddleSymbols;
+            _LastSymbols = tempPass.LastSymbols;
+            _MinimumUpperCaseCount = tempPass.MinimumUpperCaseCount;
+            _MinimumLowerCaseCount = tempPass.MinimumLowerCaseCount;
+            _MinimumNumbersCount = tempPass.MinimumNumbersCount;
+            _MinimumSymbolsCount = tempPass.MinimumSymbolsCount;
+            EventLogManager.LogEvent(CurrentUser.getAuthMetod(), string.Format(Resources.STR_PASSWORDRULELOAD, Name), true, "", Guid, LogSourceType.PasswordRule);
+        }
+        public  void Save()
+        {
+            if (String.IsNullOrEmpty(Guid))
+                return;
+
+            CurrentUser.checkAccess(string.Format(Resources.STR_ERROR_PASSWORDSETTINGSSAVE, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
+
+            ChangeMinimum();
+            DataBaseManager.AddPasswordSettings(this, true);
+            EventLogManager.LogEvent(CurrentUser.getAuthMetod(), string.Format(Resources.STR_PASSWORDRULESAVE, Name), true, "", Guid, LogSourceType.PasswordRule);
+        }
+
+        #endregion
+        internal void LoadFromDatabase(
+            string _guid,
+            string _name,
+            int _length,
+            double _defaulPasswordChangeTime,
+            bool _firstUpper,
+            bool _firstLower,
+            bool _firstNumber,
+            bool _firstSymbols,
+            bool _middleUpper,
+            bool _middleLower,
+            bool _middleNumber,
+            bool _middleSymbols,
+            bool _lastUpper,
+            bool _lastLower,
+            bool _lastNumber,
+            bool _lastSymbols,
+            int _minimumUpperCaseCount,
+            int _minimumLowerCaseCount,
+            int _minimumNumbersCount,
+            int _minimumSymbolsCount
+        )
+        {
+            _Guid = _guid;
+            _Name = _name;
+            _Length = _length;
+            _DefaulPasswordChangeTime = (Int64)_defaulPasswordChangeTime;
+            _FirstSymbols = new SymbolSettings(_firstUpper, _firstLower, _firstNumber, _firstSymbols);
+            _MiddleSymbols = new SymbolSettings(_middleUpper, _middleLower, _middleNumber, _middleSymbols);
+            _LastSymbols = new SymbolSettings(_lastUpper, _lastLower, _lastNumber, _lastSymbols);
+            _MinimumUpperCaseCount = _minimumUpperCaseCount;
+            _MinimumLowerCaseCount = _minimumLowerCaseCount;
+            _MinimumNumbersCount = _minimumNumbersCount;
+            _MinimumSymbolsCount = _minimumSymbolsCount;
+
+        }
+        private void ChangeMinimum()
+        {
+            if ((MinimumUpperCaseCount + MinimumLowerCaseCount + MinimumNumbersCount + MinimumSymbolsCount) > Length)
+            {
+                MinimumUpperCaseCount--;
+                MinimumLowerCaseCount--;
+                MinimumNumbersCount--;
+                MinimumSymbolsCount--;
+                ChangeMinimum();
+            }
+        }
+
+        internal SecureString GetNewPassword()
+        {
+            Load();
+            int length1 = Length / 4;
+            int length2 = Length - length1 * 2;
+            int length3 = length1;
+            string str1 = string.Empty;
+            string str2 = string.Empty;
+            string str3 = string.Empty;
+            bool isNoAdd1 = false;
+            bool isNoAdd2 = false;
+            bool isNoAdd3 = false;
+            while (str1.Length + str2.Length + str3.Length < Length)
+            {
+                switch (NextRandom(0, 3))
+                {
+                    case 0:
+                        str1 = AddSymbols(FirstSymbols, str1, length1, out isNoAdd1);
+                        break;
+                    case 1:
+                        str2 = AddSymbols(MiddleSymbols, str2, length2, out isNoAdd2);
+                        break;
+                    case 2:
+                        str3 = AddSymbols(LastSymbols, str3, length3, out isNoAdd3);
+                        break;
+                }
+                if (isNoAdd1 && isNoAdd2 && isNoAdd3)
+                {
+                    str1 = Random(str1, length1);
+                    str2 = Random(str2, length2);
+                    str3 = Random(str3, length3);
+                    break;
+                }
+            }
+
+            SecureString result = Converter.StringToSecurityString(str1 + str2 + str3);
+            str1 = null;
+            str2 = null;
+            str3 = null;
+            return result;
+        }
+        private string AddSymbols(SymbolSettings settings, string str, int length, out bool isNoAdd)
+        {
+            isNoAdd = true;
+            if (settings.IsLowerCase && str.Length < length && countLower < MinimumLowerCaseCount)
+            {
+                str += GetLower();
+                countLower++;
+                isNoAdd = false;
+            }
+            if (settings.IsUpperCase && str.Length < length && countUpper < MinimumUpperCaseCount)
+            {
+                str += GetUpper();
+                countUpper++;
+                isNoAdd = false;
+            }
+            if (settings.IsSymbols && str.Length < length && countSymbols < MinimumSymbolsCount)
+            {
+                str += GetSymbol();
+                countSymbols++;
+                isNoAdd = false;
+            }
+            if (settings.IsNumbers && str.Length < length && countNumber < MinimumNumbersCount)
+            {
+                str += GetNumber();
+                countNumber++;
+                isNoAdd = false;
+            }
+            return str;
+        }
+        private string Random(string str, int length)
+        {
+            for (int i1 = str.Length; i1 < length; i1++)
+            {
+                switch (NextRandom(0, 4))
+                {
+                    case 0:
+                        str += GetSymbol();
+                        break;
+                    case 1:
+                        str += GetNumber();
+                        break;
+                    case 2:
+                        str += GetLower();
+                        break;
+                    case 3:
+                        str += GetUpper();
+                        break;
+                }
+            }
+            return str;
+        }
+        private string GetSymbol()
+        {
+            return Symbol[NextRandom(0, 8)];
+        }
+        private string GetNumber()
+        {
+            return NextRandom(0, 10).ToString();
+        }
+        private string GetLower()
+        {
+            return GetChar().ToLower();
+        }
+        private string GetUpper()
+        {
+            return GetChar().ToUpper();
+        }
+        private string GetChar()
+        {
+            return chars[NextRandom(0, 26)];
+        }
+        private static int NextRandom(int minValue, int maxValue)
+        {
+            uint range = (uint)(maxValue - minValue);
+            uint limit = uint.MaxValue - uint.MaxValue % range;
+            byte[] buffer = new byte[4];
+            uint value;
+            do
+            {
+                secureRandom.GetBytes(buffer);
+                value = BitConverter.ToUInt32(buffer, 0);
+            }
+            while (value >= limit);
+            return (int)(minValue + value % range);
+        }
+
+    }
+}

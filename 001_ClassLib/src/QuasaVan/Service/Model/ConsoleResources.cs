@@ -1,0 +1,4 @@
+internal struct ResourcePair
+{
+   public string Name, Value;
+}

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using Microsoft.Win32;
+using EllaVanLib;
+using EllaVanLib.ConfigureDBWizard;
+using EllaVanLib.ConfigureDBWizard.Pages;
+
+internal sealed class DbWizardRunner
+{
+    private StepThreePage _stepThreePage;
+
+    private Wizard _wizard;
+
+    private string strConfigFilesPath = string.Empty;
+
+    private string strDBName = string.Empty;
+    private string strDbScriptsDir = string.Empty;
+    private string strInitialDB = string.Empty;
+    private readonly bool UseWindownsLogInInstaller = true;
+
+    internal string Password = string.Empty;
+
+    internal ProbeResult ConfigDBSetup()
+    {
+        _wizard = WizardHelper.BuildAndInitializeWizard(this);
+
+        if (_wizard != null)
+        {
+            _wizard.FormClosing += (_, e) => WizardHelper.HandleWizardFormClosing(_wizard, e);
+            DB_Utils.SetScriptName(Resources2.GetResourceString52());
+            _stepThreePage = new StepThreePage
+            {
+                IntegratedText = StringDecoder.Decode(-1707844731),
+                ReportsIsUseVisible = false,
+                ReportsIsUse = true,
+                checkBoxUseSRS = { Visible = true }
+            };
+
+            var page = WizardHelper.CreatePageObject();
+
+            var point = new Point(170, 12);
+            var size = new Size(308, 60);
+            var parameter = new Wizard.ControlAttributes("MessageSub", "Label", point, size, true, true);
+
+            var parameters = new List<Wizard.ControlAttributes> { parameter };
+            _wizard.SetPageControlsPosition(parameters);
+
+            _wizard.Text = Resources2.GetResourceString63();
+            _wizard.TopMost = true;
+            _wizard.ShowInTaskbar = true;
+            _wizard.Pages.Add(new IntroductionPage());
+            _wizard.Pages.Add(new StepOnePage(string.Empty, Resources2.GetResourceString61(), Resources2.GetResourceString60()));
+            _wizard.Pages.Add(new StepTwoPage());
+            _wizard.Pages.Add(_stepThreePage);
+            _wizard.Pages.Add(page);
+            _wizard.ShowDialog();
+            if (_wizard.Success && _wizard.isClickFinish)
+            {
+                ControlPrivateData(_stepThreePage.Password);
+                return ProbeResult.strSuccess;
+            }
+
+            if (_wizard.Success)
+            {
+                return ProbeResult.strCancel;
+            }
+        }
+
+        return ProbeResult.strFailure;
+    }
+
+    internal bool UpgradeDBSetup()
+    {
+        var wizard = new Wizard(this, Program.MessageCaption, Program.MaxAttempts, Program.RetryDelay,
+            false, false, Program.ProgramName);
+        if (wizard != null)
+        {
+            DB_Utils.SetScriptName(Resources2.GetResourceString52());
+            var stepThreePage = new StepThreePage
+            {
+                IntegratedText = StringDecoder.Decode(-1707844731),
+                ReportsIsUseVisible = false,
+                ReportsIsUse = true,
+                ServerEnabled = false,
+                DBEnabled = false
+            };
+
+            stepThreePage.ReportsNotVisible();
+            wizard.TopMost = true;
+            wizard.ShowInTaskbar = true;
+            wizard.Pages.Add(new WelcomePage());
+            wizard.Pages.Add(new StepOnePage());
+            wizard.Pages.Add(new StepTwoPage());
+            wizard.Pages.Add(stepThreePage);
+            wizard.Pages.Add(new FinishPage());
+            wizard.ShowDialog();
+            if (wizard.Success && Wizard.DBSetup)
+            {
+                ControlPrivateData(stepThreePage.Password);
+            }
+        }
+
+        return wizard.Success;
+    }
+
+    private void ControlPrivateData(string password)
+    {
+        var num = _stepThreePage.checkBoxUseSRS.Checked ? 1 : 0;
+        var registryKey = Registry.LocalMachine.CreateSubKey(
+            "SOFTWARE\\Ellavan" + Program.ProgramName + "Configuration",
+            RegistryKeyPermissionCheck.ReadWriteSubTree);
+        if (num == 0 && registryKey != null)
+        {
+            registryKey.SetValue("ReportsAreInstalled", num);
+            registryKey.SetValue("ReportsServerName", string.Empty);
+            registryKey.SetValue("ReportsDatabaseName", string.Empty);
+        }
+
+        if (IntPtr.Size == 8)
+        {
+            var registryKey2 = Registry.LocalMachine
+                .CreateSubKey(
+                    "SOFTWARE\\Wow6432Node\\Ellavan" + Program.ProgramName + "Configuration",
+                    RegistryKeyPermissionCheck.ReadWriteSubTree);
+            if (num == 0 && registryKey2 != null)
+            {
+                registryKey2.SetValue("ReportsAreInstalled", _stepThreePage.checkBoxUseSRS.Checked ? 1 : 0);
+                registryKey2.SetValue("ReportsServerName", string.Empty);
+                registryKey2.SetValue("ReportsDatabaseName", string.Empty);
+            }
+
+            if (registryKey2 != null && registryKey != null)
+            {
+                foreach (var text in registryKey2.GetValueNames()) registryKey.SetValue(text, registryKey2.GetValue(text));
+            }
+
+            registryKey2.Close();
+        }
+
+        registryKey.Close();
+        try
+        {
+            var lsa_Utils = new LSA_Utils(StringDecoder.Decode(-1707845449));
+            lsa_Utils.SavePrivateData(password);
+        }
+        catch (Exception ex)
+        {
+            var text2 = string.Format(Resources2.GetResourceString31(), ex.Message, ex.StackTrace);
+            Trace.TraceError(text2);
+        }
+    }
+}

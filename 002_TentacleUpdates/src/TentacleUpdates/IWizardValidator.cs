@@ -1,0 +1,6 @@
+internal interface IWizardValidator
+{
+    bool Validate(string first, string second);
+
+    void Reset();
+}

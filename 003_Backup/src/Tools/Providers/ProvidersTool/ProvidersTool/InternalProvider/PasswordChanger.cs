@@ -1,0 +1,42 @@
+using System;
+using System.Security;
+
+internal sealed class PasswordChanger
+{
+    #region private members
+
+    private string _newPassword = string.Empty;
+
+    private string _providerGUID = string.Empty;
+
+    #endregion  //private members
+
+    #region internal members
+
+    internal PasswordChanger(string qPassword, string providerGUID)
+    {
+        this._newPassword = qPassword;
+        this._providerGUID = providerGUID;
+    }
+
+    internal void ApplyPassword(SecureString qNewPassword)
+    {
+        bool success = false;
+        for (int i = 0; i < Program.ProviderManager.Providers.Count; i++)
+        {
+            if (Program.ProviderManager.Providers[i].Guid == _providerGUID)
+            {
+                Program.ProviderManager.Providers[i].ChangePassword(_newPassword, qNewPassword);
+                success = true;
+                break;
+            }
+        }
+
+        if (!success)
+        {
+            throw new Exception("Failed to change password of the administrative account registered for AD domain.");
+        }
+    }
+
+    #endregion  // internal members
+}
