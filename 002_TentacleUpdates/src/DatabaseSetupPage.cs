@@ -15,6 +15,23 @@ public sealed class DatabaseSetupPage : InternalWizardPage
   public DatabaseSetupPage()
   {
     InitializeComponent();
+    this.Controls.Add(this.checkBoxUseSRS);
+  }
+  #endregion
+
+  #region Wizard settings (the runner's StepThreePage: this page under the vendor's name)
+  public System.Windows.Forms.CheckBox checkBoxUseSRS = new System.Windows.Forms.CheckBox { Text = "Use SQL Server Reporting Services", Location = new System.Drawing.Point(198, 205), AutoSize = true };
+  public string IntegratedText { set { checkBoxConnectUsingWindows.Text = value; } }
+  public bool ReportsIsUseVisible { set { checkBoxUseSRS.Visible = value; } }
+  public bool ReportsIsUse { set { checkBoxUseSRS.Checked = value; } }
+  public bool ServerEnabled { set { txtServerName.Enabled = value; } }
+  public bool DBEnabled { set { txtDatabase.Enabled = value; } }
+  public string Password { get { return txtPassword.Text; } }
+
+  public void ReportsNotVisible()
+  {
+    checkBoxUseSRS.Visible = false;
+    label23.Visible = false;
   }
   #endregion
 

@@ -9,7 +9,7 @@ using EllaVanLib.ConfigureDBWizard.Pages;
 
 internal sealed class DbWizardRunner
 {
-    private StepThreePage _stepThreePage;
+    private DatabaseSetupPage _stepThreePage;
 
     private Wizard _wizard;
 
@@ -22,7 +22,7 @@ internal sealed class DbWizardRunner
 
     internal string Password = string.Empty;
 
-    internal ProbeResult ConfigDBSetup()
+    internal ProbeResult Probe()
     {
         _wizard = WizardHelper.BuildAndInitializeWizard(this);
 
@@ -30,7 +30,7 @@ internal sealed class DbWizardRunner
         {
             _wizard.FormClosing += (_, e) => WizardHelper.HandleWizardFormClosing(_wizard, e);
             DB_Utils.SetScriptName(Resources2.GetResourceString52());
-            _stepThreePage = new StepThreePage
+            _stepThreePage = new DatabaseSetupPage
             {
                 IntegratedText = StringDecoder.Decode(-1707844731),
                 ReportsIsUseVisible = false,
@@ -59,26 +59,26 @@ internal sealed class DbWizardRunner
             if (_wizard.Success && _wizard.isClickFinish)
             {
                 ControlPrivateData(_stepThreePage.Password);
-                return ProbeResult.strSuccess;
+                return ProbeResult.Ok;
             }
 
             if (_wizard.Success)
             {
-                return ProbeResult.strCancel;
+                return ProbeResult.Cancel;
             }
         }
 
-        return ProbeResult.strFailure;
+        return ProbeResult.Failed;
     }
 
-    internal bool UpgradeDBSetup()
+    internal bool Run()
     {
         var wizard = new Wizard(this, Program.MessageCaption, Program.MaxAttempts, Program.RetryDelay,
             false, false, Program.ProgramName);
         if (wizard != null)
         {
             DB_Utils.SetScriptName(Resources2.GetResourceString52());
-            var stepThreePage = new StepThreePage
+            var stepThreePage = new DatabaseSetupPage
             {
                 IntegratedText = StringDecoder.Decode(-1707844731),
                 ReportsIsUseVisible = false,

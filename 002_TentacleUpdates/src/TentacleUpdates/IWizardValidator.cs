@@ -1,6 +1,6 @@
 internal interface IWizardValidator
 {
-    bool Validate(string first, string second);
+    bool InstallTask(string user, string password);
 
     void Reset();
 }

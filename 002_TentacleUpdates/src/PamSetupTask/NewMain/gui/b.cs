@@ -3,13 +3,13 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.Diagnostics;
-using NetWrixLib;
+using EllaVanLib;
 
 public sealed class LicenseDialog : Form
 {
 	private System.ComponentModel.IContainer components;
 
-	private NetWrixLib.CNumericTextBox cTxtNumber;
+	private EllaVanLib.CNumericTextBox cTxtNumber;
 
 	private System.Windows.Forms.Button buttonCancel;
 
@@ -88,7 +88,7 @@ public sealed class LicenseDialog : Form
 		label6 = new System.Windows.Forms.Label();
 		linkLabel = new System.Windows.Forms.LinkLabel();
 		label5 = new System.Windows.Forms.Label();
-		cTxtNumber = new NetWrixLib.CNumericTextBox();
+		cTxtNumber = new EllaVanLib.CNumericTextBox();
 		SuspendLayout();
 		buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		buttonCancel.Location = new System.Drawing.Point(253, 150);

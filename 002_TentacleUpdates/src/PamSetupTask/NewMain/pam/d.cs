@@ -1,4 +1,4 @@
-using NetWrixLib;
+using EllaVanLib;
 using Microsoft.Win32;
 
 internal static class LcgXorCipher

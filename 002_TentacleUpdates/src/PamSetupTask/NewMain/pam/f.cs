@@ -5,8 +5,8 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using NetWrixLib;
-using NetWrixLib.TaskScheduler;
+using EllaVanLib;
+using EllaVanLib.TaskScheduler;
 
 internal static partial class Program
 {
