@@ -352,7 +352,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
       SqlConnection conn = null;
       try
       {
-        connString = "Data source=" + txtServerName.Text + ";Initial Catalog=master;Connection Reset=FALSE;";
+        connString = "Data source=" + txtServerName.Text + ";Initial Catalog=master;";
         if (checkBoxConnectUsingWindows.Checked)
           connString += " Integrated Security=SSPI;";
         else

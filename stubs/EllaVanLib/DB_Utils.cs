@@ -42,10 +42,40 @@ namespace EllaVanLib.ConfigureDBWizard
             }
         }
 
+        // An existing database without the product's [dbo].[Settings] table belongs to something else: it cannot be used.
+        // A server that cannot be reached is left to the caller, which reports the connection error.
         public static bool CheckDBVersionBeforeSaveProductChanges(int productId, string registryPath, string server, string database, string user, string password, bool integrated)
         {
             UncompatibleDB = string.Empty;
-            return true;
+            SqlConnection conn = new SqlConnection("Data source=" + server + ";Initial Catalog=master;" + (integrated ? "Integrated Security=SSPI;" : "User ID=" + user + ";pwd=" + password + ";"));
+            try
+            {
+                conn.Open();
+            }
+            catch (SqlException)
+            {
+                return true;
+            }
+            using (conn)
+            {
+                SqlCommand cmd = new SqlCommand("select * from Master.dbo.sysdatabases where lower(name) = @name", conn);
+                cmd.Parameters.AddWithValue("@name", database.ToLowerInvariant());
+                using (SqlDataReader dr = cmd.ExecuteReader())
+                {
+                    if (!dr.HasRows) return true;
+                }
+                try
+                {
+                    new SqlCommand("use [" + database.Replace("]", "]]") + "]", conn).ExecuteNonQuery();
+                    new SqlCommand("SELECT TOP 1 [version] FROM [dbo].[Settings] ORDER BY [version] DESC", conn).ExecuteScalar();
+                    return true;
+                }
+                catch (SqlException ex)
+                {
+                    UncompatibleDB = "The database " + database + " on " + server + " is not a database of " + registryPath + ": " + ex.Message;
+                    return false;
+                }
+            }
         }
     }
 }

@@ -78,7 +78,7 @@ internal sealed class DbWizardRunner
         if (wizard != null)
         {
             DB_Utils.SetScriptName(Resources2.GetResourceString52());
-            var stepThreePage = new DatabaseSetupPage
+            var stepThreePage = _stepThreePage = new DatabaseSetupPage
             {
                 IntegratedText = StringDecoder.Decode(-1707844731),
                 ReportsIsUseVisible = false,
@@ -109,7 +109,7 @@ internal sealed class DbWizardRunner
     {
         var num = _stepThreePage.checkBoxUseSRS.Checked ? 1 : 0;
         var registryKey = Registry.LocalMachine.CreateSubKey(
-            "SOFTWARE\\Ellavan" + Program.ProgramName + "Configuration",
+            "SOFTWARE\\EllaVan\\" + Program.ProgramName + "\\Configuration",
             RegistryKeyPermissionCheck.ReadWriteSubTree);
         if (num == 0 && registryKey != null)
         {
@@ -122,7 +122,7 @@ internal sealed class DbWizardRunner
         {
             var registryKey2 = Registry.LocalMachine
                 .CreateSubKey(
-                    "SOFTWARE\\Wow6432Node\\Ellavan" + Program.ProgramName + "Configuration",
+                    "SOFTWARE\\Wow6432Node\\EllaVan\\" + Program.ProgramName + "\\Configuration",
                     RegistryKeyPermissionCheck.ReadWriteSubTree);
             if (num == 0 && registryKey2 != null)
             {
