@@ -25,8 +25,9 @@ public class SetupToolTests
         if (Environment.GetEnvironmentVariable("DISPLAY") == null)
         {
             int n = 50 + Process.GetCurrentProcess().Id % 400;
-            Process xvfb = Process.Start(new ProcessStartInfo("Xvfb", ":" + n + " -nolisten tcp") { UseShellExecute = false });
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => xvfb.Kill();
+            // The X server ends with this test process.
+            string watch = "Xvfb :" + n + " -nolisten tcp & x=$!; while kill -0 " + Process.GetCurrentProcess().Id + "; do sleep 1; done; kill $x";
+            Process.Start(new ProcessStartInfo("sh", "-c '" + watch + "'") { UseShellExecute = false });
             for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + n); i++) Thread.Sleep(100);
             Environment.SetEnvironmentVariable("DISPLAY", ":" + n);
         }
