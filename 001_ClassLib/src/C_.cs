@@ -1,5 +1,5 @@
 using System;
-using ah = BelvaRia.User.User;
+using ah = BelveVex.AdminUser;
 using System.Runtime.Serialization;
 namespace BelveVex
 {

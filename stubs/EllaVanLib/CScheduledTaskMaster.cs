@@ -1,12 +1,12 @@
 // Stand-in for the Windows Task Scheduler: a job is kept on this machine as the values "Program" and "User"
-// of HKLM\SOFTWARE\EllaVan\TaskScheduler\<job name>; nothing runs it.
+// of HKLM\SOFTWARE\EllaVan\TaskScheduler\<job name>; nothing runs it. ScheduledTasks reads them, whatever machine it is given.
 using Microsoft.Win32;
 
 namespace EllaVanLib.TaskScheduler
 {
     public static class CScheduledTaskMaster
     {
-        private const string Jobs = @"SOFTWARE\EllaVan\TaskScheduler\";
+        internal const string Jobs = @"SOFTWARE\EllaVan\TaskScheduler\";
 
         private static string jobName;
 
@@ -27,6 +27,43 @@ namespace EllaVanLib.TaskScheduler
         public static void DeleteJob()
         {
             Registry.LocalMachine.DeleteSubKeyTree(Jobs + jobName, false);
+        }
+    }
+
+    public class ScheduledTasks
+    {
+        public ScheduledTasks(string machineName)
+        {
+        }
+
+        public string[] GetTaskNames()
+        {
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CScheduledTaskMaster.Jobs))
+            {
+                return key == null ? new string[0] : key.GetSubKeyNames();
+            }
+        }
+
+        public Task OpenTask(string name)
+        {
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CScheduledTaskMaster.Jobs + name))
+            {
+                return new Task((string)key.GetValue("User"));
+            }
+        }
+    }
+
+    public class Task
+    {
+        internal Task(string accountName)
+        {
+            AccountName = accountName;
+        }
+
+        public string AccountName { get; private set; }
+
+        public void Close()
+        {
         }
     }
 }

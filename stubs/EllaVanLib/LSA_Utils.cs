@@ -20,5 +20,13 @@ namespace EllaVanLib
                 key.SetValue("CurrVal", data);
             }
         }
+
+        public string RetrievePrivateData()
+        {
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SECURITY\Policy\Secrets\" + keyName))
+            {
+                return key == null ? null : (string)key.GetValue("CurrVal");
+            }
+        }
     }
 }

@@ -72,7 +72,8 @@ class Session : IDisposable
 				catch (Exception e)
 				{
 					string message = e.Message.StartsWith("SQLite error") ? e.Message.Substring(12).Trim() : e.Message;
-					w.Error(e is Failure ? ((Failure)e).Number : 50000, 16, message);
+					// SQL Server's number for a missing table or view is 208 (Invalid object name)
+					w.Error(e is Failure ? ((Failure)e).Number : message.Contains("no such table") ? 208 : 50000, 16, message);
 					return;
 				}
 			}

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using System.Management;
-using BelveVex.DataBase;
+using QuasaVan;
+using IDataProvider = BelveVex.AdminUser;
+using AUDIT_ENTRY_TYPE = BelveVex.AuditState;
+using MANAGED_SYSTEM_EVENT_CATEGORY = BelveVex.ManagedObjectType;
+using MANAGED_SYSTEM_EVENT_TYPE = BelveVex.TaskReason;
 using BelveVex.ConfigurationCommon;
 using System.Collections;
 using System.ComponentModel;
@@ -115,7 +119,7 @@ namespace BelveVex
 
         public bool Validate(string Name, string type, List<ACCOUNT_TYPE> PAMAccountTypes)
         {
-            IEnumerable<Account> Accounts = AccountManager.GetAccountsByName(Name, type, mv);
+            IEnumerable<Account> Accounts = DataBaseManager.FindAccount(Name, type, mv);
             if (Accounts.Count() > 0)
             {
                 Account fa = Accounts.ToList()[0];
@@ -204,7 +208,7 @@ namespace BelveVex
                 {
                     domainName = System.Environment.UserDomainName;
                     User = Name;
-                    IEnumerable<Account> e = AccountManager.GetAccountsByName(domainName + @"\" + Name, type, mv);
+                    IEnumerable<Account> e = DataBaseManager.FindAccount(domainName + @"\" + Name, type, mv);
                     if (e.Count() > 0)
                     {
                         List<Account> list = (List<Account>)e;
@@ -288,7 +292,7 @@ namespace BelveVex
             }
             catch (Exception ex)
             {
-                AccountManager.AddDiscoveryEvent(Guid, systemName, TypeDiscovery.System, TypeDiscoveryStatus.Error ,ex.Message);
+                DataBaseManager.CreateDiscoverItem(Guid, systemName, TypeDiscovery.System, TypeDiscoveryStatus.Error ,ex.Message);
                 return false;
             }
         }
@@ -299,7 +303,7 @@ namespace BelveVex
             Load();
             mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTDELETE, Name,Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
             ParentFolder.Load();
-            AccountManager.SaveObjectState(Guid, ParentFolder.Guid, false);
+            DataBaseManager.DeleteAccount(ParentFolder.Guid, Guid, false);
             AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTDELETE, Name, ParentFolder.Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
         }
 
@@ -350,12 +354,12 @@ namespace BelveVex
         private bool CheckOutPasswordComplete(string Reason,TimeSpan Duration)
         {
             bool warning = false;
-            string temp = Converter.SecurityStringToString(AccountManager.GetCurrentPassword(this));
+            string temp = Converter.SecurityStringToString(DataBaseManager.GetAccountPassword(this));
 
             if (!string.IsNullOrEmpty(temp))
             {
                 temp = new EncAndDec().EncryptString(Converter.StringToSecurityString(temp));
-                AccountManager.CheckOutPassword(this, temp, mv.GetCurrentUser(), Duration);
+                DataBaseManager.AccountCheckOut(this, mv.GetCurrentUser(), temp, Duration);
                 AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 mf = true;
                 return mf;
@@ -387,7 +391,7 @@ namespace BelveVex
                     warning = true;
                     Duration = Duration2;
                 }
-                AccountManager.CheckOutPassword(this, str, mv.GetCurrentUser(), Duration);
+                DataBaseManager.AccountCheckOut(this, mv.GetCurrentUser(), str, Duration);
                 mf = true;
                 AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 if (warning)
@@ -459,7 +463,7 @@ namespace BelveVex
             {
                 throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, ex.Message));
             }
-            PasswordSettings ps = AccountManager.GetPasswordSettings(this.PasswordSettings.Guid, mv);
+            PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
             int pLength = ps.Length;
             if (dLength > pLength)
             {
@@ -516,7 +520,7 @@ namespace BelveVex
 
             if (AccountType == systemType)
             {
-                AccountManager.CheckOutPasswordReset(this, mv.GetCurrentUser(), Duration);
+                DataBaseManager.GenericAccountCheckOut(this, mv.GetCurrentUser(), Duration);
                 AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 return;
             }
@@ -532,6 +536,11 @@ namespace BelveVex
                 CheckOutPassword(Reason, Duration);
             }
             
+        }
+
+        public void ScheduleCheckOut(string Reason, TimeSpan Duration, DateTime InFuture, List<ACCOUNT_TYPE> PAMAccountTypes)
+        {
+            throw new NotSupportedException();
         }
 
         public void CheckIn(List<ACCOUNT_TYPE> PAMAccountTypes)
@@ -588,7 +597,7 @@ namespace BelveVex
                         DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
                         SearchResult res = ds.FindOne();
 
-                        PasswordSettings ps = AccountManager.GetPasswordSettings(this.PasswordSettings.Guid, mv);
+                        PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
                         dLength = (int)res.Properties["minPwdLength"][0];
                         pLength = ps.Length;
                     }
@@ -629,10 +638,10 @@ namespace BelveVex
                     }
                     if (!helper.Result())
                     {
-                        AccountManager.CheckInPassword(this, cPass);
+                        DataBaseManager.AccountCheckin(this, cPass);
                         mf = false;
                         AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
-                        AccountManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
+                        DataBaseManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
                     }
                     else
                     {
@@ -687,10 +696,10 @@ namespace BelveVex
                     }
                     if (!helper.Result())
                     {
-                        AccountManager.CheckInPassword(this, cPass);
+                        DataBaseManager.AccountCheckin(this, cPass);
                         mf = false;
                         AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
-                        AccountManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
+                        DataBaseManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
                     }
                     else
                     {
@@ -709,16 +718,16 @@ namespace BelveVex
 
                 cPass = new EncAndDec().EncryptString(GetCurrentPassword(true));
 
-                AccountManager.CheckInPassword(this, cPass);
+                DataBaseManager.AccountCheckin(this, cPass);
                 mf = false;
                 AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
-                AccountManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
+                DataBaseManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
             }
         }
 
         public bool IsPasswordSet()
         {
-            return AccountManager.GetCurrentPassword(this).Length != 0;
+            return DataBaseManager.GetAccountPassword(this).Length != 0;
         }
 
         public System.Security.SecureString GetCurrentPassword(bool skipAudit)
@@ -729,7 +738,7 @@ namespace BelveVex
             {
                 if(!skipAudit)
                     AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_GETPASSWORD, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_VIEW_PASS);
-                return AccountManager.GetCurrentPassword(this);
+                return DataBaseManager.GetAccountPassword(this);
             }
             return null;
         }
@@ -740,7 +749,7 @@ namespace BelveVex
             mv.PasswordPermissionDemand(String.Format(Properties.Resources.STR_ERROR_GETPASSWORD, Name, Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
             if ((IsCheckedOut && (CheckedOutTo().ToLower() == mv.GetCurrentUser().ToLower())) || mv.IsAdministrator())
             {
-                return AccountManager.GetCurrentPasswordTask(this);
+                return DataBaseManager.GetAccountPasswordRaw(this);
             }
             return null;
         }
@@ -756,7 +765,7 @@ namespace BelveVex
             Load();
             if (IsCheckedOut)
             {
-                return AccountManager.GetCheckedOutTo(this);
+                return DataBaseManager.AccountCheckedOutTo(this);
             }
             return null;
         }
@@ -766,7 +775,7 @@ namespace BelveVex
             Load();
             if (IsCheckedOut)
             {
-                return AccountManager.GetCheckedOutToTime(this);
+                return DataBaseManager.GetAccountCheckoutDateTime(this);
             }
             return null;
         }
@@ -825,7 +834,7 @@ namespace BelveVex
                 {
                     throw new NullReferenceException();
                 }
-                return AccountManager.GetAuditTrail(Guid);
+                return DataBaseManager.GetAuditEntries(Guid);
             }
             set
             {
@@ -1046,7 +1055,7 @@ namespace BelveVex
             }
             mv.LoadPermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTLOAD, Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
-            Account appObject = AccountManager.LoadAccount(Guid, mv);
+            Account appObject = DataBaseManager.LoadAccountByGuid(Guid, mv);
             if (appObject.Name == string.Empty)
                 throw new Exception(Properties.Resources.STR_ERR_NOTFIND_ACC_BD);
             mc = appObject.Name;
@@ -1079,7 +1088,7 @@ namespace BelveVex
             mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTSAVE, Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
             string Cur = new EncAndDec().EncryptString(Converter.StringToSecurityString(Newpassword));
-            AccountManager.SaveAccount(this, true, Cur);
+            DataBaseManager.SaveGenericAccount(this, true, Cur);
             AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTSAVE, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
         }
 
@@ -1092,7 +1101,7 @@ namespace BelveVex
             }
             mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTSAVE, Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
-            AccountManager.SaveAccount(this, true);
+            DataBaseManager.SaveAccount(this, true);
             AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTSAVE, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
 
         }
@@ -1170,7 +1179,7 @@ namespace BelveVex
                     DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
                     SearchResult res = ds.FindOne();
 
-                    PasswordSettings ps = AccountManager.GetPasswordSettings(this.PasswordSettings.Guid, mv);
+                    PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
                     dLength = (int)res.Properties["minPwdLength"][0];
                     pLength = ps.Length;
                 }
@@ -1200,7 +1209,7 @@ namespace BelveVex
                 {
                     Duration = new TimeSpan(0, this.MaximumPasswordCheckoutDuration, 0);
                 }
-                AccountManager.CheckInAndChangePassword(this, cpass, Duration);
+                DataBaseManager.AccountAutoChange(this, cpass, Duration);
                 AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_TASKAUTOCHANGEPASSWORD, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUTO_PASS_CHANGE);
             }
             else

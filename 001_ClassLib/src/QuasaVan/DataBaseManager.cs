@@ -5,6 +5,7 @@ using System.Data;
 using BelveVex;
 using System.Collections.Generic;
 using System.Security;
+using UserAccount = BelveVex.AdminUser;
 
 namespace QuasaVan
 {
@@ -51,15 +52,15 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();
                 parentGUID = (folderObject.ParentFolder == null) ? String.Empty : SetStringWithQuotes(folderObject.ParentFolder.Guid);
-                adGUID = (folderObject.AutomatedDiscovery == null) ? String.Empty : SetStringWithQuotes(folderObject.AutomatedDiscovery.Guid());
-                rolesGuid = (folderObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(folderObject.AssignedRoles.Guid());
+                adGUID = (folderObject.AutomatedDiscovery == null) ? String.Empty : SetStringWithQuotes(folderObject.AutomatedDiscovery.GetPath());
+                rolesGuid = (folderObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(folderObject.AssignedRoles.UserName());
                 passwordsGuid = (folderObject.PasswordSettings == null) ? String.Empty : SetStringWithQuotes(folderObject.PasswordSettings.Guid);
 
                 string acGuid, scheduleGuid, wfGuid, passGuid;
-                acGuid = (folderObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(folderObject.ManagmentAccount.Guid());
-                scheduleGuid = (folderObject.Schedule == null) ? String.Empty : SetStringWithQuotes(folderObject.Schedule.Guid());
+                acGuid = (folderObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(folderObject.ManagmentAccount.GetGuidFolder());
+                scheduleGuid = (folderObject.Schedule == null) ? String.Empty : SetStringWithQuotes(folderObject.Schedule.WizardGuid);
                 wfGuid = (folderObject.Workflow == null) ? String.Empty : SetStringWithQuotes(folderObject.Workflow.Guid());
-                passGuid = (folderObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(folderObject.PassThroughAuthentication.Guid());
+                passGuid = (folderObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(folderObject.PassThroughAuthentication.GetGuidFolder());
 
                 int day = folderObject.AutomaticallyChangePassword.Day;
                 string acDay, acType;
@@ -182,24 +183,24 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // Set folder parameters from database
                 {
-                    folder.LoadFromDataBase(
+                    folder.AssignLoadedValues(
                         Data_Reader["folder_guid"].ToString(),
                         Data_Reader["folder_name"].ToString(),
-                        IsValueEmpty(Data_Reader["folder_parentguid"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_ad_guid"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_roles_guid"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_pass_guid"].ToString()),
+                        IsValueEmpty(Data_Reader["folder_ad_enable"].ToString()),
+                        IsValueEmpty(Data_Reader["folder_roleinher"].ToString()),
+                        IsValueEmpty(Data_Reader["folder_update_guid"].ToString()),
+                        IsValueEmpty(Data_Reader["folder_undock_enable"].ToString()),
+                        Convert.ToInt32(Data_Reader["folder_undock_duration"]),
                         Convert.ToInt32(Data_Reader["folder_chek_behavior"]),
-                        Convert.ToInt32(Data_Reader["folder_chek_duration"]),
-                        Convert.ToInt32(Data_Reader["folder_undock_enable"]),
-                        Data_Reader["folder_default_account"].ToString(),
+                        Data_Reader["folder_guid"].ToString(),
+                        Data_Reader["folder_parentguid"].ToString(),
+                        Data_Reader["folder_ad_guid"].ToString(),
+                        Data_Reader["folder_roles_guid"].ToString(),
+                        Data_Reader["folder_pass_guid"].ToString(),
+                        Data_Reader["folder_manage_guid"].ToString(),
                         Data_Reader["folder_schedule_guid"].ToString(),
-                        Data_Reader["folder_passwordchangetime"].ToString(),
-                        Data_Reader["domainguid"].ToString(),
-                        Data_Reader["domaintype"].ToString(),
-                        Data_Reader["domainaddress"].ToString(),
-                        Data_Reader["domainport"].ToString(),
-                        Data_Reader["domainpassword"].ToString());
+                        Data_Reader["folder_workflow_guid"].ToString(),
+                        Data_Reader["folder_passthrough_guid"].ToString());
                 }
 
                 Transaction_Command = null;                                                            // SQL Command free
@@ -300,14 +301,14 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();                                                          // Connect to database
                 parentGUID = (accountObject.ParentFolder == null) ? String.Empty : SetStringWithQuotes(accountObject.ParentFolder.Guid);
-                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.Guid());
+                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.UserName());
                 passwordsGuid = (accountObject.PasswordSettings == null) ? String.Empty : SetStringWithQuotes(accountObject.PasswordSettings.Guid);
 
                 string acGuid, scheduleGuid, wfGuid, passGuid;
-                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.Guid());
-                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.Guid());
+                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.GetGuidFolder());
+                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.WizardGuid);
                 wfGuid = (accountObject.Workflow == null) ? String.Empty : SetStringWithQuotes(accountObject.Workflow.Guid());
-                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.Guid());
+                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.GetGuidFolder());
 
                 string acDay, acType;
                 acDay = (accountObject.AutomaticallyChangePassword.Day).ToString();
@@ -386,14 +387,14 @@ namespace QuasaVan
                 SQL_Connection.Open();                                                          // Connect to database
 
                 parentGUID = (accountObject.ParentFolder == null) ? String.Empty : SetStringWithQuotes(accountObject.ParentFolder.Guid);
-                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.Guid());
+                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.UserName());
                 passwordsGuid = (accountObject.PasswordSettings == null) ? String.Empty : SetStringWithQuotes(accountObject.PasswordSettings.Guid);
 
                 string acGuid, scheduleGuid, wfGuid, passGuid;
-                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.Guid());
-                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.Guid());
+                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.GetGuidFolder());
+                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.WizardGuid);
                 wfGuid = (accountObject.Workflow == null) ? String.Empty : SetStringWithQuotes(accountObject.Workflow.Guid());
-                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.Guid());
+                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.GetGuidFolder());
 
                 string acDay = (accountObject.AutomaticallyChangePassword.Day).ToString();
                 string acType = ((int)accountObject.AutomaticallyChangePassword.Type).ToString();
@@ -573,7 +574,7 @@ namespace QuasaVan
             }
         }
 
-        internal static IEnumerable<BelveVex.Account> FindAccounts(string parentGuid, Sort_By_Column sortColumn, Sort_Order sortType, string param, bool searchInSubTree, Folder currentFolder, UserAccount userAccount)
+        internal static IEnumerable<BelveVex.Account> FindAccounts(string parentGuid, Sort_By_Column sortColumn, Sort_Order sortType, string param, bool searchInSubTree, BelveVex.Folder currentFolder, UserAccount userAccount)
         {
             List<BelveVex.Account> Accounts_list;                               // Lists for storing objects from database
             string query;                                                                  // SQL queries
@@ -656,7 +657,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // Set account parameters from database
                 {
-                    accountObject.SetParameters(
+                    accountObject.SetAcaountState(
                         Data_Reader["account_guid"].ToString(),
                         Data_Reader["account_name"].ToString(), 
                         Data_Reader["account_type"].ToString(),
@@ -668,14 +669,13 @@ namespace QuasaVan
                         Data_Reader["account_roles_guid"].ToString(),
                         IsValueEmpty(Data_Reader["account_update_guid"].ToString()),
                         Convert.ToInt32(Data_Reader["account_chek_behavior"]),
-                        Convert.ToInt32(Data_Reader["account_chek_duration"]),
                         IsValueEmpty(Data_Reader["account_undock_enable"].ToString()),
                         Convert.ToInt32(Data_Reader["account_undock_duration"]),
+                        Data_Reader["account_pass_guid"].ToString(),
+                        Data_Reader["account_manage_guid"].ToString(),
                         Data_Reader["account_schedule_guid"].ToString(),
-                        Data_Reader["account_passwordchangetime"].ToString(),
-                        Data_Reader["domainguid"].ToString(),
-                        Data_Reader["domaintype"].ToString(),
-                        Data_Reader["domainaddress"].ToString()
+                        Data_Reader["account_workflow_guid"].ToString(),
+                        Data_Reader["account_passthrough_guid"].ToString()
                         );
 
                 }
@@ -732,7 +732,7 @@ namespace QuasaVan
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
                     IsValueEmpty(Data_Reader["account_encrypt"].ToString());
-                    pass = new SecureStringConverter().ToSecureString(Data_Reader["account_password"].ToString());
+                    pass = BelveVex.Converter.StringToSecurityString(Data_Reader["account_password"].ToString());
                 }
 
                 Transaction_Command = null;                                                            // SQL Command free
@@ -785,7 +785,7 @@ namespace QuasaVan
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
                     IsValueEmpty(Data_Reader["account_encrypt"].ToString());
-                    pass = new SecureStringConverter().ToSecureString(Data_Reader["account_password"].ToString());
+                    pass = BelveVex.Converter.StringToSecurityString(Data_Reader["account_password"].ToString());
                 }
 
                 Transaction_Command = null;                                                            // SQL Command free
@@ -822,9 +822,9 @@ namespace QuasaVan
         /// </summary>
         /// <param name="accountObject">account object</param>
         /// <param name="user">username</param>
-        /// <param name="machine">machine name</param>
+        /// <param name="password">new encrypted password</param>
         /// <param name="duration">timespan (checkout duration)</param>
-        internal static void AccountCheckOut(BelveVex.Account accountObject, string user, string machine, TimeSpan duration)
+        internal static void AccountCheckOut(BelveVex.Account accountObject, string user, string password, TimeSpan duration)
         {
             string query;
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
@@ -840,7 +840,7 @@ namespace QuasaVan
                 String tt = checkoutTill.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat());
                 String dateTime = SetStringWithQuotes(tt);
 
-                query = String.Format(Properties.Resources.SP_CHECKOUT, SetStringWithQuotes(accountObject.Guid), SetStringWithQuotes(user), SetStringWithQuotes(machine), dateTime);
+                query = String.Format(Properties.Resources.SP_CHECKOUT, SetStringWithQuotes(accountObject.Guid), SetStringWithQuotes(user), SetStringWithQuotes(password), dateTime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Transaction_Command.ExecuteNonQuery();
 
@@ -1238,9 +1238,9 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // Set role parameters from database
                 {
-                    roleObject.SetParameters(Data_Reader["role_name"].ToString(),
-                        Data_Reader["role_description"].ToString(), Data_Reader["role_parentid"].ToString(),
-                        Convert.ToInt32(Data_Reader["role_type"]), Data_Reader["role_guid"].ToString());
+                    roleObject.ReadFromDatabase(Data_Reader["role_guid"].ToString(), Data_Reader["role_name"].ToString(),
+                        Data_Reader["role_description"].ToString(),
+                        Convert.ToInt32(Data_Reader["role_type"]), Data_Reader["role_parentid"].ToString());
 
                 }
 
@@ -2514,7 +2514,7 @@ namespace QuasaVan
             BelveVex.DISCOVER_TYPE _DiscoverType = CheckDiscoveryStatus();
             if (_DiscoverType.Status == TypeDiscoveryStatus.Cancelled)
             {
-                throw new DiscoveryCancelledException();
+                throw new CancelException();
             }
         }
 
@@ -2523,7 +2523,7 @@ namespace QuasaVan
         /// </summary>
         /// <param name="status">status</param>
         /// <param name="description">Status description</param>
-        internal static void StatusChanged(BelveVex.TypeDiscoveryStatus status, string description)
+        internal static void StatusChanged(BelveVex.TypeDiscoveryStatus status, string description = "")
         {
             string query;
 
@@ -3422,6 +3422,111 @@ namespace QuasaVan
         }
 
         /// <summary>
+        /// Creates the database structure in an empty database; refuses a database older than the service
+        /// </summary>
+        internal static void ConvertDB()
+        {
+            List<string> versions;
+            try
+            {
+                versions = GetPAMVersion();
+            }
+            catch (SqlException ex) when (ex.Number == 208)     // Invalid object name: the database is empty
+            {
+                RunScript(new System.IO.StreamReader(typeof(DataBaseManager).Assembly.GetManifestResourceStream(SchemaScript)).ReadToEnd());
+                return;
+            }
+            string[] current = EllaVanPrivilegedAccountManager.DbVersion.Split('.');
+            string[] stored = versions[versions.Count - 1].Split('.');
+            for (int i = 0; i < current.Length && i < stored.Length; i++)
+            {
+                if (int.Parse(stored[i]) != int.Parse(current[i]))
+                {
+                    if (int.Parse(stored[i]) < int.Parse(current[i]))
+                        throw new DbOldVersionException(Properties.Resources.STR_ERROR_CURVERSION_BIG);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Name of the embedded database structure script
+        /// </summary>
+        internal const string SchemaScript = "PrivilegedAccountManager.sql";
+
+        /// <summary>
+        /// Runs a script of batches separated by GO lines
+        /// </summary>
+        internal static void RunScript(string script)
+        {
+            using (SqlConnection SQL_Connection = new SqlConnection(GetConnectionString()))
+            {
+                SQL_Connection.Open();
+                foreach (string batch in System.Text.RegularExpressions.Regex.Split(script, @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                {
+                    if (batch.Trim().Length > 0)
+                        new SqlCommand(batch, SQL_Connection).ExecuteNonQuery();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the tasks that set a new password of an account on each of its managed systems
+        /// </summary>
+        /// <param name="accountGuid">account guid</param>
+        /// <param name="type">type of the tasks</param>
+        /// <param name="request">state of the earlier requests that the new one replaces</param>
+        /// <param name="state">state of the new tasks</param>
+        /// <param name="time">time from which the tasks are due</param>
+        internal static void CreateManagedSystemEvent(string accountGuid, ManagedObjectType type, TaskReason request, TaskReason state, DateTime time)
+        {
+            using (SqlConnection SQL_Connection = new SqlConnection(GetConnectionString()))
+            {
+                try
+                {
+                    SQL_Connection.Open();
+                    string query = String.Format(Properties.Resources.SP_CREATESYSTEMTASKS, SetStringWithQuotes(accountGuid), ((int)type).ToString(), ((int)request).ToString(),
+                        ((int)state).ToString(), SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat())));
+                    new SqlCommand(query, SQL_Connection).ExecuteNonQuery();
+                }
+                catch (Exception ex)
+                {
+                    LogWriter.AddInformation(String.Format(Properties.Resources.STR_ERROR_DB_TASK, ex.Message, ex.StackTrace));
+                    throw ex;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the number of password set attempts of a task
+        /// </summary>
+        internal static void UpdateSetPasswordAttempts(string objGuid, ManagedObjectType type, int attempts)
+        {
+            using (SqlConnection SQL_Connection = new SqlConnection(GetConnectionString()))
+            {
+                try
+                {
+                    SQL_Connection.Open();
+                    string query = String.Format(Properties.Resources.SP_UPDATETASKATTEMPTS, SetStringWithQuotes(objGuid), ((int)type).ToString(), attempts.ToString());
+                    new SqlCommand(query, SQL_Connection).ExecuteNonQuery();
+                }
+                catch (Exception ex)
+                {
+                    LogWriter.AddInformation(String.Format(Properties.Resources.STR_ERROR_DB_TASKUPDATE, ex.Message, ex.StackTrace));
+                    throw ex;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 1 when automatic password change is enabled, otherwise 0
+        /// </summary>
+        internal static int Bool2Int(BelveVex.AutomaticallyChangePassword changePassword)
+        {
+            return (changePassword != null && changePassword.Enabled) ? 1 : 0;
+        }
+
+        /// <summary>
         /// Calculates the next time of automatic password change
         /// </summary>
         /// <param name="changePassword">automatic password change settings</param>
@@ -3431,7 +3536,7 @@ namespace QuasaVan
             DateTime changeTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             changeTime = changeTime + new TimeSpan(changePassword.ChangeTime);
 
-            if (changePassword.Type == AutomaticallyChangeType.Days)
+            if (changePassword.Type == AutomaticallyChangeType.EveryDay)
             {
                 changeTime = changeTime.AddDays(changePassword.Day);
             }

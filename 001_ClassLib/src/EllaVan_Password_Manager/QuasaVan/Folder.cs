@@ -7,6 +7,10 @@ using EllaVanLib;
 using QuasaVan.Properties;
 using System.ServiceModel;
 using System.DirectoryServices;
+using QuasaVan;
+using EllaVanParamsController = BelveVex.AdminUser;
+using Logger = BelveVex.AuditLog;
+using AffectedObjectType = BelveVex.AuditState;
 namespace BelveVex
 {
     public class Folder : IFolder
@@ -90,7 +94,7 @@ namespace BelveVex
             }
             m_belveVexParamsController.GetAccessToFolderEnforcePermissions(string.Format(Resources.STR_ERROR_FOLDERADDCHILDFOLDER, Name, this.Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
             Folder = new Folder(Name, this, m_belveVexParamsController);
-            EllaVan_PAM_Access_Static.AccessGetter_Folder.AccessProvider_Folder.ADD_FOLDER(Folder, false);
+            DataBaseManager.SaveFolder(Folder, false);
             Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDCHILDFOLDER, Name, this.Name), true, string.Empty, Guid, AffectedObjectType.Other);
         }
 
@@ -131,7 +135,7 @@ namespace BelveVex
             }
 
             // Delete folder
-            EllaVan_PAM_Access_Static.AccessGetter_Folder.AccessProvider_Folder.DELETE_FOLDER(this);
+            DataBaseManager.DeleteFolder(this);
             Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDELETE, Name), true, string.Empty, Guid, AffectedObjectType.Other);
         }
         #endregion
@@ -155,7 +159,7 @@ namespace BelveVex
                     l_ParentSystemList[j].Delete();
                 }
             }
-            EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.DELETE_ACCOUNT_LIST(null, Guid, true);
+            DataBaseManager.DeleteAccount(Guid, null, true);
             Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDELETEALLACCOUNTS, Name), true, string.Empty, Guid, AffectedObjectType.Other);
         }
 
@@ -171,7 +175,7 @@ namespace BelveVex
                 try
                 {
                     m_belveVexParamsController.GetAccessToFolder(String.Empty, String.Empty);
-                    Folders = EllaVan_PAM_Access_Static.AccessGetter_Folder.AccessProvider_Folder.GET_FOLDER_LIST(null, m_belveVexParamsController);
+                    Folders = DataBaseManager.GetChildBelveVex(null, m_belveVexParamsController);
                 }
                 catch (Exception)
                 {
@@ -203,19 +207,19 @@ namespace BelveVex
                 }
                 else
                 {
-                    EllaVan_PAM_Access_Static.AccessSetter_DiscoveredAccount.AccessProvider_DiscoveredAccount.ADD_DISCOVERED_ACCOUNT(string.Empty, accName[i], TypeDiscovery.DomainAccount, TypeDiscoveryStatus.Error, string.Format("Wrong Local user name - {0}.", accName[i]));
+                    DataBaseManager.CreateDiscoverItem(string.Empty, accName[i], TypeDiscovery.DomainAccount, TypeDiscoveryStatus.Error, string.Format("Wrong Local user name - {0}.", accName[i]));
                     continue;
                 }
 
-                IEnumerable<Account> l_AccountList = EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.GET_ACCOUNT_LIST_BY_NAME_AND_TYPE(Name, UserTypeGUID, m_belveVexParamsController);
+                IEnumerable<Account> l_AccountList = DataBaseManager.FindAccount(Name, UserTypeGUID, m_belveVexParamsController);
                 //if not exist - add
                 if (l_AccountList.Count() == 0)
                 {
                     try
                     {
                         l_Account = new Account(Name, UserTypeGUID, this, m_belveVexParamsController);
-                        EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.ADD_ACCOUNT(l_Account, false);
-                        EllaVan_PAM_Access_Static.AccessSetter_DiscoveredAccount.AccessProvider_DiscoveredAccount.ADD_DISCOVERED_ACCOUNT(l_Account.Guid, l_Account.Name, TypeDiscovery.DomainAccount, TypeDiscoveryStatus.Successful, string.Empty);
+                        DataBaseManager.SaveAccount(l_Account, false);
+                        DataBaseManager.CreateDiscoverItem(l_Account.Guid, l_Account.Name, TypeDiscovery.DomainAccount, TypeDiscoveryStatus.Successful, string.Empty);
                         l_Account.ManagedSystems.Add(accName[i].Substring(0, accName[i].IndexOf('\\')), "LOCALCOMPUTER");
                         Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, Name, this.Name), true, string.Empty, Guid, AffectedObjectType.Other);
                         Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, Name, this.Name), true, string.Empty, l_Account.Guid, AffectedObjectType.UserAccount);
@@ -223,12 +227,12 @@ namespace BelveVex
                     }
                     catch (Exception ex)
                     {
-                        EllaVan_PAM_Access_Static.AccessSetter_DiscoveredAccount.AccessProvider_DiscoveredAccount.ADD_DISCOVERED_ACCOUNT(string.Empty, accName[i], TypeDiscovery.DomainAccount, TypeDiscoveryStatus.Error, ex.Message);
+                        DataBaseManager.CreateDiscoverItem(string.Empty, accName[i], TypeDiscovery.DomainAccount, TypeDiscoveryStatus.Error, ex.Message);
                     }
                 }
                 else
                 {
-                    EllaVan_PAM_Access_Static.AccessSetter_DiscoveredAccount.AccessProvider_DiscoveredAccount.ADD_DISCOVERED_ACCOUNT(string.Empty, l_AccountList.ElementAt(0).Name, TypeDiscovery.DomainAccount, TypeDiscoveryStatus.None, string.Empty);
+                    DataBaseManager.CreateDiscoverItem(string.Empty, l_AccountList.ElementAt(0).Name, TypeDiscovery.DomainAccount, TypeDiscoveryStatus.None, string.Empty);
                 }
             }
             return accountList;
@@ -245,14 +249,14 @@ namespace BelveVex
                 {
                     return;
                 }
-                accountList = EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.GET_ACCOUNT_LIST_BY_NAME_AND_TYPE(Name, GuidAccountType, m_belveVexParamsController);
+                accountList = DataBaseManager.FindAccount(Name, GuidAccountType, m_belveVexParamsController);
                 //If account can be added
                 if (accountList.Count() == 0)
                 {
                     m_belveVexParamsController.GetAccessToFolderEnforcePermissions(string.Format(Resources.STR_ERROR_FOLDERADDACCOUNT, this.Name, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
                     account = new Account(Name, GuidAccountType, this, m_belveVexParamsController);
-                    string encryptedPassword = new Encryptor().GetEncrypted(Converter.StringToSecurityString(password));
-                    EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.ADD_ACCOUNT(account, false, encryptedPassword);
+                    string encryptedPassword = new BelveVex.ConfigurationCommon.EncAndDec().EncryptString(Converter.StringToSecurityString(password));
+                    DataBaseManager.SaveGenericAccount(account, false, encryptedPassword);
                     Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, Name, this.Name), true, String.Empty, Guid, AffectedObjectType.Other);
                     Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, Name, this.Name), true, String.Empty, account.Guid, AffectedObjectType.UserAccount);
                 }
@@ -278,7 +282,7 @@ namespace BelveVex
                 return null;
             }
 
-            IEnumerable<Account> accountList = EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.GET_ACCOUNT_LIST_BY_NAME_AND_TYPE(Name, GuidAccountType, m_belveVexParamsController);
+            IEnumerable<Account> accountList = DataBaseManager.FindAccount(Name, GuidAccountType, m_belveVexParamsController);
 
             if (accountList.Count() == 0)
             {
@@ -395,7 +399,7 @@ namespace BelveVex
                     //step3: check exist in pam
                     m_belveVexParamsController.GetAccessToFolderEnforcePermissions(string.Format(Resources.STR_ERROR_FOLDERADDACCOUNT, Name, AccountName, Resources.STR_ERROR_ACCESSDENIED), Guid);
                     Account l_account = new Account(AccountName, AccountTypeGuid, this, m_belveVexParamsController);
-                    EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.ADD_ACCOUNT(l_account, false);
+                    DataBaseManager.SaveAccount(l_account, false);
                     Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, AccountName, Name), true, string.Empty, Guid, AffectedObjectType.Other);
                     Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, AccountName, Name), true, string.Empty, l_account.Guid, AffectedObjectType.UserAccount);
                     return l_account;
@@ -443,7 +447,7 @@ namespace BelveVex
                 {
                     m_belveVexParamsController.GetAccessToFolderEnforcePermissions(string.Format(Resources.STR_ERROR_FOLDERADDACCOUNT, this.Name, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
                     Account l_account = new Account(Name, GuidAccountType, this, m_belveVexParamsController);
-                    EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.ADD_ACCOUNT(l_account, false);
+                    DataBaseManager.SaveAccount(l_account, false);
                     Account l_newAccount = new Account(l_account.Guid, m_belveVexParamsController);
                     l_newAccount.ManagedSystems.Add(SystemName, string.Empty);
                     Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, Name, this.Name), true, String.Empty, Guid, AffectedObjectType.Other);
@@ -484,7 +488,7 @@ namespace BelveVex
                 total_pages = 0;
                 return null;
             }
-            List<Account> Accounts = (List<Account>)EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.QUERY_ACCOUNT_LIST(
+            List<Account> Accounts = (List<Account>)DataBaseManager.FindAccounts(
                                                                                                              Filter,
                                                                                                              sortby_column_id,
                                                                                                              sort_order,
@@ -525,7 +529,7 @@ namespace BelveVex
             {
                 return null;
             }
-            IEnumerable<Account> accounts = EllaVan_PAM_Access_Static.AccessGetter_Account.AccessProvider_Account.QUERY_ACCOUNT_LIST(
+            IEnumerable<Account> accounts = DataBaseManager.FindAccounts(
                                                                                                    Wildcard,
                                                                                                    Sort_By_Column.Name,
                                                                                                    Sort_Order.ASC,
@@ -790,7 +794,7 @@ namespace BelveVex
                 return;
             }
             m_belveVexParamsController.GetAccessToFolder(string.Format(Resources.STR_ERROR_FOLDERLOAD, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
-            Folder l_Folder = EllaVan_PAM_Access_Static.AccessGetter_Folder.AccessProvider_Folder.GET_FOLDER(Guid, m_belveVexParamsController);
+            Folder l_Folder = DataBaseManager.LoadFolderByGuid(Guid, m_belveVexParamsController);
             FOLDER_NAME = l_Folder.Name;
             FOLDER_PARENT = l_Folder.ParentFolder;
             FOLDER_AUTOMATED_DISCOVERY_ENABLED = l_Folder.AutomatedDiscoveryEnabled;
@@ -807,14 +811,14 @@ namespace BelveVex
             FOLDER_PASSWORD_MAINTENANCE_SCHEDULE = l_Folder.Schedule;
             FOLDER_WORKFLOW_ROLE = l_Folder.Workflow;
             passThroughAuthenticationSettings = l_Folder.PassThroughAuthentication;
-            m_ChildFolders = EllaVan_PAM_Access_Static.AccessGetter_Folder.AccessProvider_Folder.GET_FOLDER_LIST(this, m_belveVexParamsController);
+            m_ChildFolders = DataBaseManager.GetChildBelveVex(this, m_belveVexParamsController);
         }
         public void Save()
         {
             if (String.IsNullOrEmpty(Guid))
                 return;
             m_belveVexParamsController.GetAccessToFolder(string.Format(Resources.STR_ERROR_FOLDERSAVE, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
-            EllaVan_PAM_Access_Static.AccessGetter_Folder.AccessProvider_Folder.ADD_FOLDER(this, true);
+            DataBaseManager.SaveFolder(this, true);
             Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERSAVE, Name), true, string.Empty, Guid, AffectedObjectType.Other);
         }
 

@@ -25,7 +25,7 @@ namespace QuasaVan
 
         public int GetAccountCount()
         {
-            return Sql.GetAccountCount();
+            return DataBaseManager.GetAccountCount();
         }
         private void initialize()
         {
@@ -47,7 +47,7 @@ namespace QuasaVan
         {
             try
             {
-                Sql.TestDBConnection();
+                DataBaseManager.CheckServerStatus();
             }
             catch (Exception ex)
             {

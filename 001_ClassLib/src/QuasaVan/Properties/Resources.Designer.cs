@@ -2077,5 +2077,140 @@ namespace QuasaVan.Properties {
                 return ResourceManager.GetString("STR_TRUSTEEDELETE", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_CHANGESTATUSCONTAINER.
+        /// </summary>
+        public static string SP_CHANGESTATUSCONTAINER {
+            get {
+                return ResourceManager.GetString("SP_CHANGESTATUSCONTAINER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_CREATEDISCOVERITEM.
+        /// </summary>
+        public static string SP_CREATEDISCOVERITEM {
+            get {
+                return ResourceManager.GetString("SP_CREATEDISCOVERITEM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_CREATESYSTEMTASKS.
+        /// </summary>
+        public static string SP_CREATESYSTEMTASKS {
+            get {
+                return ResourceManager.GetString("SP_CREATESYSTEMTASKS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_GETDISCOVERITEM.
+        /// </summary>
+        public static string SP_GETDISCOVERITEM {
+            get {
+                return ResourceManager.GetString("SP_GETDISCOVERITEM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_GETDISCOVERITEMS.
+        /// </summary>
+        public static string SP_GETDISCOVERITEMS {
+            get {
+                return ResourceManager.GetString("SP_GETDISCOVERITEMS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_GETSTATUSDISCOVER.
+        /// </summary>
+        public static string SP_GETSTATUSDISCOVER {
+            get {
+                return ResourceManager.GetString("SP_GETSTATUSDISCOVER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_LOCK.
+        /// </summary>
+        public static string SP_LOCK {
+            get {
+                return ResourceManager.GetString("SP_LOCK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SP_UPDATETASKATTEMPTS.
+        /// </summary>
+        public static string SP_UPDATETASKATTEMPTS {
+            get {
+                return ResourceManager.GetString("SP_UPDATETASKATTEMPTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SQLQUERY_GETDISCOVER_TYPEITEMS.
+        /// </summary>
+        public static string SQLQUERY_GETDISCOVER_TYPEITEMS {
+            get {
+                return ResourceManager.GetString("SQLQUERY_GETDISCOVER_TYPEITEMS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на STR_ACCOUNT_TYPE_FILE_PATH.
+        /// </summary>
+        public static string STR_ACCOUNT_TYPE_FILE_PATH {
+            get {
+                return ResourceManager.GetString("STR_ACCOUNT_TYPE_FILE_PATH", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на STR_AD_PRIVILEGED.
+        /// </summary>
+        public static string STR_AD_PRIVILEGED {
+            get {
+                return ResourceManager.GetString("STR_AD_PRIVILEGED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на STR_COMMON_ERROR_MESSAGE.
+        /// </summary>
+        public static string STR_COMMON_ERROR_MESSAGE {
+            get {
+                return ResourceManager.GetString("STR_COMMON_ERROR_MESSAGE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на STR_ERROR_ADD_USER_TO_PAM.
+        /// </summary>
+        public static string STR_ERROR_ADD_USER_TO_PAM {
+            get {
+                return ResourceManager.GetString("STR_ERROR_ADD_USER_TO_PAM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на STR_ERROR_PARENT.
+        /// </summary>
+        public static string STR_ERROR_PARENT {
+            get {
+                return ResourceManager.GetString("STR_ERROR_PARENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на STR_ERROR_SEARCH_GMSA.
+        /// </summary>
+        public static string STR_ERROR_SEARCH_GMSA {
+            get {
+                return ResourceManager.GetString("STR_ERROR_SEARCH_GMSA", resourceCulture);
+            }
+        }
     }
 }

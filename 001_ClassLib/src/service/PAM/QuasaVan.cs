@@ -104,7 +104,7 @@ namespace QuasaVan
         
         public void Emty()
         {
-            Messages.Clear();
+            DataBaseManager.ClearProcessTask();
         }
 
         public void AddCurUsr()
@@ -135,7 +135,7 @@ namespace QuasaVan
             try
             {
                 string dbVersion = DbVersion;
-                List<string> vList = Messages.GetVersionNumbers();
+                List<string> vList = DataBaseManager.GetPAMVersion();
                 if (vList.Count == 0)
                     return Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
                 string curBuild = vList[vList.Count - 1];
@@ -152,7 +152,7 @@ namespace QuasaVan
                         throw new FaultException(Resources.STR_ERROR_DBVERSION_BIG);
                     } 
                 }
-                if (license.isFreeware && Messages.Count()>50)
+                if (license.isFreeware && DataBaseManager.GetAccountCount()>50)
                 {
                     throw new FaultException(Resources.STR_ERROR_DBFREEWARE_LIMIT);
                 }
@@ -169,7 +169,7 @@ namespace QuasaVan
         #region DISCOVERY
         public List<DISCOVER_TYPE> GetReportOUDiscover()
         {
-            List<DISCOVER_TYPE> Origin = Messages.GetMessages();
+            List<DISCOVER_TYPE> Origin = DataBaseManager.GetDISCOVER_TYPEItems();
             
             return Origin;
         }
@@ -179,7 +179,7 @@ namespace QuasaVan
             try
             {
                 DISCOVER_TYPE tempResoult = new DISCOVER_TYPE();
-                tempResoult = Messages.GetStatusDiscover();
+                tempResoult = DataBaseManager.CheckDiscoveryStatus();
                 return tempResoult;
             }
             catch (Exception ex)
@@ -220,7 +220,7 @@ namespace QuasaVan
             try
             {
                 Trace.TraceInformation(Constants.VerifyingDatabaseVersion);
-                Messages.ConvertDB();
+                DataBaseManager.ConvertDB();
                 Trace.TraceInformation(Constants.DatabaseVersionIsVerified);
             }
             catch (Exception e)
@@ -1231,8 +1231,8 @@ namespace QuasaVan
             try
             {
                 this.PAM.EMDbContext.InitTrustee (null, Trustee);
-                List < BelveVex.Trustee > trustees = (List <BelveVex.Trustee>) Messages.FindTrustees(Trustee,
-                                                                                                          null,
+                List < BelveVex.Trustee > trustees = (List <BelveVex.Trustee>) DataBaseManager.FindTrustees(Trustee,
+                                                                                                          (BelveVex.Role)null,
                                                                                                           this.PAM.EMDbContext);
                 if (trustees.Count > 0)
                 {
@@ -1288,7 +1288,7 @@ namespace QuasaVan
         }
         public void CancelDiscovery()
         {
-            Messages.CancelDiscovery();
+            DataBaseManager.CancelDiscovery();
         }
         public void DiscoveryDomainOU(string FolderGUID,
                                                  string OUname,
@@ -1297,15 +1297,15 @@ namespace QuasaVan
         {
             try
             {
-                Messages.RemoveAllMessages();
-                Messages.AddMessage(TypeDiscoveryStatus.None,
+                DataBaseManager.CreateProcessTask();
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.None,
                                          Resources.STR_DISCOVERY_STARTED);
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.None,
                                          Resources.STR_DISCOVERY_STARTED);
-                Messages.CheckCancel();
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
                 string myGUIDTypeUser = GetGUIDFromName(Constants.MyTypeDomainUsers);
                 BelveVex.Folder myFolder = new BelveVex.Folder(FolderGUID, this.PAM.EMDbContext);
                 List<IPAddress> myListIP = ADUtil.GetListIP(IPRange);
@@ -1313,10 +1313,10 @@ namespace QuasaVan
                 List<BelveVex.Account> CreatedAccounts = new List<BelveVex.Account>();
                 foreach (string s in myListAccount)
                 {
-                    Messages.CheckCancel();
+                    DataBaseManager.CheckIfDiscoveryIsCancelled();
                     try
                     {
-                        Messages.AddMessage(TypeDiscoveryStatus.AddOUAccount, 
+                        DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddOUAccount, 
                                                  s);
                         BelveVex.Account account = myFolder.AddAccount(
                                                                                    s, 
@@ -1325,7 +1325,7 @@ namespace QuasaVan
                                                                                    List < BelveVex.ACCOUNT_TYPE >
                                                                                    ) this.PAM.AccountTypes);
                         CreatedAccounts.Add(account);
-                        Messages.AddMessage(string.Empty,
+                        DataBaseManager.CreateDiscoverItem(string.Empty,
                                                  s,
                                                  TypeDiscovery.DomainAccount,
                                                  TypeDiscoveryStatus.Successful,
@@ -1333,7 +1333,7 @@ namespace QuasaVan
                     }
                     catch (Exception ex)
                     {
-                        Messages.AddMessage(string.Empty,
+                        DataBaseManager.CreateDiscoverItem(string.Empty,
                                                  s,
                                                  TypeDiscovery.DomainAccount,
                                                  TypeDiscoveryStatus.Error,
@@ -1342,33 +1342,33 @@ namespace QuasaVan
                 }
                 if (myListIP.Count > 0)
                     AddSystemDiscovery(myListIP, CreatedAccounts);
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
                 
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
             }
             catch (CancelException)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
             }
             catch (Exception e)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Error,
                                          Resources.STR_DISCOVERY_FAILED + e.Message);
-                Messages.AddMessage(TypeDiscoveryStatus.Error, 
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Error, 
                                          Resources.STR_DISCOVERY_FAILED + e.Message);
                 Trace.TraceInformation(Constants.ProblemRequestImportAD);
                 string message = string.Format(Resources.STR_ERROR_TO_SUPPORT, e.Message, e.StackTrace);
@@ -1395,30 +1395,30 @@ namespace QuasaVan
         {
             try
             {
-                Messages.RemoveAllMessages();
-                Messages.AddMessage(TypeDiscoveryStatus.SearchOUAccount);
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateProcessTask();
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchOUAccount);
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.None,
                                          Resources.STR_DISCOVERY_STARTED);
-                Messages.CheckCancel();
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
                 List<string> ListAccounts = SplitAndCheck(ImportList);
                 List<BelveVex.Account> CreatedAccounts = new List<BelveVex.Account>();
                 BelveVex.Folder myFolder = new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
                 string myGUIDTypeUser = GetGUIDFromName(Constants.MyTypeDomainUsers);
-                Messages.AddMessage(TypeDiscoveryStatus.AddOUAccount);
-                Messages.CheckCancel();
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddOUAccount);
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
                 foreach (string t in ListAccounts)
                 {
                     try
                     {
-                        Messages.AddMessage(TypeDiscoveryStatus.AddOUAccount,
+                        DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddOUAccount,
                                                  t);
-                        Messages.CheckCancel();
+                        DataBaseManager.CheckIfDiscoveryIsCancelled();
                         BelveVex.Account account = myFolder.AddAccount(t, myGUIDTypeUser, this.PAM.AccountTypes);
                         CreatedAccounts.Add(account);
-                        Messages.AddMessage(
+                        DataBaseManager.CreateDiscoverItem(
                             string.Empty,
                             t,
                             TypeDiscovery.DomainAccount,
@@ -1427,7 +1427,7 @@ namespace QuasaVan
                     }
                     catch (Exception e)
                     {
-                        Messages.AddMessage(
+                        DataBaseManager.CreateDiscoverItem(
                             string.Empty,
                             t,
                             TypeDiscovery.DomainAccount,
@@ -1438,33 +1438,33 @@ namespace QuasaVan
                 List<IPAddress> IPList = ADUtil.GetListIP(IPRange);
                 if (IPList.Count > 0)
                     AddSystemDiscovery(IPList, CreatedAccounts);
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
                 
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
             }
             catch (CancelException)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
             }
             catch (Exception ex)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Error,
                                          Resources.STR_DISCOVERY_FAILED + ex.Message);
-                Messages.AddMessage(TypeDiscoveryStatus.Error, 
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Error, 
                                          Resources.STR_DISCOVERY_FAILED + ex.Message);
                 Trace.TraceInformation(Constants.ErrorSearchingDomainAccount);
                 string message = string.Format(Resources.STR_ERROR_TO_SUPPORT, ex.Message, ex.StackTrace);
@@ -1520,7 +1520,7 @@ namespace QuasaVan
             }
             catch (Exception ex)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Error,
@@ -1529,7 +1529,7 @@ namespace QuasaVan
             }
             foreach (string acc in acclist)
             {
-                Messages.CheckCancel();
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
                 try
                 {
                     string myacc = CheckUserName(acc);
@@ -1537,7 +1537,7 @@ namespace QuasaVan
                     if(isExists) res.Add(Environment.UserDomainName + @"\" + myacc);
                     else
                     {
-                        Messages.AddMessage(string.Empty,
+                        DataBaseManager.CreateDiscoverItem(string.Empty,
                                                  acc,
                                                  TypeDiscovery.DomainAccount,
                                                  TypeDiscoveryStatus.Error,
@@ -1546,7 +1546,7 @@ namespace QuasaVan
                 }
                 catch (Exception e)
                 {
-                    Messages.AddMessage(string.Empty,
+                    DataBaseManager.CreateDiscoverItem(string.Empty,
                                              acc,
                                              TypeDiscovery.DomainAccount,
                                              TypeDiscoveryStatus.Error,
@@ -1614,7 +1614,7 @@ namespace QuasaVan
             }
             catch (Exception e)
             {
-                Messages.AddMessage(string.Empty, systemName, TypeDiscovery.System, TypeDiscoveryStatus.Error, e.Message);
+                DataBaseManager.CreateDiscoverItem(string.Empty, systemName, TypeDiscovery.System, TypeDiscoveryStatus.Error, e.Message);
             }
             return myResult;
         }
@@ -1622,21 +1622,21 @@ namespace QuasaVan
         {
             try
             {
-                Messages.RemoveAllMessages();
-                Messages.AddMessage(string.Empty, string.Empty, TypeDiscovery.Trace, TypeDiscoveryStatus.None, Constants.DISCOVERY_STARTED);
-                Messages.AddMessage(TypeDiscoveryStatus.SearchSystem);
+                DataBaseManager.CreateProcessTask();
+                DataBaseManager.CreateDiscoverItem(string.Empty, string.Empty, TypeDiscovery.Trace, TypeDiscoveryStatus.None, Constants.DISCOVERY_STARTED);
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem);
                 List<IPAddress> myList = ADUtil.GetListIP(IPrange);
                 BelveVex.Folder myFolder = new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
                 foreach (IPAddress ip in myList)
                 {
-                    Messages.AddMessage(TypeDiscoveryStatus.AddLocalAccount,
+                    DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddLocalAccount,
                                              ip.ToString());
-                    Messages.CheckCancel();
+                    DataBaseManager.CheckIfDiscoveryIsCancelled();
                     try
                     {
                         if (!ADUtil.PingHost(ip))
                         {
-                            Messages.AddMessage(string.Empty,
+                            DataBaseManager.CreateDiscoverItem(string.Empty,
                                                      ip.ToString(),
                                                      TypeDiscovery.System,
                                                      TypeDiscoveryStatus.Error,
@@ -1647,44 +1647,44 @@ namespace QuasaVan
                         List<string> l = ADUtil.GetLocalAccounts(server);
                         if (isInclude) l = ADUtil.GetInclude(l, acclist);
                         else l = ADUtil.GetWithoutStr(l, acclist);
-                        myFolder.AddListLocalAcc(l, this.PAM.AccountTypes);
+                        myFolder.AddListLocalAcc(l, (List<BelveVex.ACCOUNT_TYPE>)this.PAM.AccountTypes);
 
                     }
                     catch (Exception e)
                     {
-                        Messages.AddMessage(string.Empty,
+                        DataBaseManager.CreateDiscoverItem(string.Empty,
                                                  ip.ToString(),
                                                  TypeDiscovery.System,
                                                  TypeDiscoveryStatus.Error,
                                                  e.Message);
                     }
                 }
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Complited,
                                          Constants.DISCOVERY_COMPLITED);
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
             }
             catch (CancelException)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
             }
             catch (Exception ex)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Error,
                                          Resources.STR_DISCOVERY_FAILED + ex.Message);
-                Messages.AddMessage(TypeDiscoveryStatus.Error,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Error,
                                          Resources.STR_DISCOVERY_FAILED + ex.Message);
 
                 Trace.TraceInformation(Constants.ProblemRequestImportLocal);
@@ -1698,29 +1698,29 @@ namespace QuasaVan
         {
             try
             {
-                Messages.RemoveAllMessages();
-                Messages.AddMessage(TypeDiscoveryStatus.SearchSystem);
+                DataBaseManager.CreateProcessTask();
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem);
 
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.None,
                                          Constants.DISCOVERY_STARTED);
 
-                Messages.CheckCancel();
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
                 BelveVex.Folder myfolder = new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
                 string UserAcc = GetGUIDFromName(Constants.LocalUserType);
                 foreach(string acc in acclist)
                 {
-                    Messages.AddMessage(TypeDiscoveryStatus.AddLocalAccount,
+                    DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddLocalAccount,
                                              acc);
-                    Messages.CheckCancel();
+                    DataBaseManager.CheckIfDiscoveryIsCancelled();
                     try
                     {
                         string[] splt = acc.Split(Constants.LocalSplitterToTakeDomainNick.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                         if (splt.Length != 2)
                         {
-                            Messages.AddMessage(string.Empty,
+                            DataBaseManager.CreateDiscoverItem(string.Empty,
                                                      acc,
                                                      TypeDiscovery.DomainAccount,
                                                      TypeDiscoveryStatus.Error,
@@ -1738,7 +1738,7 @@ namespace QuasaVan
                         }
                         if(string.IsNullOrEmpty(trimmedAccount))
                         {
-                            Messages.AddMessage(string.Empty,
+                            DataBaseManager.CreateDiscoverItem(string.Empty,
                                                  acc,
                                                  TypeDiscovery.LocalAccount,
                                                  TypeDiscoveryStatus.Error,
@@ -1753,7 +1753,7 @@ namespace QuasaVan
                     }
                     catch (Exception ex)
                     {
-                        Messages.AddMessage(string.Empty,
+                        DataBaseManager.CreateDiscoverItem(string.Empty,
                                                  acc,
                                                  TypeDiscovery.LocalAccount,
                                                  TypeDiscoveryStatus.Error,
@@ -1762,36 +1762,36 @@ namespace QuasaVan
 
                 }
 
-                Messages.AddMessage(
+                DataBaseManager.CreateDiscoverItem(
                     string.Empty,
                     string.Empty,
                     TypeDiscovery.Trace,
                     TypeDiscoveryStatus.Complited,
                     Constants.DISCOVERY_COMPLITED);
                
-                Messages.AddMessage(
+                DataBaseManager.StatusChanged(
                     TypeDiscoveryStatus.Complited,
                     Resources.STR_IMPORTDISCOVERY_SUCCESS);
             }
             catch (CancelException)
             {
-                Messages.AddMessage(string.Empty,
+                DataBaseManager.CreateDiscoverItem(string.Empty,
                                          string.Empty,
                                          TypeDiscovery.Trace,
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
             }
             catch (Exception ex)
             {
-                Messages.AddMessage(
+                DataBaseManager.CreateDiscoverItem(
                     string.Empty,
                     string.Empty,
                     TypeDiscovery.Trace,
                     TypeDiscoveryStatus.Error,
                     Resources.STR_DISCOVERY_FAILED + ex.Message);
-                Messages.AddMessage(
+                DataBaseManager.StatusChanged(
                     TypeDiscoveryStatus.Error,
                     Resources.STR_DISCOVERY_FAILED + ex.Message);
                 Trace.TraceInformation(Constants.ProblemRequestImportLocal);
@@ -1816,7 +1816,7 @@ namespace QuasaVan
                     for (int i = 0; i < sidList.Count; i++)
                     {
                         
-                        trusty.AddRange((List < BelveVex.Trustee >) Messages.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
+                        trusty.AddRange((List < BelveVex.Trustee >) DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
                     }
                     for (int i = 0; i < trusty.Count; i++)
                     {
@@ -1839,9 +1839,9 @@ namespace QuasaVan
         private void AddSystemDiscovery(IEnumerable<IPAddress> IPList,
                                              List<BelveVex.Account> accList)
         {
-            Messages.AddMessage(TypeDiscoveryStatus.SearchSystem);
-            Messages.CheckCancel();
-            Messages.AddMessage(string.Empty,
+            DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem);
+            DataBaseManager.CheckIfDiscoveryIsCancelled();
+            DataBaseManager.CreateDiscoverItem(string.Empty,
                                      string.Empty,
                                      TypeDiscovery.Trace,
                                      TypeDiscoveryStatus.None,
@@ -1849,10 +1849,10 @@ namespace QuasaVan
          
             foreach (IPAddress ip in IPList)
             {
-                Messages.CheckCancel();
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
                 try
                 {
-                    Messages.AddMessage(TypeDiscoveryStatus.AddSystem,
+                    DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddSystem,
                                              ip.ToString());
                     if (!ADUtil.PingHost(ip))
                     {
@@ -1863,7 +1863,7 @@ namespace QuasaVan
                     foreach (BelveVex.Account ma in myListUsedAccounts)
                     {
                         ma.ManagedSystems.Add(server, Constants.MSG_AUTO_CREATED);
-                        Messages.AddMessage(string.Empty,
+                        DataBaseManager.CreateDiscoverItem(string.Empty,
                                              server,
                                              TypeDiscovery.System,
                                              TypeDiscoveryStatus.Successful,
@@ -1872,7 +1872,7 @@ namespace QuasaVan
                 }
                 catch (Exception e)
                 {
-                    Messages.AddMessage(string.Empty,
+                    DataBaseManager.CreateDiscoverItem(string.Empty,
                                                  ip.ToString(),
                                                  TypeDiscovery.System,
                                                  TypeDiscoveryStatus.Error,
@@ -1884,7 +1884,7 @@ namespace QuasaVan
         {
             try
             {
-                Messages.RemoveAllMessages();
+                DataBaseManager.CreateProcessTask();
                 List<BelveVex.Account> myListAccounts = new List<BelveVex.Account>();
                 BelveVex.Folder myFolder =  new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
                 myFolder.Load();
@@ -1899,13 +1899,13 @@ namespace QuasaVan
                     myListAccounts.Add(acc);
                     
                 }
-                Messages.AddMessage(TypeDiscoveryStatus.SearchSystem);
-                Messages.CheckCancel();
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem);
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
                 List<string> IPList = new List<string>();
                 for (int i = 0; i < IPList.Count; i++)
                 {
-                    Messages.AddMessage(TypeDiscoveryStatus.SearchSystem, IPList[i].ToString());
-                    Messages.CheckCancel();
+                    DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem, IPList[i].ToString());
+                    DataBaseManager.CheckIfDiscoveryIsCancelled();
                     for (int j = 0; j < myListAccounts.Count; j++)
                     {
                         if (myListAccounts[j].IsSystemUser(IPList[i].ToString()))
@@ -1914,14 +1914,14 @@ namespace QuasaVan
                         }
                     }
                 }
-                Messages.AddMessage(TypeDiscoveryStatus.Complited,
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
                                          Resources.STR_DISCOVERY_SUCCESS);
-                Messages.CheckCancel();
+                DataBaseManager.CheckIfDiscoveryIsCancelled();
 
             }
             catch (Exception e)
             {
-                Messages.AddMessage(TypeDiscoveryStatus.Error, 
+                DataBaseManager.StatusChanged(TypeDiscoveryStatus.Error, 
                                          Resources.STR_DISCOVERY_FAILED + e.Message);
                 Trace.TraceInformation(Constants.ThereWereProblemsAddingTarget);
                 string message = string.Format(Resources.STR_ERROR_TO_SUPPORT, e.Message, e.StackTrace);
@@ -1939,8 +1939,8 @@ namespace QuasaVan
                 this.PAM.EMDbContext.InitTrustee (null, Trustee);
                 BelveVex.Role vmRoleTo = new BelveVex.Role(DestinationRole, this.PAM.EMDbContext);
                 vmRoleTo.Load();
-                List<BelveVex.Trustee> trustees = (List<BelveVex.Trustee>) Messages.FindTrustees(Trustee, 
-                                                                                                     null, 
+                List<BelveVex.Trustee> trustees = (List<BelveVex.Trustee>) DataBaseManager.FindTrustees(Trustee, 
+                                                                                                     (BelveVex.Role)null, 
                                                                                                      this.PAM.EMDbContext);
                 if (trustees.Count > 0)
                 {
@@ -1955,7 +1955,7 @@ namespace QuasaVan
                         List<string> sidList = BelveVex.Role.GetCurUsrSID(conIdent[1], conIdent[0]);
                         for (int i = 0; i < sidList.Count; i++)
                         {
-                            trusty.AddRange((List <BelveVex.Trustee>)Messages.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
+                            trusty.AddRange((List <BelveVex.Trustee>)DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
 
                         }
                         for (int i = 0; i < trusty.Count; i++)
@@ -1983,8 +1983,8 @@ namespace QuasaVan
             try
             {
                 this.PAM.EMDbContext.InitTrustee (null, Trustee);
-                List<BelveVex.Trustee> trustees = (List<BelveVex.Trustee>)Messages.FindTrustees(Trustee,
-                                                                                                     null,
+                List<BelveVex.Trustee> trustees = (List<BelveVex.Trustee>)DataBaseManager.FindTrustees(Trustee,
+                                                                                                     (BelveVex.Role)null,
                                                                                                      this.PAM.EMDbContext);
                 if (trustees.Count > 0)
                 {
@@ -1999,7 +1999,7 @@ namespace QuasaVan
                         List<string> sidList = BelveVex.Role.GetCurUsrSID(conIdent[1], conIdent[0]);
                         for (int i = 0; i < sidList.Count; i++)
                         {
-                            trusty.AddRange((List<BelveVex.Trustee>) Messages.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
+                            trusty.AddRange((List<BelveVex.Trustee>) DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
 
                         }
                         for (int i = 0; i < trusty.Count; i++)

@@ -15,6 +15,9 @@ using System.Xml.Serialization;
 using System.DirectoryServices.ActiveDirectory;
 using System.Security.Principal;
 using BelveVex.SQLRoles;
+using AuditTables = BelveVex.AuditState;
+using ProcessOperation = BelveVex.ManagedObjectType;
+using ProcessState = BelveVex.TaskReason;
 
 // Selectively remove warnings for unused variables in a dependent project https://stackoverflow.com/questions/10929942/selectively-remove-warnings-for-unused-variables-in-a-dependent-project
 #pragma warning disable 0219
@@ -83,7 +86,7 @@ namespace BelveVex
 
             Folder = new Folder(Name, null, AdminConnection);
 
-            Resources_Access_Utils.SaveFolder(Folder, false);
+            DataBaseManager.SaveFolder(Folder, false);
 
             AuditLog.Log(AdminConnection.LogInName, string.Format(Resources.STR_FOLDERADDROOT, Name), true, "", Folder.Guid, AuditTables.FOLDERS);
         }
@@ -99,7 +102,7 @@ namespace BelveVex
                 {
                     AdminConnection.CheckFolderViewPermissions(string.Empty, string.Empty);
 
-                    IEnumerable<Folder> result = Resources_Access_Utils.GetSubFolders(null, AdminConnection);
+                    IEnumerable<Folder> result = DataBaseManager.GetChildBelveVex(null, AdminConnection);
 
                     return result;
                 }
@@ -268,7 +271,7 @@ namespace BelveVex
 
                 try
                 {
-                    assignments = Resources_Access_Utils.GetAccountToProcess(ProcessState.Pending, ProcessOperation.Modify, DateTime.Now, AdminConnection);
+                    assignments = DataBaseManager.GetUserTasks(ProcessState.Pending, ProcessOperation.Modify, DateTime.Now, AdminConnection);
                     int i = 0;
                     foreach (Account acc in assignments)
                     {
@@ -278,12 +281,12 @@ namespace BelveVex
                         }
                         catch (Exception ex)
                         {
-                            Resources_Access_Utils.UpdateNextAttempt(acc.Guid, ProcessOperation.Modify, ProcessState.Pending, ProcessState.Error, DateTime.Now.ToUniversalTime());
+                            DataBaseManager.UpdateUserActivity(acc.Guid, ProcessOperation.Modify, ProcessState.Pending, ProcessState.Error, DateTime.Now.ToUniversalTime());
                         }
 
                     }
 
-                    assignments = Resources_Access_Utils.GetAccountToProcess(ProcessState.Pending, ProcessOperation.AutoChange, DateTime.Now, AdminConnection);
+                    assignments = DataBaseManager.GetUserTasks(ProcessState.Pending, ProcessOperation.AutoChange, DateTime.Now, AdminConnection);
 
                     for (i = 0; i < assignments.Count; i++)
                     {
@@ -292,22 +295,22 @@ namespace BelveVex
                             assignments[i].Load();
                             if (assignments[i].IsCheckedOut)
                             {
-                                Resources_Access_Utils.UpdateCheckOutStatus(assignments[i].Guid, ProcessOperation.AutoChange, ProcessState.Locked, DateTime.Now.ToUniversalTime());
-                                Resources_Access_Utils.UpdateSetPasswordAttempts(assignments[i].Guid, ProcessOperation.AutoChange, Resources_Access_Utils.Bool2Int(assignments[i].AutomaticallyChangePassword));
+                                DataBaseManager.UpdateUserActivity(assignments[i].Guid, ProcessOperation.AutoChange, ProcessState.Locked, DateTime.Now.ToUniversalTime());
+                                DataBaseManager.UpdateSetPasswordAttempts(assignments[i].Guid, ProcessOperation.AutoChange, DataBaseManager.Bool2Int(assignments[i].AutomaticallyChangePassword));
                             }
                             else
                             {
-                                assignments[i].Change(AccountTypes as List<ACCOUNT_TYPE>);
+                                assignments[i].AutoChangePassword(AccountTypes as List<ACCOUNT_TYPE>);
                             }
                         }
                         catch (Exception ex)
                         {
-                            Resources_Access_Utils.UpdateNextAttempt(assignments[i].Guid, ProcessOperation.AutoChange, ProcessState.Pending, ProcessState.Error, DateTime.Now.ToUniversalTime());
+                            DataBaseManager.UpdateUserActivity(assignments[i].Guid, ProcessOperation.AutoChange, ProcessState.Pending, ProcessState.Error, DateTime.Now.ToUniversalTime());
                         }
                     }
 
                     //получаем все задачи
-                    NotFinished = Resources_Access_Utils.GetSystemTaskToProcess(ProcessState.Pending, AdminConnection);
+                    NotFinished = DataBaseManager.GetManagedSystemTasks(ProcessState.Pending, AdminConnection);
 
                     return NotFinished;
                 }
@@ -385,5 +388,7 @@ namespace BelveVex
         }
 
         internal AdminUser AdminConnection { get { return this.adminUser; } }
+
+        internal AdminUser EMDbContext { get { return this.adminUser; } }
     }
 }

@@ -11,6 +11,8 @@ using System.DirectoryServices;
 using System.Xml;
 using QuasaVan.Properties;
 using BelveVex.SQLRoles;
+using QuasaVan;
+using AuditTables = BelveVex.AuditState;
 
 namespace BelveVex
 {
@@ -141,7 +143,7 @@ namespace BelveVex
 
         internal Role(string name, string description, RoleType Type, Role ParentRole, AdminUser AdminConnection)
         {
-            _guid = Guid.NewGuid().ToString();
+            _guid = System.Guid.NewGuid().ToString();
            
             _name = name;
             _description = description;
@@ -241,7 +243,7 @@ namespace BelveVex
             adminUser.CheckRoleEditPermissions(string.Format(Resources.STR_ERROR_ROLEADDCHILDROLE, Name, _name, Resources.STR_ERROR_ACCESSDENIED), _guid);
 
             Role = new Role(Name, Description, Type, this, adminUser);
-            Resources_Access_Utils.SaveRole(Role, false);
+            DataBaseManager.SaveRole(Role, false);
             AuditLog.Log(adminUser.LogInName, string.Format(Resources.STR_ROLEADDCHILDROLE, Name, _name), true, "", _guid, AuditTables.ROLES);
         }
 
@@ -266,7 +268,7 @@ namespace BelveVex
                 item.Delete();
             }
 
-            Resources_Access_Utils.DeleteRole(this);
+            DataBaseManager.DeleteRole(this);
             AuditLog.Log(adminUser.LogInName, string.Format(Resources.STR_ROLEDELETE, _name), true, "", _guid, AuditTables.ROLES);
         }
 
@@ -279,7 +281,7 @@ namespace BelveVex
         {
             Load();
 
-            return Resources_Access_Utils.GetTrustees(Filter, this, adminUser);
+            return DataBaseManager.FindTrustees(Filter, this, adminUser);
         }
 
         public bool Validate(string Name)
@@ -302,7 +304,7 @@ namespace BelveVex
             }
 
             //Проверка, есть ли имя в таблице
-            List<Trustee> tr = (List<Trustee>)Resources_Access_Utils.GetTrustee(domainTrustee + "\\" + dc, adminUser);
+            List<Trustee> tr = (List<Trustee>)DataBaseManager.FindTrusteeByName(domainTrustee + "\\" + dc, adminUser);
             if (tr.Count == 0)
             {
                 //проверяем содержит ли введенное имя (индификатор пользователя) имя домена, если содержит, то ищем в нем
@@ -388,10 +390,10 @@ namespace BelveVex
             bool IsLocal = false;
             string Type = AdminUser.GetTrusteeType(Name, out IsLocal);
             Trustee = new Trustee(Name, Type, IsLocal, this, Description, adminUser);
-            Resources_Access_Utils.SaveTrustee(Trustee, false, adminUser);
+            DataBaseManager.SaveTrustee(Trustee, false, adminUser);
             DBSettings DBSetting = new DBSettings();
             string pam_ServiceName = Environment.MachineName;
-            BelveVex.SQLRoles.SqlRolesManager sqlRoleMngr = new SqlRolesManager(Resources_Access_Utils.GetDBConnectionString(), pam_ServiceName, DBSetting.DatabaseName, DBSetting.ReportServerURL);
+            BelveVex.SQLRoles.SqlRolesManager sqlRoleMngr = new SqlRolesManager(DataBaseManager.GetConnectionString(), pam_ServiceName, DBSetting.DatabaseName, DBSetting.ReportServerURL);
             sqlRoleMngr.AddMember(Name);
 
             AuditLog.Log(adminUser.LogInName, string.Format(Resources.STR_ROLEADDTRUSTEE, Name, _name), true, "", _guid, AuditTables.ROLES);
@@ -421,12 +423,12 @@ namespace BelveVex
 
             adminUser.CheckRoleViewPermissions(string.Format(Resources.STR_ERROR_ROLELOAD, _name, Resources.STR_ERROR_ACCESSDENIED), _guid);
 
-            Role current = Resources_Access_Utils.GetRole(_guid, adminUser);
+            Role current = DataBaseManager.LoadRoleByGuid(_guid, adminUser);
             _name = current.Name;
             _description = current.Description;
             _Type = current.Type;
             _ParentRole = current.ParentRole;
-            _ChildRoles = Resources_Access_Utils.GetSubRoles(this, adminUser);
+            _ChildRoles = DataBaseManager.GetChildRoles(this, adminUser);
 
             AuditLog.Log(adminUser.LogInName, string.Format(Resources.STR_ROLELOAD, _name), true, "", _guid, AuditTables.ROLES);
         }
@@ -438,7 +440,7 @@ namespace BelveVex
 
             adminUser.CheckRoleEditPermissions(string.Format(Resources.STR_ERROR_ROLESAVE, _name, Resources.STR_ERROR_ACCESSDENIED), _guid);
 
-            Resources_Access_Utils.SaveRole(this, true);
+            DataBaseManager.SaveRole(this, true);
 
             AuditLog.Log(adminUser.LogInName, string.Format(Resources.STR_ROLESAVE, _name), true, "", _guid, AuditTables.ROLES);
         }
@@ -450,6 +452,28 @@ namespace BelveVex
             this._description = description;
             this._Type = (RoleType)Type;
             this._ParentRole = !string.IsNullOrEmpty(ParentRoleID) ? new Role(ParentRoleID, adminUser) : null;
+        }
+
+        /// <summary>
+        /// SIDs of a directory user and of its groups.
+        /// </summary>
+        internal static List<string> GetCurUsrSID(string user, string domain)
+        {
+            List<string> result = new List<string>();
+            string netbiosName = string.Empty, ldapDomain = string.Empty;
+            AD_Utils.GetDomainParameters(domain, ref netbiosName, ref ldapDomain);
+            string server = ldapDomain.Substring(0, ldapDomain.IndexOf('/') + 1);
+            DirectorySearcher ds = new DirectorySearcher(new DirectoryEntry("LDAP://" + ldapDomain), string.Format(AD_Utils.filter, user), new[] { "objectSid", "memberOf" });
+            SearchResult res = ds.FindOne();
+            if (res == null)
+                return result;
+            List<object> sids = new List<object> { res.Properties["objectSid"][0] };
+            foreach (string group in res.Properties["memberOf"])
+                sids.Add(new DirectoryEntry("LDAP://" + server + group).Properties["objectSid"].Value);
+            foreach (object sid in sids)
+                // .NET gives the SID's bytes; Mono's System.DirectoryServices gives them as UTF-8 text
+                result.Add(AD_Utils.GetSidString(sid as byte[] ?? System.Text.Encoding.UTF8.GetBytes((string)sid)));
+            return result;
         }
 
         private void FreeDBConnection()
@@ -650,7 +674,7 @@ namespace BelveVex
             adminUser.CheckRoleEditPermissions(string.Format(Resources.STR_ERROR_ROLEADDROOTROLE, name, Resources.STR_ERROR_ACCESSDENIED), string.Empty);
 
             Role = new Role(name, description, Type, null, adminUser);
-            Resources_Access_Utils.SaveRole(Role, false);
+            DataBaseManager.SaveRole(Role, false);
             AuditLog.Log(adminUser.LogInName, string.Format(Resources.STR_ROLEADDROOT, name), true, "", string.Empty, AuditTables.ROLES);
         }
 
@@ -665,7 +689,7 @@ namespace BelveVex
                 {
                     adminUser.CheckRoleViewPermissions(string.Empty, string.Empty);
 
-                    IEnumerable<Role> result = Resources_Access_Utils.GetSubRoles(null, adminUser);
+                    IEnumerable<Role> result = DataBaseManager.GetChildRoles(null, adminUser);
                     return result;
                 }
                 catch (Exception ex)

@@ -1,6 +1,10 @@
 using System;
 using System.Runtime.Serialization;
 using QuasaVan.Properties;
+using QuasaVan;
+using AuthParams = BelveVex.AdminUser;
+using EventLogManager = BelveVex.AuditLog;
+using LogSourceType = BelveVex.AuditState;
 
 namespace BelveVex
 {

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using QuasaVan.Properties;
+using QuasaVan;
+using AuthParams = BelveVex.AdminUser;
+using EventLogManager = BelveVex.AuditLog;
+using LogSourceType = BelveVex.AuditState;
 using System.Runtime.Serialization;
 
 namespace BelveVex
@@ -27,7 +31,7 @@ namespace BelveVex
         }
         public void Load()
         {
-            _Systems = DataBaseManager.GetManagedSystemsByFolder(Guid, CurrentUser);
+            _Systems = DataBaseManager.FindManagedSystems(Guid, CurrentUser);
         }
 
         [DataMember]
@@ -39,7 +43,7 @@ namespace BelveVex
             }
             set
             {
-                _Systems = DataBaseManager.GetManagedSystemsByFolder(Guid, CurrentUser);
+                _Systems = DataBaseManager.FindManagedSystems(Guid, CurrentUser);
             }
         }
 
@@ -54,7 +58,7 @@ namespace BelveVex
             Account account = new Account(Guid, CurrentUser);
             account.Load();
             result = new ManagedSystem(name, Guid, description, CurrentUser);
-            DataBaseManager.AddManagedSystem(result);
+            DataBaseManager.SaveManagedSystem(result);
             EventLogManager.LogEvent(CurrentUser.getAuthMetod(), String.Format(Resources.STR_MANAGESSYSTEMADD, name, account.Name), true, "", result.Guid, LogSourceType.ManagedSystem);
             return result;
         }

@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using QuasaVan.Properties;
+using QuasaVan;
+using AuthParams = BelveVex.AdminUser;
+using EventLogManager = BelveVex.AuditLog;
+using LogSourceType = BelveVex.AuditState;
 using System.Runtime.Serialization;
 
 namespace BelveVex
@@ -24,7 +28,7 @@ namespace BelveVex
                 try
                 {
                     CurrentUser.checkAccess(string.Empty, string.Empty);
-                    result = DataBaseManager.GetPasswordSettingsList(string.Empty, CurrentUser);
+                    result = DataBaseManager.FindPasswordSettings(string.Empty, CurrentUser);
                 }
                 catch (Exception)
                 {
@@ -50,7 +54,7 @@ namespace BelveVex
 
             PasswordRule = new PasswordSettings(name, 10, CurrentUser);
 
-            DataBaseManager.AddPasswordSettings(PasswordRule, false);
+            DataBaseManager.SavePasswordSettings(PasswordRule, false);
             EventLogManager.LogEvent(CurrentUser.getAuthMetod(), string.Format(Resources.STR_PASSWORDRULEADD, name), true, "", PasswordRule.Guid, LogSourceType.PasswordRule);
         }
     }

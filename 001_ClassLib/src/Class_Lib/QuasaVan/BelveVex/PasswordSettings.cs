@@ -4,6 +4,10 @@ using System.Runtime.Serialization;
 using System.Security;
 using System.Security.Cryptography;
 using QuasaVan.Properties;
+using QuasaVan;
+using AuthParams = BelveVex.AdminUser;
+using EventLogManager = BelveVex.AuditLog;
+using LogSourceType = BelveVex.AuditState;
 
 namespace BelveVex
 {
@@ -32,6 +36,26 @@ namespace BelveVex
         int _MinimumNumbersCount;
         int _MinimumSymbolsCount;
         AuthParams CurrentUser; 
+
+        internal PasswordSettings(string guid, AuthParams currentUser)
+        {
+            _Guid = guid;
+            CurrentUser = currentUser;
+            Symbol = new string[] { "!", "#", "$", "%", "&", "*", "?", "@" };
+            chars = new string[26];
+            for (int i = 0; i < chars.Length; i++)
+                chars[i] = ((char)('a' + i)).ToString();
+        }
+
+        internal PasswordSettings(string name, int length, AuthParams currentUser)
+            : this(System.Guid.NewGuid().ToString(), currentUser)
+        {
+            _Name = name;
+            _Length = length;
+            _FirstSymbols = new SymbolSettings(true, true, true, true);
+            _MiddleSymbols = new SymbolSettings(true, true, true, true);
+            _LastSymbols = new SymbolSettings(true, true, true, true);
+        }
 
         #region IPasswordRule Members
 
@@ -140,7 +164,7 @@ namespace BelveVex
 
             CurrentUser.checkAccess(string.Format(Resources.STR_ERROR_PASSWORDSETTINGSLOAD, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
 
-            PasswordSettings tempPass = DataBaseManager.GetPasswordSettings(Guid,CurrentUser);
+            PasswordSettings tempPass = DataBaseManager.LoadPasswordSettingsByGuid(Guid,CurrentUser);
             _Name = tempPass.Name;
             _Length = tempPass.Length;
             _DefaulPasswordChangeTime = tempPass.DefaulPasswordChangeTime;
@@ -161,7 +185,7 @@ namespace BelveVex
             CurrentUser.checkAccess(string.Format(Resources.STR_ERROR_PASSWORDSETTINGSSAVE, Name, Resources.STR_ERROR_ACCESSDENIED), Guid);
 
             ChangeMinimum();
-            DataBaseManager.AddPasswordSettings(this, true);
+            DataBaseManager.SavePasswordSettings(this, true);
             EventLogManager.LogEvent(CurrentUser.getAuthMetod(), string.Format(Resources.STR_PASSWORDRULESAVE, Name), true, "", Guid, LogSourceType.PasswordRule);
         }
 

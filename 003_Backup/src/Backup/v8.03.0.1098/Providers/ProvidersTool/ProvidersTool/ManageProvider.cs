@@ -7,6 +7,7 @@ using EllaVanLib;
 using EllaVanLib.SharedMemory;
 
 using ProvidersLib;
+using BelveVex;
 
 internal static class Program
 {

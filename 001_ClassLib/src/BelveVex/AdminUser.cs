@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Security.Principal;
+using QuasaVan;
+
+namespace BelveVex
+{
+    /// <summary>
+    /// The connected user (DOMAIN\user) and what the predefined roles let it do.
+    /// The model names it AdminUser, AuthParams, IDataProvider, EllaVanParamsController and UserAccount.
+    /// A user may do what the types of the roles it is a trustee of allow; the local administrator
+    /// running the service may do everything.
+    /// </summary>
+    public class AdminUser
+    {
+        private string domain;
+        private string user;
+
+        public AdminUser(string domain, string user)
+        {
+            this.domain = domain;
+            this.user = user;
+        }
+
+        /// <summary>
+        /// Name of the user as it is written to the audit and compared with trustees.
+        /// </summary>
+        public string LogInName
+        {
+            get { return domain + @"\" + user; }
+        }
+
+        public string ConnectionIdentity { get { return LogInName; } }
+        public string GetCurrentUser() { return LogInName; }
+        public string GetUserId() { return LogInName; }
+        public string getAuthMetod() { return LogInName; }
+
+        internal AdminUser DataSource { get { return this; } }
+
+        /// <summary>
+        /// The service's own account, when it runs as a local administrator.
+        /// </summary>
+        public bool IsLocalAdministrator()
+        {
+            return String.Equals(LogInName, Environment.UserDomainName + @"\" + Environment.UserName, StringComparison.OrdinalIgnoreCase)
+                && new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);
+        }
+
+        public bool IsAdministrator()
+        {
+            return HasRole(RoleType.SystemAdministrators);
+        }
+
+        public List<RoleType> GetAllRoleTypes()
+        {
+            return new List<RoleType>((RoleType[])Enum.GetValues(typeof(RoleType)));
+        }
+
+        /// <summary>
+        /// Whether the user is a trustee of a role of one of the types given (system administrators always are).
+        /// </summary>
+        private bool HasRole(params RoleType[] types)
+        {
+            if (IsLocalAdministrator())
+                return true;
+            foreach (Trustee trustee in DataBaseManager.FindTrusteeByName(LogInName, this))
+            {
+                RoleType type = DataBaseManager.LoadRoleByGuid(trustee.Role.Guid, this).Type;
+                if (type == RoleType.SystemAdministrators || Array.IndexOf(types, type) >= 0)
+                    return true;
+            }
+            return false;
+        }
+
+        private void Demand(string message, params RoleType[] types)
+        {
+            if (!HasRole(types))
+                throw new UnauthorizedAccessException(String.IsNullOrEmpty(message) ? QuasaVan.Properties.Resources.STR_ERROR_ACCESSDENIED : message);
+        }
+
+        public void CheckAdministrationPermissions(string message, string guid) { Demand(message); }
+        public void CheckTaskPermissions() { Demand(null); }
+        public void CheckReportPermissions() { Demand(null, RoleType.AccountManager, RoleType.ReportViewers); }
+        public void CheckRoleEditPermissions(string message, string guid) { Demand(message); }
+        public void CheckRoleViewPermissions(string message, string guid) { Demand(message, RoleType.AccountManager); }
+        public void CheckFolderEditPermissions(string message, string guid) { Demand(message, RoleType.AccountManager); }
+        public void CheckFolderViewPermissions(string message, string guid) { Demand(message, RoleType.AccountManager, RoleType.AccountsOperators, RoleType.ReportViewers, RoleType.CustomType); }
+        public void CheckAccountViewPermissions(string message, string guid) { CheckFolderViewPermissions(message, guid); }
+        public void InitTrustee(Role role, string trusteeName) { CheckRoleViewPermissions(null, role == null ? String.Empty : role.Guid); }
+
+        // Folders (EllaVanParamsController)
+        public void GetAccessToFolder(string message, string guid) { CheckFolderViewPermissions(message, guid); }
+        public void GetAccessToFolderEnforcePermissions(string message, string guid) { CheckFolderEditPermissions(message, guid); }
+
+        // Accounts (IDataProvider)
+        public void LoadPermissionDemand(string message, string guid) { CheckFolderViewPermissions(message, guid); }
+        public void PermissionDemand(string message, string guid) { CheckFolderEditPermissions(message, guid); }
+        public void PermissionDemand(string message, string reason, string guid) { Demand(message, RoleType.AccountManager, RoleType.AccountsOperators); }
+        public void PasswordPermissionDemand(string message, string guid) { Demand(message, RoleType.AccountManager, RoleType.AccountsOperators); }
+        public void CheckInPermissionDemand(string message, string guid) { Demand(message, RoleType.AccountManager, RoleType.AccountsOperators); }
+
+        // Password rules and managed systems (AuthParams)
+        public void checkAccess(string message, string guid) { CheckFolderEditPermissions(message, guid); }
+        public void checkObjectAccess(string message, string guid) { CheckFolderEditPermissions(message, guid); }
+
+        /// <summary>
+        /// Type of a trustee ("User" or "Group") for the roles of the reporting server; local when its domain is this machine.
+        /// </summary>
+        public static string GetTrusteeType(string trusteeName, out bool isLocal)
+        {
+            isLocal = trusteeName.StartsWith(Environment.MachineName + @"\", StringComparison.OrdinalIgnoreCase);
+            return "User";
+        }
+    }
+}
