@@ -22,7 +22,7 @@ namespace QuasaVan
 {
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Required)]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
-    public class EllaVanPrivilegedAccountManager : IEllaVanPrivilegedAccountManager
+    public class EllaVanPrivilegedAccountManager : IEllaVanPrivilegedAccountManager, ISSLBelveVex
     {
         public const string DbVersion = "4.0.122";
         static License _lic;
