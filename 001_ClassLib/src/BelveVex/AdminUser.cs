@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.DirectoryServices;
 using System.Security.Principal;
+using EllaVanLib;
 using QuasaVan;
 
 namespace BelveVex
@@ -104,12 +106,41 @@ namespace BelveVex
         public void checkObjectAccess(string message, string guid) { CheckFolderEditPermissions(message, guid); }
 
         /// <summary>
-        /// Type of a trustee ("User" or "Group") for the roles of the reporting server; local when its domain is this machine.
+        /// Type of a trustee ("User" or "Group"); local when the directory does not hold it.
         /// </summary>
         public static string GetTrusteeType(string trusteeName, out bool isLocal)
         {
-            isLocal = trusteeName.StartsWith(Environment.MachineName + @"\", StringComparison.OrdinalIgnoreCase);
-            return "User";
+            SearchResult entry = FindInDirectory(trusteeName);
+            isLocal = entry == null;
+            return entry != null && entry.Properties["objectClass"].Contains("group") ? "Group" : "User";
+        }
+
+        /// <summary>
+        /// DOMAIN\SID of a directory trustee; a local trustee is known by its name.
+        /// </summary>
+        internal static string GetTrusteeSid(string trusteeName)
+        {
+            SearchResult entry = FindInDirectory(trusteeName);
+            if (entry == null)
+                return trusteeName;
+            object sid = entry.Properties["objectSid"][0];
+            // .NET gives the SID's bytes; Mono's System.DirectoryServices gives them as UTF-8 text
+            return trusteeName.Split('\\')[0] + @"\" + AD_Utils.GetSidString(sid as byte[] ?? System.Text.Encoding.UTF8.GetBytes((string)sid));
+        }
+
+        private static SearchResult FindInDirectory(string trusteeName)
+        {
+            string[] name = trusteeName.Split('\\');
+            string netbiosName = String.Empty, ldapDomain = String.Empty;
+            try
+            {
+                AD_Utils.GetDomainParameters(name[0], ref netbiosName, ref ldapDomain);
+            }
+            catch (Exception)
+            {
+                return null;    // not a domain this service knows
+            }
+            return new DirectorySearcher(new DirectoryEntry("LDAP://" + ldapDomain), String.Format(AD_Utils.filter, name[name.Length - 1])).FindOne();
         }
     }
 }

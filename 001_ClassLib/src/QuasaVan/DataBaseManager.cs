@@ -450,7 +450,7 @@ namespace QuasaVan
             try
             {
                 SQL_Connection.Open();
-                if (useFolderGuid == true)
+                if (useFolderGuid == false)
                 {
                     query = String.Format(Properties.Resources.SP_DELETEACCOUNT, String.Empty, SetStringWithQuotes(accountGuid));
                 }
@@ -536,10 +536,10 @@ namespace QuasaVan
                 while (Data_Reader.Read())                                              // Add all readed values to list
                 {
                     Accounts_list.Add(new BelveVex.Account(
-                        Data_Reader["account_guid"].ToString(),
-                        Data_Reader["account_parentid"].ToString(),
-                        new BelveVex.Folder(Data_Reader["domainguid"].ToString(), userAccount),
                         Data_Reader["account_name"].ToString(),
+                        Data_Reader["account_type"].ToString(),
+                        new BelveVex.Folder(Data_Reader["account_parentid"].ToString(), userAccount),
+                        Data_Reader["account_guid"].ToString(),
                         userAccount)
                         );
                 }
@@ -598,10 +598,10 @@ namespace QuasaVan
                 while (Data_Reader.Read())                                              // Add all readed values to list
                 {
                     Accounts_list.Add(new BelveVex.Account(
-                        Data_Reader["account_guid"].ToString(),
-                        Data_Reader["account_parentid"].ToString(),
-                        new BelveVex.Folder(Data_Reader["domainguid"].ToString(), userAccount),
                         Data_Reader["account_name"].ToString(),
+                        Data_Reader["account_type"].ToString(),
+                        new BelveVex.Folder(Data_Reader["account_parentid"].ToString(), userAccount),
+                        Data_Reader["account_guid"].ToString(),
                         userAccount)
                         );
                 }
@@ -732,7 +732,7 @@ namespace QuasaVan
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
                     IsValueEmpty(Data_Reader["account_encrypt"].ToString());
-                    pass = BelveVex.Converter.StringToSecurityString(Data_Reader["account_password"].ToString());
+                    pass = new BelveVex.ConfigurationCommon.EncAndDec().DecryptString(Data_Reader["account_password"].ToString());
                 }
 
                 Transaction_Command = null;                                                            // SQL Command free
@@ -785,7 +785,7 @@ namespace QuasaVan
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
                     IsValueEmpty(Data_Reader["account_encrypt"].ToString());
-                    pass = BelveVex.Converter.StringToSecurityString(Data_Reader["account_password"].ToString());
+                    pass = new BelveVex.ConfigurationCommon.EncAndDec().DecryptString(Data_Reader["account_password"].ToString());
                 }
 
                 Transaction_Command = null;                                                            // SQL Command free
@@ -1643,7 +1643,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // Add all readed values to list
                 {
-                    passwordsList.Add(new BelveVex.PasswordSettings(Data_Reader["options_name"].ToString(), userAccount));
+                    passwordsList.Add(new BelveVex.PasswordSettings(Data_Reader["options_guid"].ToString(), userAccount));
                 }
 
                 Transaction_Command = null;                                                            // SQL Command free
@@ -1728,8 +1728,8 @@ namespace QuasaVan
                 while (Data_Reader.Read())                                              // Set password settings parameters from database
                 {
                     passwordOptionsObject.LoadFromDatabase(
-                        Data_Reader["options_name"].ToString(),
-                        Data_Reader["options_guid"].ToString(), 
+                        Data_Reader["options_guid"].ToString(),
+                        Data_Reader["options_name"].ToString(), 
                         Convert.ToInt32(Data_Reader["options_length"]),
                         Convert.ToDouble(Data_Reader["options_time"].ToString()),
                         IsValueEmpty(Data_Reader["options_startusymb"].ToString()),
@@ -1935,8 +1935,8 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // Add all readed values to list
                 {
-                    tempList.Add(new BelveVex.ManagedSystem(Data_Reader["system_guid"].ToString(), Data_Reader["system_parentguid"].ToString(),
-                        Data_Reader["system_name"].ToString(), Data_Reader["system_description"].ToString(), userAccount));
+                    tempList.Add(new BelveVex.ManagedSystem(Data_Reader["system_name"].ToString(), Data_Reader["system_parentguid"].ToString(),
+                        Data_Reader["system_guid"].ToString(), Data_Reader["system_description"].ToString(), userAccount));
                 }
 
                 Transaction_Command = null;
@@ -2204,7 +2204,7 @@ namespace QuasaVan
                 }
 
                 string query = String.Format(Properties.Resources.SP_UPDATETASK, SetStringWithQuotes(objGuid), ((int)type).ToString(),
-                    ((int)updtype).ToString(), stime);        // Create query
+                    ((int)TaskReason.Pending).ToString(), ((int)updtype).ToString(), stime);        // Create query
                 Transaction_Command = new SqlCommand(query, SQL_Connection);                 // Create new sql command
                 Transaction_Command.ExecuteNonQuery();     // Execute sql command
                 Transaction_Command = null;
@@ -2429,7 +2429,7 @@ namespace QuasaVan
                 query += String.Format(@"DECLARE @versionid INTEGER" + Environment.NewLine, uniqueID);
                 query += String.Format(Properties.Resources.SP_LOCK, 2, 0, uniqueID);
                 query += String.Format(@"UPDATE process_container SET container_currentver = @versionid WHERE container_id = '{0}' AND container_type= {1}",
-                    uniqueID, 5, 0);
+                    uniqueID, 2, 0);
                 SqlCommand SQL_Command = new SqlCommand(query, sqlConnection);
                 SQL_Command.ExecuteNonQuery();
             }
@@ -3352,7 +3352,7 @@ namespace QuasaVan
 
         internal static String SetStringWithQuotesQ(string s)
         {
-            return s.Replace("'", "`");
+            return EscapeQuotes(s ?? String.Empty);
         }
         
         internal static void CheckServerStatus()
@@ -3393,7 +3393,7 @@ namespace QuasaVan
 
         private static bool IsValueEmpty(string s)
         {
-            return (s != "''");
+            return (s == "1" || s.Equals(Boolean.TrueString, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>

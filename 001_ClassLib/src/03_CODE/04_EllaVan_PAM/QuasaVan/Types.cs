@@ -389,7 +389,7 @@ namespace BelveVex
 
             bool IsLocal = false;
             string Type = AdminUser.GetTrusteeType(Name, out IsLocal);
-            Trustee = new Trustee(Name, Type, IsLocal, this, Description, adminUser);
+            Trustee = new Trustee(Name, AdminUser.GetTrusteeSid(Name), Type == "Group", this, Description, adminUser);
             DataBaseManager.SaveTrustee(Trustee, false, adminUser);
             DBSettings DBSetting = new DBSettings();
             string pam_ServiceName = Environment.MachineName;
