@@ -13,6 +13,15 @@ namespace QuasaVan
 
         string[] productCodes;
 
+        public License()
+        {
+            productCode = Resources.STR_PRODUCT_CODE;
+            productName = Resources.STR_PRODUCT_NAME;
+            productCodes = Resources.STR_PRODUCT_CODES.Split(',');
+            isFullVersion = AD_Utils.IsFullVersion(productCode);
+            licenseHelper = new LicenseHelper(productCode, productName, productCodes, false, isFullVersion, 4, 1);
+        }
+
         [System.Runtime.Serialization.DataMemberAttribute]
         public bool isEval
         {
