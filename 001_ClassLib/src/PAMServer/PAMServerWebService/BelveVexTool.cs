@@ -18,6 +18,10 @@ namespace QuasaVan
     public class BelveVexTool : IBelveVexTool
     {
         PrivilegedAccountManager PAM;
+        public BelveVexTool()
+        {
+            initialize();
+        }
         public BelveVexTool(string Name)
         {
             PAM = new PrivilegedAccountManager(Name, false);
