@@ -346,7 +346,7 @@ namespace BelveVex
             string[] properties = new[] { "minPwdLength" };
             DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
             SearchResult res = ds.FindOne();
-            return (int)res.Properties["minPwdLength"][0];
+            return Convert.ToInt32(res.Properties["minPwdLength"][0]);
 
         }
 
@@ -598,7 +598,7 @@ namespace BelveVex
                         SearchResult res = ds.FindOne();
 
                         PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
-                        dLength = (int)res.Properties["minPwdLength"][0];
+                        dLength = Convert.ToInt32(res.Properties["minPwdLength"][0]);
                         pLength = ps.Length;
                     }
                     catch (Exception ex)
@@ -713,7 +713,7 @@ namespace BelveVex
                 }
  
             }
-            else
+            // no change, or a type whose password is not changed remotely (Application Pools): check in with the current password
             {
 
                 cPass = new EncAndDec().EncryptString(GetCurrentPassword(true));
@@ -1180,7 +1180,7 @@ namespace BelveVex
                     SearchResult res = ds.FindOne();
 
                     PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
-                    dLength = (int)res.Properties["minPwdLength"][0];
+                    dLength = Convert.ToInt32(res.Properties["minPwdLength"][0]);
                     pLength = ps.Length;
                 }
                 catch (Exception ex)

@@ -586,7 +586,7 @@ namespace QuasaVan
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 Accounts_list = new List<BelveVex.Account>();                              // Create lists
 
-                String tempguid = (param != null) ? SetStringWithQuotes(param) : String.Empty;
+                String tempguid = !String.IsNullOrEmpty(param) ? SetStringWithQuotes(param) : String.Empty;
 
                 String folderGuid = (currentFolder != null) ? SetStringWithQuotes(currentFolder.Guid) : String.Empty;
 

@@ -499,6 +499,8 @@ namespace BelveVex
 
             List<Account> temporaryAccounts = new List<Account>();
             int remindCount;
+            if (num_items_per_page <= 0)
+                num_items_per_page = Math.Max(Accounts.Count, 1);
             int actual_num_items_per_page = num_items_per_page;
             total_pages = Math.DivRem(Accounts.Count, num_items_per_page, out remindCount);
             if (remindCount != 0)
@@ -508,14 +510,11 @@ namespace BelveVex
             if (total_pages <= page_num)
             {
                 page_num = total_pages;
-                actual_num_items_per_page = Accounts.Count - total_pages * num_items_per_page;
+                actual_num_items_per_page = Accounts.Count - (total_pages - 1) * num_items_per_page;
             }
             int startIndex = num_items_per_page * (page_num - 1) + 1;
-            for (int i = startIndex - 1; i < startIndex + actual_num_items_per_page - 1; i++)
-            {
-                temporaryAccounts.Add(Accounts[i]);
-            }
-            return Accounts;
+            temporaryAccounts.AddRange(Accounts.Skip(startIndex - 1).Take(actual_num_items_per_page));
+            return temporaryAccounts;
 
         }
         /// <summary>
@@ -555,9 +554,16 @@ namespace BelveVex
             {
                 return;
             }
+            Load();
+            m_belveVexParamsController.GetAccessToFolderEnforcePermissions(string.Format(Resources.STR_ERROR_FOLDERADDACCOUNT, Name, String.Join(", ", ImportStrings), Resources.STR_ERROR_ACCESSDENIED), Guid);
             for (int i = 0; i < ImportStrings.Count; i++)
             {
-                
+                if (DataBaseManager.FindAccount(ImportStrings[i], GuidAccountType, m_belveVexParamsController).Count == 0)
+                {
+                    Account account = new Account(ImportStrings[i], GuidAccountType, this, m_belveVexParamsController);
+                    DataBaseManager.SaveAccount(account, false);
+                    Logger.Write_History_Event(m_belveVexParamsController.GetUserId(), string.Format(Resources.STR_FOLDERADDACCOUNT, ImportStrings[i], Name), true, String.Empty, account.Guid, AffectedObjectType.UserAccount);
+                }
             }
         }
         #endregion

@@ -405,6 +405,7 @@ namespace QuasaVan
             {
                 BelveVex.Account vmAccaunt = new BelveVex.Account(Account, this.PAM.EMDbContext);
                 vmAccaunt.Load();
+                vmAccaunt.ParentFolder.Load();
                 Folder view = new Folder(vmAccaunt.ParentFolder);
                 return view;
             }

@@ -120,7 +120,7 @@ namespace BelveVex
         {
             get
             {
-                List<ACCOUNT_TYPE> lRet = GetAccountTypes();
+                List<ACCOUNT_TYPE> lRet = File.Exists(Path.Combine(DBSettings.InstallPath, Resources.STR_ACCOUNT_TYPE_FILE_PATH)) ? GetAccountTypes() : new List<ACCOUNT_TYPE>();
                 if (lRet.Count == 0) // Not a good soultion, try find a place for quick list update.
                 {
                     ManageProviders managerProviders = new ManageProviders();
