@@ -3,6 +3,9 @@
 // a new line that starts a new statement, [names], dbo. and master. prefixes, master.dbo.sysdatabases, TOP n, N'..',
 // ISNULL, CREATE DATABASE, USE, DECLARE / SET / SELECT of @variables and sp_executesql parameters (their values are put
 // into the text), and in CREATE/ALTER TABLE: IDENTITY(1,1), (max) and text columns compared without case (COLLATE NOCASE).
+// Security: IF [NOT] EXISTS (...) statement, CREATE LOGIN / CREATE USER [name] ... and EXEC sp_addrolemember 'role', 'member'
+// keep names in tables of the stand-in's own in the current database: sys.server_principals (name),
+// sys.database_principals (name) and sys.database_role_members (role_name, member_name).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -200,6 +203,34 @@ class Session : IDisposable
 		}
 		else if (first == "select" && s[1].StartsWith("@") && s[2] == "=")
 			Assign(s);
+		else if (first == "if")
+		{
+			int end = s.IndexOf("(");
+			for (int depth = 1; depth > 0; end++)
+				depth += s[end + 1] == "(" ? 1 : s[end + 1] == ")" ? -1 : 0;
+			if (Convert.ToInt64(Scalar(s.GetRange(1, end))) != 0)
+			{
+				Execute(s.GetRange(end + 1, s.Count - end - 1), w);
+				return;
+			}
+		}
+		else if (first == "create" && new[] { "login", "user" }.Contains(s[1].ToLowerInvariant()))
+		{
+			bool login = s[1].Equals("login", StringComparison.OrdinalIgnoreCase);
+			string table = login ? "sys.server_principals" : "sys.database_principals", name = "N'" + Unquote(s[2]).Replace("'", "''") + "'";
+			if (Convert.ToInt64(Scalar(Tokenize("exists (select * from " + table + " where name = " + name + ")"))) != 0)
+				throw login ? new Failure(15025, "The server principal " + name.Substring(1) + " already exists.")
+					: new Failure(15023, "User, group, or role " + name.Substring(1) + " already exists in the current database.");
+			Query(Translate(Tokenize("insert into " + table + " (name) values (" + name + ")")), false, w);
+			return;
+		}
+		else if (first == "exec" && s[1].Equals("sp_addrolemember", StringComparison.OrdinalIgnoreCase))
+		{
+			if (Convert.ToInt64(Scalar(Tokenize("exists (select * from sys.database_principals where name = " + s[4] + ")"))) == 0)
+				throw new Failure(15410, "User or role " + s[4].Substring(1) + " does not exist in this database.");
+			Query(Translate(Tokenize("insert into sys.database_role_members (role_name, member_name) values (" + s[2] + ", " + s[4] + ")")), false, w);
+			return;
+		}
 		else
 		{
 			Query(Translate(s), first == "insert" || first == "update" || first == "delete", w);
@@ -272,6 +303,13 @@ class Session : IDisposable
 			}
 			else if (next == "." && (l == "dbo" || l == "[dbo]" || l == "master" || l == "[master]"))
 				i++;
+			else if (l == "sys" && next == ".")
+			{
+				using (var command = new SqliteCommand("create table if not exists sys_server_principals (name nvarchar collate nocase); create table if not exists sys_database_principals (name nvarchar collate nocase);"
+					+ " create table if not exists sys_database_role_members (role_name nvarchar collate nocase, member_name nvarchar collate nocase)", db))
+					command.ExecuteNonQuery();
+				o.Add("sys_" + Unquote(s[i += 2]));
+			}
 			else if (Unquote(l) == "sysdatabases")
 			{
 				using (var command = new SqliteCommand("create temp table if not exists sysdatabases (name nvarchar collate nocase, dbid int, filename nvarchar); delete from temp.sysdatabases", db))
