@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using Microsoft.Win32;
 using QuasaVan;
+using QuasaVan.Properties;
 
 namespace BelveVex.SQLRoles
 {
     /// <summary>
-    /// Gives a new trustee its login and the product's role on the SQL Server that holds the database.
+    /// Gives a new trustee its login on the SQL Server that holds the database and read access to the database
+    /// (db_datareader), which the reports read with the trustee's own account.
     /// </summary>
     public class SqlRolesManager
     {
@@ -25,12 +28,7 @@ namespace BelveVex.SQLRoles
             using (SqlConnection connection = new SqlConnection(connectionString))
             {
                 connection.Open();
-                string name = trustee.Replace("]", "]]");
-                string query = String.Format(
-                    "IF NOT EXISTS (SELECT * FROM sys.server_principals WHERE name = N'{0}') CREATE LOGIN [{1}] FROM WINDOWS;" +
-                    " IF NOT EXISTS (SELECT * FROM sys.database_principals WHERE name = N'{0}') CREATE USER [{1}] FOR LOGIN [{1}];" +
-                    " EXEC sp_addrolemember N'db_owner', N'{0}'",
-                    trustee.Replace("'", "''"), name);
+                string query = String.Format(Resources.SQLQUERY_ADDSQLROLEMEMBER, trustee.Replace("'", "''"), trustee.Replace("]", "]]"));
                 new SqlCommand(query, connection).ExecuteNonQuery();
             }
         }
@@ -45,10 +43,26 @@ namespace BelveVex
     public class AuthorizationManager
     {
         /// <summary>
-        /// Gives a trustee the browser role of the reports (recorded with the reports themselves).
+        /// Gives a trustee the browser role of the reports: a policy of the root folder, which the reports inherit, in the
+        /// report server's catalog database (the setup tool's Configuration values ReportsAreInstalled, ReportsServerName,
+        /// ReportsDatabaseName; the product's database login).
         /// </summary>
         public void AddTrusteeRole(string trusteeName, bool inherit, string trusteeType, AdminUser adminUser)
         {
+            SqlConnectionStringBuilder catalog = new SqlConnectionStringBuilder(DataBaseManager.GetConnectionString());
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ProjectConstants.REGISTRY_PATH + @"\Configuration"))
+            {
+                if (key == null || Convert.ToInt32(key.GetValue("ReportsAreInstalled", 0)) == 0)
+                    return;
+                catalog.InitialCatalog = (string)key.GetValue("ReportsDatabaseName");
+                if (!String.IsNullOrEmpty((string)key.GetValue("ReportsServerName")))
+                    catalog.DataSource = (string)key.GetValue("ReportsServerName");
+            }
+            using (SqlConnection connection = new SqlConnection(catalog.ConnectionString))
+            {
+                connection.Open();
+                new SqlCommand(String.Format(Resources.SQLQUERY_ADDREPORTBROWSER, trusteeName.Replace("'", "''"), Guid.NewGuid(), Guid.NewGuid()), connection).ExecuteNonQuery();
+            }
             AuditLog.Log(adminUser.LogInName, String.Format("{0} ({1}) may browse the reports.", trusteeName, trusteeType), true, "", "", AuditState.REPORTS);
         }
 

@@ -2151,6 +2151,24 @@ namespace QuasaVan.Properties {
         }
         
         /// <summary>
+        ///   Ищет локализованную строку, похожую на SQLQUERY_ADDREPORTBROWSER.
+        /// </summary>
+        public static string SQLQUERY_ADDREPORTBROWSER {
+            get {
+                return ResourceManager.GetString("SQLQUERY_ADDREPORTBROWSER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Ищет локализованную строку, похожую на SQLQUERY_ADDSQLROLEMEMBER.
+        /// </summary>
+        public static string SQLQUERY_ADDSQLROLEMEMBER {
+            get {
+                return ResourceManager.GetString("SQLQUERY_ADDSQLROLEMEMBER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Ищет локализованную строку, похожую на SQLQUERY_GETDISCOVER_TYPEITEMS.
         /// </summary>
         public static string SQLQUERY_GETDISCOVER_TYPEITEMS {

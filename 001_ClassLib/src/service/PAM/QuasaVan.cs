@@ -149,7 +149,7 @@ namespace QuasaVan
                     }
                     if (int.Parse(curB[i]) < int.Parse(dbB[i]))
                     {
-                        throw new FaultException(Resources.STR_ERROR_DBVERSION_BIG);
+                        throw new FaultException(Resources.STR_ERROR_CURVERSION_BIG);
                     } 
                 }
                 if (license.isFreeware && DataBaseManager.GetAccountCount()>50)
@@ -1968,7 +1968,7 @@ namespace QuasaVan
                     }
                     trustees[0].Move(vmRoleTo);
                 }
-                return trustees[0];
+                return trustees.Count > 0 ? trustees[0] : null;
             }
             catch (Exception e)
             {
@@ -2012,7 +2012,7 @@ namespace QuasaVan
                     }    
                     trustees[0].Delete();
                 }
-                return trustees[0];
+                return trustees.Count > 0 ? trustees[0] : null;
             }
             catch (Exception e)
             {

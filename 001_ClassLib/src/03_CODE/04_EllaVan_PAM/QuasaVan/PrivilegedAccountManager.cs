@@ -108,7 +108,7 @@ namespace BelveVex
                 }
                 catch (Exception ex)
                 {
-                    return null;
+                    throw;
                 }
             }
         }
@@ -226,7 +226,7 @@ namespace BelveVex
                 }
                 catch (Exception ex)
                 {
-                    return null;
+                    throw;
                 }
             }
         }
@@ -255,7 +255,7 @@ namespace BelveVex
                 }
                 catch (Exception ex)
                 {
-                    return null;
+                    throw;
                 }
             }
         }

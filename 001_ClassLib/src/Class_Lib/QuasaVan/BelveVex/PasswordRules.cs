@@ -32,7 +32,7 @@ namespace BelveVex
                 }
                 catch (Exception)
                 {
-                    result = null;
+                    throw;
                 }
                 return result;
             }

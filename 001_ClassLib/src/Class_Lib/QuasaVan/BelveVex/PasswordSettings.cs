@@ -241,6 +241,7 @@ namespace BelveVex
         internal SecureString GetNewPassword()
         {
             Load();
+            countUpper = countLower = countNumber = countSymbols = 0;
             int length1 = Length / 4;
             int length2 = Length - length1 * 2;
             int length3 = length1;
