@@ -226,7 +226,7 @@ namespace BelveVex
                     string domainPath = String.Format("LDAP://{0}", domainShortName);
                     root = new DirectoryEntry(domainPath);
                     domainDN = String.Format("(&(objectClass=user)(cn={0}))", EscapeLdapFilterValue(User));
-                    System.Object o = root.Guid; //caqt't find WorkGroup
+                    System.Object o = root.Name; //caqt't find WorkGroup
                 }
                 catch
                 {

@@ -2466,7 +2466,8 @@ namespace QuasaVan
         {
             try
             {
-                sqlConnection.Close();
+                if (sqlConnection != null)
+                    sqlConnection.Close();
                 sqlConnection = null;
                 
             }

@@ -290,13 +290,14 @@ namespace BelveVex
                 //Get list of Account Account Types (hard-coded types local user or generic account) which  are added to PAM
                 string LocalWinGUID = GetGUIDFromAccountTypeDisplayName(@"Local User", PAMAccountTypes);
                 string GMSAGUID = GetGUIDFromAccountTypeDisplayName(@"Group Managed Service Account", PAMAccountTypes);
+                string DomainGUID = GetGUIDFromAccountTypeDisplayName(@"Domain", PAMAccountTypes);
                 //If selected account is local user account
                 if (GuidAccountType == LocalWinGUID)
                 {
                     return AddGenericLocalUserAccount(Name, GuidAccountType);
                 }
-                //If selected account is group MSA
-                else if (GuidAccountType == GMSAGUID)
+                //If selected account is group MSA or domain account
+                else if (GuidAccountType == GMSAGUID || GuidAccountType == DomainGUID)
                 {
                     return AddGMSAAccount(Name, GuidAccountType);
                 }
@@ -376,7 +377,7 @@ namespace BelveVex
                 EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref DomainControllerName, ref domainDNSName);
                 string s = String.Concat("LDAP://", domainDNSName);
                 rootEntry = new DirectoryEntry(s);
-                rootEntry.Guid.ToString();
+                rootEntry.Name.ToString();
             }
             catch (Exception ex)
             {

@@ -1517,7 +1517,7 @@ namespace QuasaVan
                 EllaVanLib.AD_Utils.GetDomainParameters(Environment.UserDomainName, ref DomainParameters[0], ref DomainParameters[1]);
                 string ldapUrl = string.Format(Constants.LdapHost, DomainParameters[1]);
                 deDomain = new DirectoryEntry(ldapUrl);
-                deDomain.Guid.ToString();
+                deDomain.Name.ToString();
             }
             catch (Exception ex)
             {
@@ -1902,7 +1902,7 @@ namespace QuasaVan
                 }
                 DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem);
                 DataBaseManager.CheckIfDiscoveryIsCancelled();
-                List<string> IPList = new List<string>();
+                List<IPAddress> IPList = ADUtil.GetListIP(IPrange);
                 for (int i = 0; i < IPList.Count; i++)
                 {
                     DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem, IPList[i].ToString());

@@ -312,11 +312,13 @@ namespace BelveVex
                 string filter = string.Format(AD_Utils.filter, dc);
 
                 DirectoryEntry de = null;
+                string netbiosName = null, ldapDomain = null;
 
                 try
                 {
-                    de = new DirectoryEntry("LDAP://" + domainTrustee);
-                    string guid = de.Guid.ToString();
+                    AD_Utils.GetDomainParameters(domainTrustee, ref netbiosName, ref ldapDomain);
+                    de = new DirectoryEntry("LDAP://" + ldapDomain);
+                    string name = de.Name;
                 }
                 catch
                 {
@@ -337,7 +339,7 @@ namespace BelveVex
                     {
                         filter = string.Format(AD_Utils.filter_anr, dc);
 
-                        de = new DirectoryEntry("LDAP://" + domainTrustee);
+                        de = new DirectoryEntry("LDAP://" + ldapDomain);
 
                         ds = new DirectorySearcher(de, filter);
 
