@@ -485,7 +485,8 @@ public sealed class DatabaseSetupPage : InternalWizardPage
             }
             if (!String.IsNullOrEmpty(msg))
             {
-              MessageBox.Show(msg, Resources2.GetResourceString33(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+              m_Result = MessageBox.Show(msg, Resources2.GetResourceString33(), MessageBoxButtons.OK, MessageBoxIcon.Error);
+              flag = false;
             }
           }
         }
@@ -498,7 +499,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
 
           Wizard.ExFlag = true;
           Wizard.ExMessage = errMsg;
-          flag = true;
+          flag = false;
           GetWizard().Success = false;
         }
       }

@@ -24,13 +24,24 @@ namespace EllaVanLib.ConfigureDBWizard
             return scriptName;
         }
 
+        // The program's folder, ending with a separator: callers append the script's name.
         public static string GetPathForSQL(string prodName)
         {
-            return AppDomain.CurrentDomain.BaseDirectory;
+            return AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         }
 
+        // Builds the structure of a new database; a database that holds the product's [dbo].[Settings] table already has it
+        // (its version is checked and updated by the caller).
         public static void CreateDBStructure(SqlConnection conn)
         {
+            try
+            {
+                new SqlCommand("SELECT TOP 1 [version] FROM [dbo].[Settings]", conn).ExecuteScalar();
+                return;
+            }
+            catch (SqlException ex) when (ex.Number == 208)     // Invalid object name: a new database
+            {
+            }
             string script = File.ReadAllText(GetPathForSQL(string.Empty) + scriptName);
             foreach (string batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
             {
