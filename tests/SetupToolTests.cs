@@ -107,28 +107,27 @@ public class SetupToolTests
         Assert.Equal(new[] { "The licence details are incomplete or the licence code is not valid." }, messages);
     }
 
-    // The account check is the product's ProvidersTool, not in this build yet: a script beside the program stands for it
-    // and records its arguments. The run then stops at the registry permissions, which Mono cannot set (a message box waits).
+    // The account check is the product's ProvidersTool (-addadmins) beside the program, with its libraries. It loads its
+    // providers (AccountTypes.xml in the install folder), then stops at the service's licence check, which never passes
+    // here (see README), and prints why on the output it shares with the program: the account is refused, and the run
+    // ends before the registry permissions.
     [Fact]
-    public void AccountModeChecksTheAccountAndReachesTheRegistryPermissions()
+    public void AccountModeChecksTheAccountWithProvidersTool()
     {
         string dir = NewFolder(), registry = NewFolder();
-        foreach (string file in new[] { "DorneVo.exe", "EllaVanLib.dll" })
+        foreach (string file in new[] { "DorneVo.exe", "EllaVanLib.dll", "ProvidersTool.exe", "QuasaVan.dll", "ProvidersLib.dll" })
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(dir, file));
-        File.WriteAllText(Path.Combine(dir, "ProvidersTool.exe"), "#!/bin/sh\nprintf '%s\\n' \"$*\" > \"$0.args\"\n");
-        Process.Start("chmod", "+x " + Path.Combine(dir, "ProvidersTool.exe")).WaitForExit();
+        string product = Directory.CreateDirectory(Path.Combine(registry, "LocalMachine/software/ellavan/privileged account manager")).FullName;
+        File.WriteAllText(Path.Combine(product, "values.xml"), "<values><value name=\"InstallDir\" type=\"string\">" + dir + "/</value></values>");
         var start = new ProcessStartInfo("mono", "DorneVo.exe -account \"DOMAIN\\alice\" secret") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true };
         start.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;
-        string serviceKey = Path.Combine(registry, "LocalMachine/software/ellavan/privileged account manager/service");
         using (Process tool = Process.Start(start))
         {
-            for (int i = 0; i < 300 && !Directory.Exists(serviceKey); i++) Thread.Sleep(100);
-            Thread.Sleep(1000);
-            Assert.False(tool.HasExited);
-            tool.Kill();
+            Assert.Equal("The licence is not valid or has expired.", tool.StandardOutput.ReadToEnd().Trim());
+            Assert.True(tool.WaitForExit(60000));
         }
-        Assert.Equal("-addadmins DOMAIN\\alice secret\n", File.ReadAllText(Path.Combine(dir, "ProvidersTool.exe.args")));
-        Assert.True(Directory.Exists(serviceKey));
+        Assert.True(File.Exists(Path.Combine(dir, "AccountTypes.xml")));
+        Assert.False(Directory.Exists(Path.Combine(product, "service")));
     }
 
     // Every id the tool decodes comes out of StringTable.bin as the text StringTable.txt holds for it.
