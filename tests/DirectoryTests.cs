@@ -15,9 +15,11 @@ public class DirectoryTests : IClassFixture<DirectoryStandIn>
 	readonly DirectoryStandIn directory;
 	readonly string domain;
 	readonly List<ACCOUNT_TYPE> types;
+	readonly ServerFixture server;
 
 	public DirectoryTests(ServerFixture server, DirectoryStandIn directory)
 	{
+		this.server = server;
 		this.directory = directory;
 		service = server.Service();
 		domain = directory.Domain + @"\";
@@ -40,6 +42,22 @@ public class DirectoryTests : IClassFixture<DirectoryStandIn>
 
 		QuasaVan.Account added = service.AddAccount(domain + "dave", Type("Domain"), folder);
 		Assert.Equal(new[] { domain + "dave", "Domain", folder }, new[] { added.Name, added.AccountNameType, added.ParentFolder });
+	}
+
+	[Fact]
+	public void MembersOfADirectoryGroupTrusteeHaveItsRoleRights()
+	{
+		string operators = service.GetRootRoles().Single(r => r.Type == RoleType.AccountsOperators).Guid;
+		service.AddTrustee("PAM Admins", "", operators);
+		try
+		{
+			Assert.NotNull(server.Service(domain + "alice").GetRootFolders());
+			Assert.Equal(Resources.STR_ERROR_ACCESSDENIED, Refusal(() => server.Service(domain + "dave").GetRootFolders()));
+		}
+		finally
+		{
+			service.DeleteTrustee(domain + "PAM Admins");
+		}
 	}
 
 	[Fact]

@@ -65,7 +65,18 @@ namespace BelveVex
         {
             if (IsLocalAdministrator())
                 return true;
-            foreach (Trustee trustee in DataBaseManager.FindTrusteeByName(LogInName, this))
+            List<Trustee> trustees = new List<Trustee>(DataBaseManager.FindTrusteeByName(LogInName, this));
+            try
+            {
+                // the directory groups the user is a member of
+                foreach (string sid in Role.GetCurUsrSID(user, domain))
+                    trustees.AddRange(DataBaseManager.FindTrustees(String.Empty, domain + @"\" + sid, this));
+            }
+            catch (Exception)
+            {
+                // no directory holds this domain: the user's own name only
+            }
+            foreach (Trustee trustee in trustees)
             {
                 RoleType type = DataBaseManager.LoadRoleByGuid(trustee.Role.Guid, this).Type;
                 if (type == RoleType.SystemAdministrators || Array.IndexOf(types, type) >= 0)
