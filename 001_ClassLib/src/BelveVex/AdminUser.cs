@@ -65,24 +65,36 @@ namespace BelveVex
         {
             if (IsLocalAdministrator())
                 return true;
-            List<Trustee> trustees = new List<Trustee>(DataBaseManager.FindTrusteeByName(LogInName, this));
+            foreach (Trustee trustee in DataBaseManager.FindTrusteeByName(LogInName, this))
+            {
+                if (Grants(trustee, types))
+                    return true;
+            }
+            // then the directory groups the user is a member of
+            List<string> sids;
             try
             {
-                // the directory groups the user is a member of
-                foreach (string sid in Role.GetCurUsrSID(user, domain))
-                    trustees.AddRange(DataBaseManager.FindTrustees(String.Empty, domain + @"\" + sid, this));
+                sids = Role.GetCurUsrSID(user, domain);
             }
             catch (Exception)
             {
-                // no directory holds this domain: the user's own name only
+                return false;   // no directory holds this domain: the user's own name only
             }
-            foreach (Trustee trustee in trustees)
+            foreach (string sid in sids)
             {
-                RoleType type = DataBaseManager.LoadRoleByGuid(trustee.Role.Guid, this).Type;
-                if (type == RoleType.SystemAdministrators || Array.IndexOf(types, type) >= 0)
-                    return true;
+                foreach (Trustee trustee in DataBaseManager.FindTrustees(String.Empty, domain + @"\" + sid, this))
+                {
+                    if (Grants(trustee, types))
+                        return true;
+                }
             }
             return false;
+        }
+
+        private bool Grants(Trustee trustee, RoleType[] types)
+        {
+            RoleType type = DataBaseManager.LoadRoleByGuid(trustee.Role.Guid, this).Type;
+            return type == RoleType.SystemAdministrators || Array.IndexOf(types, type) >= 0;
         }
 
         private void Demand(string message, params RoleType[] types)
