@@ -111,7 +111,8 @@ public class FolderRoleTests
             Assert.Equal(new[] { carol }, service.GetTrusteeList("", helpdesk.Guid).Select(t => t.Name));
             Assert.Equal(1, Scalar(ServerFixture.Database, "SELECT COUNT(*) FROM sys.database_role_members WHERE role_name = N'db_datareader' AND member_name = N'" + carol + "'"));
             Assert.Equal(1, Scalar("ReportServer", "SELECT COUNT(*) FROM PolicyUserRole p JOIN Users u ON u.UserID = p.UserID WHERE u.UserName = N'" + carol + "' AND p.RoleID = N'r1'"));
-            Assert.Equal(helpdesk.Guid, service.GetRoleByTrustee(carol).Guid);
+            QuasaVan.Role byTrustee = service.GetRoleByTrustee(carol);
+            Assert.Equal(new object[] { helpdesk.Guid, "Helpdesk", RoleType.AccountManager }, new object[] { byTrustee.Guid, byTrustee.Name, byTrustee.Type });
             Assert.Equal(string.Format(Resources.STR_ERROR_ADD_TRUSTEE_INTABLE, carol), Assert.Throws<FaultException>(() => service.ValidateTrustee(carol, helpdesk.Guid)).Message);
             Assert.Equal(carol, service.IsPossiblyDelete(carol));
             service.MoveTrustee(managers.Guid, carol);

@@ -1237,6 +1237,7 @@ namespace QuasaVan
                                                                                                           this.PAM.EMDbContext);
                 if (trustees.Count > 0)
                 {
+                    trustees[0].Role.Load();
                     Role view = new Role(trustees[0].Role);
                     return view;
                 }
