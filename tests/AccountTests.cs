@@ -36,12 +36,12 @@ public class AccountTests : IClassFixture<DirectoryStandIn>
 
 	// A domain account of the directory stand-in with its own password rule, changed on check-in; no password is stored yet,
 	// so the first check-out sets a new one.
-	string DomainAccount(string name)
+	string DomainAccount(string name, AutomaticallyChangePassword change = null)
 	{
 		string account = service.AddGenericAccount(directory.Domain + @"\" + name, Type("Domain"), NewFolder(), "").Guid;
 		PasswordSettings rule;
 		new PrivilegedAccountManager(ServerFixture.User, false).Administration.PasswordRules.Add("Rule " + name, out rule);
-		service.AccountSave(account, "", "", false, CheckinBehavior.ChangePassword, true, 60, null, rule.Guid);
+		service.AccountSave(account, "", "", false, CheckinBehavior.ChangePassword, true, 60, change, rule.Guid);
 		return account;
 	}
 
@@ -124,6 +124,21 @@ public class AccountTests : IClassFixture<DirectoryStandIn>
 		Assert.Equal(LastProviderPassword(directory.Domain + @"\svc-sql"), service.GetCurrentPassword(account));
 		Assert.Equal(service.GetCurrentPassword(account), LastProviderPassword(@"sql01\" + directory.Domain + @"\svc-sql"));
 		Assert.Empty(new BelveVexTool(ServerFixture.User).GetTasks());
+	}
+
+	// The scheduled task: a due automatic change sets a new password on the domain account, named DOMAIN\user to the provider.
+	[Fact]
+	public void ProvidersToolRunsDueAutomaticChange()
+	{
+		var change = (AutomaticallyChangePassword)Activator.CreateInstance(typeof(AutomaticallyChangePassword), BindingFlags.NonPublic | BindingFlags.Instance, null,
+			new object[] { "", null }, null);
+		change.Enabled = true;
+		string account = DomainAccount("svc-report", change);
+		server.Execute("UPDATE tasks SET task_time = '2000-01-01T00:00:00' WHERE task_object = '" + account + "'");
+
+		string output;
+		Assert.Equal(0, ProvidersTool("", out output));
+		Assert.Equal(LastProviderPassword(directory.Domain + @"\svc-report"), service.GetCurrentPassword(account));
 	}
 
 	[Fact]

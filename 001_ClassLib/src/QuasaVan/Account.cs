@@ -1152,7 +1152,7 @@ namespace BelveVex
                 return;
             }
             string cpass = Converter.SecurityStringToString(this.PasswordSettings.GetNewPassword());
-            string args = String.Format(Properties.Resources.PATH_LINE, Name, this.AccountType, cpass);          
+            string args = String.Format(Properties.Resources.PATH_LINE, GetProperUsername(Name), this.AccountType, cpass);          
             cpass = new EncAndDec().EncryptString(Converter.StringToSecurityString(cpass));
 
             string activeDirectory = string.Empty;
