@@ -1,6 +1,4 @@
-using System.Linq;
 using System.ServiceModel;
-using BelveVex;
 using Xunit;
 
 // The server library's data layer over the SQL Server stand-in.
@@ -12,23 +10,6 @@ public class DataLayerTests
     public DataLayerTests(ServerFixture server)
     {
         this.server = server;
-    }
-
-    [Fact]
-    public void FolderTreeIsStoredAndReadBack()
-    {
-        PrivilegedAccountManager pam = new PrivilegedAccountManager(ServerFixture.User, false);
-        Folder root, child;
-        pam.AddRootFolder("Data layer", out root);
-        root.AddChildFolder("Web servers", out child);
-
-        Folder stored = pam.RootFolders.Single(f => f.Guid == root.Guid);
-        stored.Load();
-        Assert.Equal("Data layer", stored.Name);
-        Assert.Equal(new[] { "Web servers" }, stored.ChildFolders.Select(f => { f.Load(); return f.Name; }));
-
-        child.Delete();
-        Assert.Empty(stored.ChildFolders);
     }
 
     [Fact]

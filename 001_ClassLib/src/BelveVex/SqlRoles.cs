@@ -63,7 +63,6 @@ namespace BelveVex
                 connection.Open();
                 new SqlCommand(String.Format(Resources.SQLQUERY_ADDREPORTBROWSER, trusteeName.Replace("'", "''"), Guid.NewGuid(), Guid.NewGuid()), connection).ExecuteNonQuery();
             }
-            AuditLog.Log(adminUser.LogInName, String.Format("{0} ({1}) may browse the reports.", trusteeName, trusteeType), true, "", "", AuditState.REPORTS);
         }
 
         /// <summary>
