@@ -62,9 +62,17 @@ namespace ProvidersTool
 
         private void AddServerAdministratorsToLocalSecGroup(List<string> usersToAdd)
         {
-            Domain currentDomain = System.DirectoryServices.ActiveDirectory.Domain.GetComputerDomain();
+            Domain currentDomain = null;
+            try
+            {
+                currentDomain = System.DirectoryServices.ActiveDirectory.Domain.GetComputerDomain();
+            }
+            catch (ActiveDirectoryObjectNotFoundException)
+            {
+                // not joined to a domain: the local group below
+            }
 
-            if (!String.IsNullOrEmpty(System.Environment.UserDomainName))
+            if (currentDomain != null && !String.IsNullOrEmpty(System.Environment.UserDomainName))
             {
                 List<string> DCList = new List<string>();
                 AD_Utils.GetDCList_New(System.Environment.UserDomainName, DCList);
@@ -106,11 +114,12 @@ namespace ProvidersTool
             }
 
             // the group was not found in AD, get a local group
-            string targetDomainPath = String.Format("WinNT://{0}", System.Environment.MachineName);
+            string targetDomainPath = String.Format("WinNT://{0}/Administrators,group", System.Environment.MachineName);
             try
             {
                 DirectoryEntry targetDomainEntry = new DirectoryEntry(targetDomainPath);
                 AddUsersToGroup(targetDomainEntry, usersToAdd);
+                targetDomainEntry.Dispose();
             }
             catch (Exception ex)
             {
@@ -142,6 +151,7 @@ namespace ProvidersTool
                         members.Add(accountName);
                     }
                 }
+                childEntry.Dispose();
             }
         }
 

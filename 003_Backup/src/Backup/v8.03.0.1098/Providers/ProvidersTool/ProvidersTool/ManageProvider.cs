@@ -47,6 +47,7 @@ internal static class Program
                 else if (args [0] == ResourceStrings.GetHelpSwitch())
                 {
                     Console.Out.WriteLine("ProvidersTool.exe -cp -p <NewPassword> -g <ProviderGUID>");
+                    result = ExitCode.Success;
                 }
                 else if (args[0] == ResourceStrings.GetAddAdminsSwitch())
                 {
@@ -113,12 +114,12 @@ internal static class Program
             String securtityString = System.String.Empty;
 
             for (int i = 3; i < args.Length; i++) securtityString = securtityString + args[i] + " ";
-            securtityString = securtityString.Remove(securtityString.Length - 1);
+            if (securtityString.Length > 0) securtityString = securtityString.Remove(securtityString.Length - 1);
 
             passwordChanger.ApplyPassword(Converter.StringToSecurityString(securtityString));
 
             Trace.TraceInformation(System.String.Format(ResourceStrings.GetPasswordChangedMessage(), providerGuid));
-            Console.Out.WriteLine("ProvidersTool.exe -cp -p <NewPassword> -g <ProviderGUID>");
+            Console.Out.WriteLine(System.String.Format(ResourceStrings.GetPasswordChangedMessage(), providerGuid));
 
             result = ExitCode.Success;
         }
