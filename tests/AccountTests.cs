@@ -78,6 +78,9 @@ public class AccountTests : IClassFixture<DirectoryStandIn>
 		Assert.Equal(new[] { "AppPoolWeb", "Application Pools", folder }, new[] { loaded.Name, loaded.AccountNameType, loaded.ParentFolder });
 		Assert.Equal("Secret1!", service.GetCurrentPassword(added.Guid));
 		Assert.Equal(Resources.STR_STATUS_CHECKEDIN, service.GetAccountStatus(added.Guid));
+
+		server.Execute("UPDATE accounts SET account_type = '" + Guid.NewGuid() + "' WHERE account_guid = '" + added.Guid + "'");
+		Assert.Equal("", service.AccountLoad(added.Guid).AccountNameType);    // a type no provider has
 	}
 
 	[Fact]

@@ -25,13 +25,19 @@ public class FolderRoleTests
         service = server.Service();
     }
 
-    // A rule as a client sends it (WCF makes data contracts without their constructors).
-    private string SaveRule(string name, int length, int upper, int lower, int numbers, int symbols)
+    // A rule as a client sends it (WCF makes data contracts without their constructors); positions: first, middle, last.
+    private string SaveRule(string name, int length, int upper, int lower, int numbers, int symbols, params SymbolSettings[] positions)
     {
         var rule = (PasswordSettings)FormatterServices.GetUninitializedObject(typeof(PasswordSettings));
         rule.Name = name;
         rule.Length = length;
         rule.FirstSymbols = rule.MiddleSymbols = rule.LastSymbols = new SymbolSettings(true, true, true, true);
+        if (positions.Length == 3)
+        {
+            rule.FirstSymbols = positions[0];
+            rule.MiddleSymbols = positions[1];
+            rule.LastSymbols = positions[2];
+        }
         rule.MinimumUpperCaseCount = upper;
         rule.MinimumLowerCaseCount = lower;
         rule.MinimumNumbersCount = numbers;
@@ -153,6 +159,11 @@ public class FolderRoleTests
         }
         service.DeletePasswordSettings(guid);
         Assert.DoesNotContain(service.GetAllPasswordSettings(), r => r.Guid == guid);
+
+        // each part of a password has only the kinds of characters its position allows (upper; lower and digits; digits)
+        rule = service.LoadPasswordSettings(SaveRule("Positions", 12, 1, 1, 1, 0,
+            new SymbolSettings(true, false, false, false), new SymbolSettings(false, true, true, false), new SymbolSettings(false, false, true, false)));
+        Assert.Matches("^[A-Z]{3}[a-z0-9]{6}[0-9]{3}$", new NetworkCredential("", (SecureString)ServerFixture.Invoke(rule, "GetNewPassword")).Password);
     }
 
     [Fact]

@@ -47,6 +47,7 @@ namespace BelveVex
         /// </summary>
         public void Move(Role DestinationRole)
         {
+            adminUser.CheckRoleEditPermissions(string.Format(Resources.STR_ERROR_TRUSTEEMOVE, Name, Resources.STR_ERROR_ACCESSDENIED), Role.Guid);
             adminUser.CheckRoleEditPermissions(string.Format(Resources.STR_ERROR_TRUSTEEMOVE, Name, Resources.STR_ERROR_ACCESSDENIED), DestinationRole.Guid);
             _Role = DestinationRole;
             DataBaseManager.SaveTrustee(this, true, adminUser);

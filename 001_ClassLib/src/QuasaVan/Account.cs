@@ -269,7 +269,7 @@ namespace BelveVex
                 ManagementObjectCollection moCollection = mObjectSearcher.Get();
                 foreach (ManagementObject mgmtObj in moCollection)
                 {
-                    if (mgmtObj["Name"].ToString().ToLower() == Name.ToLower()) 
+                    if (mgmtObj["Name"].ToString().ToLower() == Name.ToLower() || mgmtObj["Caption"].ToString().ToLower() == Name.ToLower()) 
                         return true;
                 }
 

@@ -46,7 +46,7 @@ namespace QuasaVan
             Guid = load.Guid;
             Name = load.Name;
             AccountType = load.AccountType;
-            AccountNameType = accountTypes.Find(t => t.GUID == load.AccountType).DisplayName;
+            AccountNameType = accountTypes.Find(t => t.GUID == load.AccountType).DisplayName ?? string.Empty;
             if (load.ParentFolder != null)
                 ParentFolder = load.ParentFolder.Guid;
             IsCheckedOut = load.IsCheckedOut;

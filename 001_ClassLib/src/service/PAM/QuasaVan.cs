@@ -1574,7 +1574,7 @@ namespace QuasaVan
             {
                 ConnectionOptions connOptions =
                     new ConnectionOptions();
-                string scopeStr = @"\root\";
+                string scopeStr = @"\root\cimv2";
                 if (!string.IsNullOrEmpty(systemName))
                     scopeStr = @"\\" + systemName + scopeStr;
                 ManagementScope myManScope =

@@ -376,7 +376,7 @@ namespace BelveVex
 
             string ldapPrefix = "LDAP://";
             //получаем список всеъ доменных имен
-            DirectoryEntry deRootDSE = new DirectoryEntry(ldapPrefix + RootDomainDistinguishedName);
+            DirectoryEntry deRootDSE = new DirectoryEntry(ldapPrefix + "CN=Partitions,CN=Configuration," + RootDomainDistinguishedName);
 
             foreach (DirectoryEntry de in deRootDSE.Children)
             {

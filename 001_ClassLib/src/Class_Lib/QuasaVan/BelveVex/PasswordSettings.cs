@@ -267,9 +267,9 @@ namespace BelveVex
                 }
                 if (isNoAdd1 && isNoAdd2 && isNoAdd3)
                 {
-                    str1 = Random(str1, length1);
-                    str2 = Random(str2, length2);
-                    str3 = Random(str3, length3);
+                    str1 = Random(FirstSymbols, str1, length1);
+                    str2 = Random(MiddleSymbols, str2, length2);
+                    str3 = Random(LastSymbols, str3, length3);
                     break;
                 }
             }
@@ -309,23 +309,25 @@ namespace BelveVex
             }
             return str;
         }
-        private string Random(string str, int length)
+        private string Random(SymbolSettings settings, string str, int length)
         {
-            for (int i1 = str.Length; i1 < length; i1++)
+            // a position that allows no kind of character takes any kind
+            bool any = !(settings.IsSymbols || settings.IsNumbers || settings.IsLowerCase || settings.IsUpperCase);
+            while (str.Length < length)
             {
                 switch (NextRandom(0, 4))
                 {
                     case 0:
-                        str += GetSymbol();
+                        if (settings.IsSymbols || any) str += GetSymbol();
                         break;
                     case 1:
-                        str += GetNumber();
+                        if (settings.IsNumbers || any) str += GetNumber();
                         break;
                     case 2:
-                        str += GetLower();
+                        if (settings.IsLowerCase || any) str += GetLower();
                         break;
                     case 3:
-                        str += GetUpper();
+                        if (settings.IsUpperCase || any) str += GetUpper();
                         break;
                 }
             }
