@@ -44,8 +44,9 @@ namespace BelveVex
         /// </summary>
         public bool IsLocalAdministrator()
         {
-            return String.Equals(LogInName, Environment.UserDomainName + @"\" + Environment.UserName, StringComparison.OrdinalIgnoreCase)
-                && new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);
+            using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+                return String.Equals(LogInName, Environment.UserDomainName + @"\" + Environment.UserName, StringComparison.OrdinalIgnoreCase)
+                    && new WindowsPrincipal(identity).IsInRole(WindowsBuiltInRole.Administrator);
         }
 
         public bool IsAdministrator()
@@ -163,7 +164,9 @@ namespace BelveVex
             {
                 return null;    // not a domain this service knows
             }
-            return new DirectorySearcher(new DirectoryEntry("LDAP://" + ldapDomain), String.Format(AD_Utils.filter, name[name.Length - 1])).FindOne();
+            using (DirectoryEntry entry = new DirectoryEntry("LDAP://" + ldapDomain))
+            using (DirectorySearcher searcher = new DirectorySearcher(entry, String.Format(AD_Utils.filter, name[name.Length - 1])))
+                return searcher.FindOne();
         }
     }
 }

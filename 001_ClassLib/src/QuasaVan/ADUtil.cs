@@ -18,11 +18,15 @@ namespace QuasaVan
             string domain = string.Empty, ldapDomain = string.Empty;
             AD_Utils.GetDomainParameters(Environment.UserDomainName, ref domain, ref ldapDomain);
             string server = ldapDomain.Substring(0, ldapDomain.IndexOf('/') + 1);
-            DirectorySearcher ds = new DirectorySearcher(new DirectoryEntry("LDAP://" + server + ou),
-                "(&(objectClass=user)(!(objectClass=computer))" + filter + ")", new[] { "sAMAccountName" });
-            ds.PageSize = 1000;
-            foreach (SearchResult res in ds.FindAll())
-                result.Add(domain + @"\" + res.Properties["sAMAccountName"][0]);
+            using (DirectoryEntry entry = new DirectoryEntry("LDAP://" + server + ou))
+            using (DirectorySearcher ds = new DirectorySearcher(entry,
+                "(&(objectClass=user)(!(objectClass=computer))" + filter + ")", new[] { "sAMAccountName" }))
+            {
+                ds.PageSize = 1000;
+                using (SearchResultCollection all = ds.FindAll())
+                    foreach (SearchResult res in all)
+                        result.Add(domain + @"\" + res.Properties["sAMAccountName"][0]);
+            }
             return result;
         }
 
@@ -78,8 +82,9 @@ namespace QuasaVan
             List<string> result = new List<string>();
             using (DirectoryEntry machine = new DirectoryEntry("WinNT://" + server + ",computer"))
                 foreach (DirectoryEntry child in machine.Children)
-                    if (child.SchemaClassName == "User")
-                        result.Add(server + @"\" + child.Name);
+                    using (child)
+                        if (child.SchemaClassName == "User")
+                            result.Add(server + @"\" + child.Name);
             return result;
         }
     }

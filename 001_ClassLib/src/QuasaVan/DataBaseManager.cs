@@ -529,9 +529,9 @@ namespace QuasaVan
                 Accounts_list = new List<BelveVex.Account>();                              // Create lists
                 String tempguid = parentGuid != null ? SetStringWithQuotes(parentGuid) : String.Empty;
 
-                query = String.Format(Properties.Resources.SP_FINDACCOUNTNAME, SetStringWithQuotesQ(guid), String.Format(tempguid));
+                query = String.Format(Properties.Resources.SP_FINDACCOUNTNAME, SetStringWithQuotesQ(guid), tempguid);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
-                Data_Reader = Transaction_Command.ExecuteReader(CommandBehavior.SingleRow);                // Execute sql command and return data reader
+                Data_Reader = Transaction_Command.ExecuteReader();                                         // Execute sql command and return data reader
 
                 while (Data_Reader.Read())                                              // Add all readed values to list
                 {
@@ -2693,6 +2693,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2715,6 +2716,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2737,6 +2739,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2756,6 +2759,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2775,6 +2779,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2794,6 +2799,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2813,6 +2819,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2832,6 +2839,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2851,6 +2859,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2873,6 +2882,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2895,6 +2905,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2917,6 +2928,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
             }
         }
 
@@ -2964,6 +2976,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
                 return result;
             }
         }
@@ -2997,6 +3010,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
                 return result;
             }
         }
@@ -3030,6 +3044,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
                 return result;
             }
         }
@@ -3063,6 +3078,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
                 return result;
             }
         }
@@ -3096,6 +3112,7 @@ namespace QuasaVan
             }
             catch (Exception)
             {
+                SQL_Connection.Dispose();
                 return result;
             }
         }

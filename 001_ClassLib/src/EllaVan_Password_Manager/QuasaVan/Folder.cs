@@ -87,7 +87,7 @@ namespace BelveVex
         public void AddChildFolder(string Name, out Folder Folder)
         {
             Load();
-            if (String.IsNullOrEmpty(Name) && String.IsNullOrEmpty(Guid))
+            if (String.IsNullOrEmpty(Name))
             {
                 Folder = null;
                 return;

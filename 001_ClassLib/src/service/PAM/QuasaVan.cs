@@ -127,6 +127,7 @@ namespace QuasaVan
             {
                 string message = string.Format(Resources.STR_ERROR_TO_SUPPORT, e.Message, e.StackTrace);
                 Trace.TraceError(message);
+                throw new FaultException(e.Message);
             }
         }
 
@@ -1361,7 +1362,7 @@ namespace QuasaVan
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
                 DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
-                                         Resources.STR_DISCOVERY_SUCCESS);
+                                         Resources.STR_DISCOVERY_CANCELLED);
             }
             catch (Exception e)
             {
@@ -1457,7 +1458,7 @@ namespace QuasaVan
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
                 DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
-                                         Resources.STR_DISCOVERY_SUCCESS);
+                                         Resources.STR_DISCOVERY_CANCELLED);
             }
             catch (Exception ex)
             {
@@ -1593,6 +1594,8 @@ namespace QuasaVan
                         }
                     }
                 }
+                services.Dispose();
+                searcherServices.Dispose();
 
                 EllaVanLib.TaskScheduler.ScheduledTasks myTasks =new EllaVanLib.TaskScheduler.ScheduledTasks(@"\\" + systemName);
                 string[] names = myTasks.GetTaskNames();
@@ -1677,7 +1680,7 @@ namespace QuasaVan
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
                 DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
-                                         Resources.STR_DISCOVERY_SUCCESS);
+                                         Resources.STR_DISCOVERY_CANCELLED);
             }
             catch (Exception ex)
             {
@@ -1783,7 +1786,7 @@ namespace QuasaVan
                                          TypeDiscoveryStatus.Cancelled,
                                          Resources.STR_DISCOVERY_CANCELLED);
                 DataBaseManager.StatusChanged(TypeDiscoveryStatus.Complited,
-                                         Resources.STR_DISCOVERY_SUCCESS);
+                                         Resources.STR_DISCOVERY_CANCELLED);
             }
             catch (Exception ex)
             {

@@ -382,7 +382,9 @@ namespace BelveVex
             {
                 if (de.Properties["dnsRoot"].Value != null)
                     result.Add(de.Properties["dnsRoot"][0].ToString().ToLower());
+                de.Dispose();
             }
+            deRootDSE.Dispose();
 
             return result;
         }

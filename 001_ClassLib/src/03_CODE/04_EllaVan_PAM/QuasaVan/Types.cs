@@ -667,7 +667,7 @@ namespace BelveVex
         /// <param name="Role">Role that has been added</param>
         public void AddRootRole(string name, string description, RoleType Type, out Role Role)
         {
-            if (string.IsNullOrEmpty(name) && string.IsNullOrEmpty(description))
+            if (string.IsNullOrEmpty(name))
             {
                 Role = null;
                 return;

@@ -50,7 +50,7 @@ namespace BelveVex
         public ManagedSystem Add(string name, string description)
         {
             ManagedSystem result = null;
-            name = name.Replace("\\", string.Empty);
+            name = name?.Replace("\\", string.Empty);
             if (String.IsNullOrEmpty(name))
                 return result;
 
