@@ -63,6 +63,16 @@ public class SetupToolTests
         Assert.Null(Registry.LocalMachine.OpenSubKey(job));
     }
 
+    // The task of the account mode (after ProvidersTool has accepted the account, which the licence check stops here) logs on as the account.
+    [Fact]
+    public void TaskGetsTheAccountAndItsPassword()
+    {
+        object service = Tool.GetType("Program").GetField("CredentialService", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.True((bool)service.GetType().GetMethod("InstallTask").Invoke(service, new object[] { @"DOMAIN\alice", "secret" }));
+        string job = @"HKEY_LOCAL_MACHINE\SOFTWARE\EllaVan\TaskScheduler\EllaVan Privileged Account Manager";
+        Assert.Equal(new object[] { @"DOMAIN\alice", "secret" }, new[] { Registry.GetValue(job, "User", null), Registry.GetValue(job, "Password", null) });
+    }
+
     [Fact]
     public void UnknownOrMissingSwitchFails()
     {

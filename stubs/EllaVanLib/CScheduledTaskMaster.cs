@@ -1,5 +1,5 @@
-// Stand-in for the Windows Task Scheduler: a job is kept on this machine as the values "Program" and "User"
-// of HKLM\SOFTWARE\EllaVan\TaskScheduler\<job name>; nothing runs it. ScheduledTasks reads them, whatever machine it is given.
+// Stand-in for the Windows Task Scheduler: a job is kept on this machine as the values "Program", "User" and "Password"
+// (not encrypted) of HKLM\SOFTWARE\EllaVan\TaskScheduler\<job name>; nothing runs it. ScheduledTasks reads the user, whatever machine it is given.
 using Microsoft.Win32;
 
 namespace EllaVanLib.TaskScheduler
@@ -15,12 +15,13 @@ namespace EllaVanLib.TaskScheduler
             jobName = name;
         }
 
-        public static void CreateJob(string program, string user)
+        public static void CreateJob(string program, string user, string password)
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Jobs + jobName))
             {
                 key.SetValue("Program", program);
                 key.SetValue("User", user);
+                key.SetValue("Password", password);
             }
         }
 

@@ -9,7 +9,7 @@ internal sealed class CredentialService : IWizardValidator
     public bool InstallTask(string user, string password)
     {
         CScheduledTaskMaster.SetJobName(Program.MessageCaption);
-        CScheduledTaskMaster.CreateJob(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringDecoder.Decode(-1707844326)), user);
+        CScheduledTaskMaster.CreateJob(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringDecoder.Decode(-1707844326)), user, password);
         return true;
     }
 
