@@ -187,8 +187,10 @@ internal static partial class Program
 				CScheduledTaskMaster.SetJobName(MessageCaption);
 				try
 				{
-					CredentialService.InstallTask(str2, text3);
-					outcome |= SetupOutcome.TaskInstalled;
+					if (CredentialService.InstallTask(str2, text3))
+					{
+						outcome |= SetupOutcome.TaskInstalled;
+					}
 				}
 				catch (Exception ex)
 				{
