@@ -13,7 +13,7 @@ using Xunit;
 // The setup tool's database page (DatabaseSetupPage) in the configuration wizard that DbWizardRunner.Probe shows
 // (the save-reporting-data mode after its registry-permission step), over the server fixture's SQL Server stand-in.
 // A timer plays the user: Next on each page, the fields filled once on the database page (Cancel when it comes back),
-// Yes or OK on each message box, Finish on the finish page.
+// Yes (or the given first answer) or OK on each message box, Finish on the finish page.
 [Collection("Server")]
 public class DatabasePageTests : IDisposable
 {
@@ -27,7 +27,7 @@ public class DatabasePageTests : IDisposable
         System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(SetupToolTests).TypeHandle); // X display
     }
 
-    private string RunWizard(string sqlServer, string database, string user, string password)
+    private string RunWizard(string sqlServer, string database, string user, string password, string firstAnswer = "Yes")
     {
         bool filled = false;
         var timer = new Timer { Interval = 200 };
@@ -38,7 +38,7 @@ public class DatabasePageTests : IDisposable
             if (box != null)
             {
                 messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                box.BeginInvoke((Action)box.Controls.OfType<Button>().First(b => b.Text == "Yes" || b.Text == "OK").PerformClick);
+                box.BeginInvoke((Action)box.Controls.OfType<Button>().First(b => b.Text == (messages.Count == 1 ? firstAnswer : "Yes") || b.Text == "OK").PerformClick);
                 return;
             }
             Form wizard = forms.OfType<Wizard>().FirstOrDefault();
@@ -126,6 +126,15 @@ public class DatabasePageTests : IDisposable
         Assert.Equal("The database PAMNewer on the SQL Server " + server.Sql.Server + " is newer than this version of the product.", messages[0]);
         Assert.Equal(ServerFixture.Database, Setting("Database"));
         Assert.Equal(5, Scalar("PAMNewer", "SELECT TOP 1 [version] FROM [dbo].[Settings]"));
+    }
+
+    // No to "create it?": no settings are saved, the page comes back for another name (then Cancel).
+    [Fact]
+    public void NewDatabaseRefusedKeepsThePage()
+    {
+        Assert.Equal("Cancel", RunWizard(server.Sql.Server, "PAMRefused", SqlServerStandIn.User, SqlServerStandIn.Password, "No"));
+        Assert.Equal("The database PAMRefused does not exist on the SQL Server " + server.Sql.Server + ". Do you want to create it?", messages[0]);
+        Assert.Equal(ServerFixture.Database, Setting("Database"));
     }
 
     [Fact]

@@ -409,9 +409,10 @@ public sealed class DatabaseSetupPage : InternalWizardPage
               cmd1.ExecuteNonQuery();
             }
             else
-              if (res == DialogResult.Cancel)
+              if (res == DialogResult.No)
               {
                 flag = false;
+                m_Result = DialogResult.OK; // back to this page, as after the other refusals
               }
           }
         }
