@@ -504,6 +504,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
           GetWizard().Success = false;
         }
       }
+      conn.Close();
       System.Windows.Forms.Cursor.Current = cur;
     }
     else
