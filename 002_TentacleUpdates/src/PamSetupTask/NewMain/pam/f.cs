@@ -370,7 +370,9 @@ internal static partial class Program
 		{
 			return text;
 		}
-		return (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
+		text = (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
+		registryKey.Close();
+		return text;
 	}
 
 	private static void StartConfigurationTool(string account)
