@@ -187,8 +187,10 @@ internal static partial class Program
 				CScheduledTaskMaster.SetJobName(MessageCaption);
 				try
 				{
-					CredentialService.InstallTask(str2, text3);
-					outcome |= SetupOutcome.TaskInstalled;
+					if (CredentialService.InstallTask(str2, text3))
+					{
+						outcome |= SetupOutcome.TaskInstalled;
+					}
 				}
 				catch (Exception ex)
 				{
@@ -368,7 +370,9 @@ internal static partial class Program
 		{
 			return text;
 		}
-		return (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
+		text = (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
+		registryKey.Close();
+		return text;
 	}
 
 	private static void StartConfigurationTool(string account)
