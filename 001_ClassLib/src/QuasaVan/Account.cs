@@ -342,11 +342,15 @@ namespace BelveVex
             string forestDN = string.Empty;
             EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref forestDN, ref domainDN);
             string domainPath = String.Format("LDAP://{0}", domainDN);
-            DirectoryEntry root = new DirectoryEntry(domainPath);
-            string[] properties = new[] { "minPwdLength" };
-            DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
-            SearchResult res = ds.FindOne();
-            return Convert.ToInt32(res.Properties["minPwdLength"][0]);
+            using (DirectoryEntry root = new DirectoryEntry(domainPath))
+            {
+                string[] properties = new[] { "minPwdLength" };
+                using (DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base))
+                {
+                    SearchResult res = ds.FindOne();
+                    return Convert.ToInt32(res.Properties["minPwdLength"][0]);
+                }
+            }
 
         }
 

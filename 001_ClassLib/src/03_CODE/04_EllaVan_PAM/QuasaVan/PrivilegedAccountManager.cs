@@ -376,7 +376,8 @@ namespace BelveVex
 
             string ldapPrefix = "LDAP://";
             //получаем список всеъ доменных имен
-            DirectoryEntry deRootDSE = new DirectoryEntry(ldapPrefix + "CN=Partitions,CN=Configuration," + RootDomainDistinguishedName);
+            string server = RootDomainDistinguishedName.Substring(0, RootDomainDistinguishedName.IndexOf('/') + 1);
+            DirectoryEntry deRootDSE = new DirectoryEntry(ldapPrefix + server + "CN=Partitions,CN=Configuration," + RootDomainDistinguishedName.Substring(server.Length));
 
             foreach (DirectoryEntry de in deRootDSE.Children)
             {
