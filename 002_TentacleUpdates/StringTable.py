@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Builds StringTable.bin (the table StringDecoder reads) from StringTable.txt (id TAB text, backslash escapes).
 An id is the offset of its entry counted downward from the largest id; an entry is 3 header bytes, 1 length byte
-and the UTF-8 text enciphered so that LcgXorCipher.XorDecode (src/PamSetupTask/NewMain/pam/d.cs) restores it.
+and the UTF-8 text enciphered so that LcgXorCipher.XorDecode (src/LcgXorCipher.cs) restores it.
 Run from this folder: python3 StringTable.py"""
 import codecs, random
 
