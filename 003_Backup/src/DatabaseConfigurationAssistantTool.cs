@@ -22,7 +22,7 @@ namespace ProvidersTool
                 users.Add(user);
             }
 
-            belveVexTool = new QuasaVan.EllaVanPrivilegedAccountManager(System.Environment.UserDomainName + @"\" + System.Environment.UserName);
+            privilegedAccountManager = new QuasaVan.EllaVanPrivilegedAccountManager(System.Environment.UserDomainName + @"\" + System.Environment.UserName);
         }
 
         public void AddSystemAdministrators()
@@ -37,26 +37,26 @@ namespace ProvidersTool
 
         private void AddUsersToPredefinedADRoles(List<string> usersToAdd)
         {
-            string members = GetAdRoleId();
+            string administratorRole = GetAdministratorRoleId();
 
             foreach (string user in usersToAdd)
             {
                 try
                 {
                     Trace.TraceInformation(user, usersToAdd);
-                    belveVexTool.AddTrustee(user, adminGroupName, members);
+                    privilegedAccountManager.AddTrustee(user, trusteeDescription, administratorRole);
                 }
                 catch (Exception ex)
                 {
-                    Trace.TraceError("error occurred while trying to add access to the predefined accounts from local security group: {0}", ex.Message.ToString());
+                    Trace.TraceError("error occurred while trying to add access to the predefined accounts from local security group: {0}", ex.Message);
                 }
             }
         }
 
-        private string GetAdRoleId()
+        private string GetAdministratorRoleId()
         {
-            List<QuasaVan.Role> predefinedRoles = belveVexTool.GetRootRoles();
-            QuasaVan.Role role = predefinedRoles.FirstOrDefault(z => z.Name == ResourceStrings.GetAdministratorRoleName());
+            List<QuasaVan.Role> predefinedRoles = privilegedAccountManager.GetRootRoles();
+            QuasaVan.Role role = predefinedRoles.FirstOrDefault(predefinedRole => predefinedRole.Name == ResourceStrings.GetAdministratorRoleName());
             return role.Guid;
         }
 
@@ -85,10 +85,10 @@ namespace ProvidersTool
                         string forestRoot = String.Empty;
 
                         AD_Utils.GetDomainParameters(currentDomain.ToString(), ref DName, ref forestRoot);
-                        String ldapPath = String.Format("WinNT://{0}", forestRoot);
+                        String winNTPath = String.Format("WinNT://{0}", forestRoot);
                         try
                         {
-                            DirectoryEntry rootEntry = new DirectoryEntry(ldapPath);
+                            DirectoryEntry rootEntry = new DirectoryEntry(winNTPath);
                             foreach (DirectoryEntry internalRootEntry in rootEntry.Children)
                             {
                                 if (internalRootEntry.Name == ComputerObjectName)
@@ -114,12 +114,12 @@ namespace ProvidersTool
             }
 
             // the group was not found in AD, get a local group
-            string targetDomainPath = String.Format("WinNT://{0}/Administrators,group", System.Environment.MachineName);
+            string localGroupPath = String.Format("WinNT://{0}/Administrators,group", System.Environment.MachineName);
             try
             {
-                DirectoryEntry targetDomainEntry = new DirectoryEntry(targetDomainPath);
-                AddUsersToGroup(targetDomainEntry, usersToAdd);
-                targetDomainEntry.Dispose();
+                DirectoryEntry localGroupEntry = new DirectoryEntry(localGroupPath);
+                AddGroupMembers(localGroupEntry, usersToAdd);
+                localGroupEntry.Dispose();
             }
             catch (Exception ex)
             {
@@ -127,7 +127,7 @@ namespace ProvidersTool
             }
         }
 
-        private void AddUsersToGroup(DirectoryEntry group, List<string> members)
+        private void AddGroupMembers(DirectoryEntry group, List<string> members)
         {
             foreach (object member in (IEnumerable)group.Invoke(MembersPropertyName, null))
             {
@@ -193,9 +193,9 @@ namespace ProvidersTool
 
         #region Private variables
 
-        private string adminGroupName = ResourceStrings.GetTrusteePermission();
+        private string trusteeDescription = ResourceStrings.GetTrusteeDescription();
         private List<string> users;
-        private QuasaVan.EllaVanPrivilegedAccountManager belveVexTool;
+        private QuasaVan.EllaVanPrivilegedAccountManager privilegedAccountManager;
 
         #endregion
     }

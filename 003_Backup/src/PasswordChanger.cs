@@ -5,7 +5,7 @@ internal sealed class PasswordChanger
 {
     #region private members
 
-    private string _newPassword = string.Empty;
+    private string _account = string.Empty;
 
     private string _providerGUID = string.Empty;
 
@@ -13,9 +13,9 @@ internal sealed class PasswordChanger
 
     #region internal members
 
-    internal PasswordChanger(string qPassword, string providerGUID)
+    internal PasswordChanger(string qAccount, string providerGUID)
     {
-        this._newPassword = qPassword;
+        this._account = qAccount;
         this._providerGUID = providerGUID;
     }
 
@@ -26,7 +26,7 @@ internal sealed class PasswordChanger
         {
             if (Program.ProviderManager.Providers[i].Guid == _providerGUID)
             {
-                Program.ProviderManager.Providers[i].ChangePassword(_newPassword, qNewPassword);
+                Program.ProviderManager.Providers[i].ChangePassword(_account, qNewPassword);
                 success = true;
                 break;
             }

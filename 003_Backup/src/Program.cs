@@ -179,8 +179,7 @@ internal sealed class SystemTaskSynchronizer
 
                     if (provider != null)
                     {
-                        List<String> accountsErrors = new List<string>();
-                        accountsErrors = provider.ManageSystems(task.Systems.ToArray(), task.Name, task.Password);
+                        List<String> accountsErrors = provider.ManageSystems(task.Systems.ToArray(), task.Name, task.Password);
                         belveVexTool.ComplitedSystems(task.Name, accountsErrors);
                     }
                     else

@@ -63,15 +63,15 @@ internal sealed class ResourceStrings {
     }
     
     internal static string GetUnknownCommandMessage() {
-        return GetResourceManager().GetString("String3", resourceCulture);
+        return GetResourceManager().GetString("UnknownCommandMessage", resourceCulture);
     }
     
     internal static string GetSyncErrorMessage() {
-        return GetResourceManager().GetString("String2", resourceCulture);
+        return GetResourceManager().GetString("SyncErrorMessage", resourceCulture);
     }
     
     internal static string GetExceptionFormat() {
-        return GetResourceManager().GetString("String5", resourceCulture);
+        return GetResourceManager().GetString("ExceptionFormat", resourceCulture);
     }
     
     internal static string GetSyncFailureMessage() {
@@ -87,10 +87,10 @@ internal sealed class ResourceStrings {
     }
     
     internal static string GetAdministratorRoleName() {
-        return GetResourceManager().GetString("AuditorAdministrator", resourceCulture);
+        return GetResourceManager().GetString("AdministratorRoleName", resourceCulture);
     }
     
-    internal static string GetTrusteePermission() {
-        return GetResourceManager().GetString("SystemAdministratorsSecGroup", resourceCulture);
+    internal static string GetTrusteeDescription() {
+        return GetResourceManager().GetString("TrusteeDescription", resourceCulture);
     }
 }
