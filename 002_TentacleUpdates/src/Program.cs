@@ -46,7 +46,7 @@ internal static partial class Program
 			}
 			else if (args[0] == Resources2.GetResourceString58())
 			{
-				OnGuiMode(args);
+				OnAccountMode(args);
 			}
 			else if (args[0] == Resources2.GetResourceString59())
 			{
@@ -109,14 +109,14 @@ internal static partial class Program
 		}
 	}
 
-	private static void OnGuiMode(string[] args)
+	private static void OnAccountMode(string[] args)
 	{
 		Trace.TraceInformation(Resources2.GetResourceString25());
-		string text = StringDecoder.Decode(-1707844253);
-		string text2 = string.Empty;
-		string str = string.Empty;
-		string str2 = string.Empty;
-		string text3 = string.Empty;
+		string arguments = StringDecoder.Decode(-1707844253);
+		string taskError = string.Empty;
+		string accountError = string.Empty;
+		string userName = string.Empty;
+		string password = string.Empty;
 		bool interactive = args.Length < 3;
 		SetupOutcome outcome = SetupOutcome.None;
 		if (interactive)
@@ -129,24 +129,24 @@ internal static partial class Program
 			{
 				return;
 			}
-			str2 = credentialForm.ctrlUserName.Text;
-			text3 = credentialForm.ctrlPasswd.Text;
+			userName = credentialForm.ctrlUserName.Text;
+			password = credentialForm.ctrlPasswd.Text;
 		}
 		else
 		{
-			str2 = args[1];
-			string[] array = new string[args.Length - 2];
-			Array.Copy(args, 2, array, 0, array.Length);
-			text3 = string.Join(StringDecoder.Decode(-1707847646), array).Trim(' ');
+			userName = args[1];
+			string[] passwordParts = new string[args.Length - 2];
+			Array.Copy(args, 2, passwordParts, 0, passwordParts.Length);
+			password = string.Join(StringDecoder.Decode(-1707847646), passwordParts).Trim(' ');
 		}
 		try
 		{
-			text = string.Format(text, str2, text3);
+			arguments = string.Format(arguments, userName, password);
 			Process process = new Process();
 			ProcessStartInfo processStartInfo = new ProcessStartInfo();
 			processStartInfo.WorkingDirectory = Path.GetDirectoryName(Application.ExecutablePath);
 			processStartInfo.FileName = Path.Combine(processStartInfo.WorkingDirectory, StringDecoder.Decode(-1707844326));
-			processStartInfo.Arguments = text;
+			processStartInfo.Arguments = arguments;
 			processStartInfo.CreateNoWindow = true;
 			processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 			process.StartInfo = processStartInfo;
@@ -158,36 +158,36 @@ internal static partial class Program
 			if (exitCode == 0)
 			{
 				Trace.TraceInformation(StringDecoder.Decode(-1707851059));
-				string[] array2 = str2.Split(StringDecoder.Decode(-1707851085).ToCharArray());
-				if (array2.Length == 2)
+				string[] nameParts = userName.Split(StringDecoder.Decode(-1707851085).ToCharArray());
+				if (nameParts.Length == 2)
 				{
-					accountName = array2[1];
-					accountDomain = array2[0];
+					accountName = nameParts[1];
+					accountDomain = nameParts[0];
 				}
 				GrantRegistryAccess();
-				StorePassword(text3);
+				StorePassword(password);
 				outcome |= SetupOutcome.AccountConfigured;
 			}
 			else
 			{
-				str = Win32SDK.GetErrorMessage(exitCode);
+				accountError = Win32SDK.GetErrorMessage(exitCode);
 				if (interactive)
 				{
-					MessageBox.Show(string.Format(Resources2.GetResourceString16(), str), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(string.Format(Resources2.GetResourceString16(), accountError), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 				else
 				{
-					Trace.TraceError(Resources2.GetResourceString16(), str);
+					Trace.TraceError(Resources2.GetResourceString16(), accountError);
 				}
 				outcome = SetupOutcome.Failed;
 			}
-			if (string.IsNullOrEmpty(str))
+			if (string.IsNullOrEmpty(accountError))
 			{
 				Trace.TraceInformation(StringDecoder.Decode(-1707851093));
 				CScheduledTaskMaster.SetJobName(MessageCaption);
 				try
 				{
-					if (CredentialService.InstallTask(str2, text3))
+					if (CredentialService.InstallTask(userName, password))
 					{
 						outcome |= SetupOutcome.TaskInstalled;
 					}
@@ -195,21 +195,21 @@ internal static partial class Program
 				catch (Exception ex)
 				{
 					Trace.TraceError(ex.ToString());
-					text2 = ex.Message;
+					taskError = ex.Message;
 				}
 			}
 		}
 		catch (Exception ex2)
 		{
 			Trace.TraceError(ex2.ToString());
-			str = ex2.Message;
+			accountError = ex2.Message;
 		}
 		if (interactive)
 		{
 			switch (outcome)
 			{
 				case SetupOutcome.None:
-					MessageBox.Show(string.Format(Resources2.GetResourceString14(), str + StringDecoder.Decode(-1707851127) + text2), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(string.Format(Resources2.GetResourceString14(), accountError + StringDecoder.Decode(-1707851127) + taskError), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					break;
 				case SetupOutcome.AccountConfigured | SetupOutcome.TaskInstalled:
 					MessageBox.Show(Resources2.GetResourceString15(), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -218,7 +218,7 @@ internal static partial class Program
 					MessageBox.Show(Resources2.GetResourceString53(), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					break;
 				case SetupOutcome.TaskInstalled:
-					MessageBox.Show(string.Format(Resources2.GetResourceString14(), str), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(string.Format(Resources2.GetResourceString14(), accountError), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					break;
 			}
 		}
