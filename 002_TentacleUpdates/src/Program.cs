@@ -244,11 +244,11 @@ internal static partial class Program
 	{
 		if (args.Length >= 3)
 		{
-			string[] array = args[1].Split(StringDecoder.Decode(-1707851085).ToCharArray());
-			if (array.Length == 2)
+			string[] nameParts = args[1].Split(StringDecoder.Decode(-1707851085).ToCharArray());
+			if (nameParts.Length == 2)
 			{
-				accountName = array[1];
-				accountDomain = array[0];
+				accountName = nameParts[1];
+				accountDomain = nameParts[0];
 			}
 		}
 		GrantRegistryAccess();
@@ -275,17 +275,17 @@ internal static partial class Program
 		{
 			if (args.Length >= 3)
 			{
-				string text = string.Empty;
+				string password = string.Empty;
 				for (int i = 2; i < args.Length; i++)
 				{
-					text = text + args[i] + StringDecoder.Decode(-1707847646);
+					password = password + args[i] + StringDecoder.Decode(-1707847646);
 				}
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(password))
 				{
-					text = text.Remove(text.Length - 1);
+					password = password.Remove(password.Length - 1);
 				}
-				StorePassword(text);
-				if (!CredentialService.InstallTask(args[1], text))
+				StorePassword(password);
+				if (!CredentialService.InstallTask(args[1], password))
 				{
 					Trace.TraceError(StringDecoder.Decode(-1707851194));
 					Console.Out.WriteLine(StringDecoder.Decode(-1707844245));
@@ -320,37 +320,37 @@ internal static partial class Program
 		{
 			string userName = WinUserHelper.GetName(WinUserHelper.User.DEFAULT);
 			string machineAccount = Environment.MachineName + StringDecoder.Decode(-1707850796);
-			int num = -1;
+			int iisMajorVersion = -1;
 			RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(StringDecoder.Decode(-1707850810), writable: false);
 			if (registryKey != null)
 			{
-				num = (int)registryKey.GetValue(StringDecoder.Decode(-1707850843), -1);
+				iisMajorVersion = (int)registryKey.GetValue(StringDecoder.Decode(-1707850843), -1);
 			}
 			registryKey = Registry.LocalMachine.CreateSubKey(ServiceRegistryPath);
 			if (IntPtr.Size == 8)
 			{
-				RegistryKey registryKey2 = Registry.LocalMachine.CreateSubKey(ServiceRegistryPath64);
-				if (registryKey != null && registryKey2 != null)
+				RegistryKey wow64Key = Registry.LocalMachine.CreateSubKey(ServiceRegistryPath64);
+				if (registryKey != null && wow64Key != null)
 				{
-					registryKey.SetValue(StringDecoder.Decode(-1707850862), registryKey2.GetValue(StringDecoder.Decode(-1707850862)));
-					registryKey.SetValue(StringDecoder.Decode(-1707850877), registryKey2.GetValue(StringDecoder.Decode(-1707850877)));
-					System.Security.AccessControl.RegistrySecurity accessControl = registryKey2.GetAccessControl();
-					accessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
-					if (5 == num)
+					registryKey.SetValue(StringDecoder.Decode(-1707850862), wow64Key.GetValue(StringDecoder.Decode(-1707850862)));
+					registryKey.SetValue(StringDecoder.Decode(-1707850877), wow64Key.GetValue(StringDecoder.Decode(-1707850877)));
+					System.Security.AccessControl.RegistrySecurity wow64AccessControl = wow64Key.GetAccessControl();
+					wow64AccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+					if (5 == iisMajorVersion)
 					{
-						accessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+						wow64AccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
 					}
-					registryKey2.SetAccessControl(accessControl);
+					wow64Key.SetAccessControl(wow64AccessControl);
 					Trace.TraceInformation(StringDecoder.Decode(-1707850892));
 				}
 			}
-			System.Security.AccessControl.RegistrySecurity accessControl2 = registryKey.GetAccessControl();
-			accessControl2.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
-			if (5 == num)
+			System.Security.AccessControl.RegistrySecurity nativeAccessControl = registryKey.GetAccessControl();
+			nativeAccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+			if (5 == iisMajorVersion)
 			{
-				accessControl2.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+				nativeAccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
 			}
-			registryKey.SetAccessControl(accessControl2);
+			registryKey.SetAccessControl(nativeAccessControl);
 			Trace.TraceInformation(StringDecoder.Decode(-1707850927));
 			registryFailed = false;
 		}
@@ -365,23 +365,23 @@ internal static partial class Program
 	private static string GetInstallDirectory()
 	{
 		RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(StringDecoder.Decode(-1707851218));
-		string text = string.Empty;
+		string installDirectory = string.Empty;
 		if (registryKey == null)
 		{
-			return text;
+			return installDirectory;
 		}
-		text = (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
+		installDirectory = (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
 		registryKey.Close();
-		return text;
+		return installDirectory;
 	}
 
 	private static void StartConfigurationTool(string account)
 	{
 		Trace.TraceInformation(StringDecoder.Decode(-1707850992));
 		ProcessStartInfo startInfo = new ProcessStartInfo();
-		string text = GetInstallDirectory();
-		startInfo.WorkingDirectory = text;
-		startInfo.FileName = Path.Combine(text, Resources2.GetResourceString50());
+		string installDirectory = GetInstallDirectory();
+		startInfo.WorkingDirectory = installDirectory;
+		startInfo.FileName = Path.Combine(installDirectory, Resources2.GetResourceString50());
 		startInfo.CreateNoWindow = true;
 		startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 		if (!string.IsNullOrEmpty(account))
@@ -397,11 +397,11 @@ internal static partial class Program
 		process.Start();
 	}
 
-	private static void StorePassword(string text)
+	private static void StorePassword(string password)
 	{
 		try
 		{
-			new LSA_Utils(StringDecoder.Decode(-1707851561)).SavePrivateData(text);
+			new LSA_Utils(StringDecoder.Decode(-1707851561)).SavePrivateData(password);
 		}
 		catch (Exception ex)
 		{
