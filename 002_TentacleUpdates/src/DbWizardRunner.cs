@@ -38,14 +38,12 @@ internal sealed class DbWizardRunner
                 checkBoxUseSRS = { Visible = true }
             };
 
-            var page = WizardHelper.CreatePageObject();
+            var finishPage = WizardHelper.CreateFinishPage();
 
-            var point = new Point(170, 12);
-            var size = new Size(308, 60);
-            var parameter = new Wizard.ControlAttributes("MessageSub", "Label", point, size, true, true);
-
-            var parameters = new List<Wizard.ControlAttributes> { parameter };
-            _wizard.SetPageControlsPosition(parameters);
+            _wizard.SetPageControlsPosition(new List<Wizard.ControlAttributes>
+            {
+                new Wizard.ControlAttributes("MessageSub", "Label", new Point(170, 12), new Size(308, 60), true, true)
+            });
 
             _wizard.Text = Resources2.GetResourceString63();
             _wizard.TopMost = true;
@@ -54,7 +52,7 @@ internal sealed class DbWizardRunner
             _wizard.Pages.Add(new StepOnePage(string.Empty, Resources2.GetResourceString61(), Resources2.GetResourceString60()));
             _wizard.Pages.Add(new StepTwoPage());
             _wizard.Pages.Add(_stepThreePage);
-            _wizard.Pages.Add(page);
+            _wizard.Pages.Add(finishPage);
             _wizard.ShowDialog();
             if (_wizard.Success && _wizard.isClickFinish)
             {
@@ -107,48 +105,47 @@ internal sealed class DbWizardRunner
 
     private void ControlPrivateData(string password)
     {
-        var num = _stepThreePage.checkBoxUseSRS.Checked ? 1 : 0;
+        var reportsInstalled = _stepThreePage.checkBoxUseSRS.Checked ? 1 : 0;
         var registryKey = Registry.LocalMachine.CreateSubKey(
             "SOFTWARE\\EllaVan\\" + Program.ProgramName + "\\Configuration",
             RegistryKeyPermissionCheck.ReadWriteSubTree);
-        if (num == 0 && registryKey != null)
+        if (reportsInstalled == 0 && registryKey != null)
         {
-            registryKey.SetValue("ReportsAreInstalled", num);
+            registryKey.SetValue("ReportsAreInstalled", reportsInstalled);
             registryKey.SetValue("ReportsServerName", string.Empty);
             registryKey.SetValue("ReportsDatabaseName", string.Empty);
         }
 
         if (IntPtr.Size == 8)
         {
-            var registryKey2 = Registry.LocalMachine
+            var wow64Key = Registry.LocalMachine
                 .CreateSubKey(
                     "SOFTWARE\\Wow6432Node\\EllaVan\\" + Program.ProgramName + "\\Configuration",
                     RegistryKeyPermissionCheck.ReadWriteSubTree);
-            if (num == 0 && registryKey2 != null)
+            if (reportsInstalled == 0 && wow64Key != null)
             {
-                registryKey2.SetValue("ReportsAreInstalled", _stepThreePage.checkBoxUseSRS.Checked ? 1 : 0);
-                registryKey2.SetValue("ReportsServerName", string.Empty);
-                registryKey2.SetValue("ReportsDatabaseName", string.Empty);
+                wow64Key.SetValue("ReportsAreInstalled", _stepThreePage.checkBoxUseSRS.Checked ? 1 : 0);
+                wow64Key.SetValue("ReportsServerName", string.Empty);
+                wow64Key.SetValue("ReportsDatabaseName", string.Empty);
             }
 
-            if (registryKey2 != null && registryKey != null)
+            if (wow64Key != null && registryKey != null)
             {
-                foreach (var text in registryKey2.GetValueNames()) registryKey.SetValue(text, registryKey2.GetValue(text));
+                foreach (var valueName in wow64Key.GetValueNames()) registryKey.SetValue(valueName, wow64Key.GetValue(valueName));
             }
 
-            registryKey2.Close();
+            wow64Key.Close();
         }
 
         registryKey.Close();
         try
         {
-            var lsa_Utils = new LSA_Utils(StringDecoder.Decode(-1707845449));
-            lsa_Utils.SavePrivateData(password);
+            new LSA_Utils(StringDecoder.Decode(-1707845449)).SavePrivateData(password);
         }
         catch (Exception ex)
         {
-            var text2 = string.Format(Resources2.GetResourceString31(), ex.Message, ex.StackTrace);
-            Trace.TraceError(text2);
+            var message = string.Format(Resources2.GetResourceString31(), ex.Message, ex.StackTrace);
+            Trace.TraceError(message);
         }
     }
 }

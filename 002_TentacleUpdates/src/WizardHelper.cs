@@ -11,7 +11,7 @@ internal static class WizardHelper
             false, false, Program.MessageCaption, true);
     }
 
-    public static WizardPage CreatePageObject()
+    public static WizardPage CreateFinishPage()
     {
         var finishPage = new FinishPage();
         finishPage.TopLabelTextSuccess = Resources2.GetResourceString35();
