@@ -336,10 +336,8 @@ public sealed class DatabaseSetupPage : InternalWizardPage
 
   private bool TryConnection()
   {
-    bool flag = true;
+    bool succeeded = true;
     string connString;
-    string str1;
-    string[] strArray;
     bool validConnection = false;
 
     //------------------------------ Connect to Server --------------------------------
@@ -357,9 +355,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
           connString += " Integrated Security=SSPI;";
         else
         {
-          str1 = connString;
-          strArray = new string[6] { str1, ";User ID=", txtUsernameSQL.Text, ";pwd=", txtPassword.Text, ";" };
-          connString = string.Concat(strArray);
+          connString = string.Concat(connString, ";User ID=", txtUsernameSQL.Text, ";pwd=", txtPassword.Text, ";");
         }
         conn = new SqlConnection(connString);
         conn.Open();
@@ -372,19 +368,19 @@ public sealed class DatabaseSetupPage : InternalWizardPage
         {
           Wizard.ExFlag = true;
           Wizard.ExMessage = errMsg;
-          flag = false;
+          succeeded = false;
           GetWizard().Success = false;
           m_Result = dres;
         }
         else
         {
           m_Result = dres;
-          flag = false;
+          succeeded = false;
         }
       }
 
       //------------------------------ Check database   --------------------------------
-      if (flag)
+      if (succeeded)
       {
         try
         {
@@ -411,7 +407,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
             else
               if (res == DialogResult.No)
               {
-                flag = false;
+                succeeded = false;
                 m_Result = DialogResult.OK; // back to this page, as after the other refusals
               }
           }
@@ -421,13 +417,13 @@ public sealed class DatabaseSetupPage : InternalWizardPage
           string errMsg = String.Format(Resources2.GetResourceString02(), txtDatabase.Text, txtServerName.Text, SQLex.Message);
           Wizard.ExFlag = true;
           Wizard.ExMessage = errMsg;
-          flag = false;
+          succeeded = false;
           GetWizard().Success = false;
 
         }
       }
       // ------------------------ create the database structure  ------------------
-      if (flag)
+      if (succeeded)
       {
         try
         {
@@ -446,15 +442,15 @@ public sealed class DatabaseSetupPage : InternalWizardPage
           dr.Close();
           if ((versionExists == false) && (GetWizard().ProductId == 6))
           {
-            flag = true;
+            succeeded = true;
             versionExists = true;
           }
 
           if (!versionExists)
           {
-            flag = false;
+            succeeded = false;
             //---Need update database to version, which is proper to this product
-            flag = UpdateDbVersion(conn);
+            succeeded = UpdateDbVersion(conn);
             string sqlVersion = "SELECT TOP 1 [version] FROM [dbo].[Settings] ORDER BY [version] DESC";
             SqlDataAdapter dataAdapter = new SqlDataAdapter();
             dataAdapter.SelectCommand = new SqlCommand(sqlVersion, conn);
@@ -487,7 +483,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
             if (!String.IsNullOrEmpty(msg))
             {
               m_Result = MessageBox.Show(msg, Resources2.GetResourceString33(), MessageBoxButtons.OK, MessageBoxIcon.Error);
-              flag = false;
+              succeeded = false;
             }
           }
         }
@@ -500,7 +496,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
 
           Wizard.ExFlag = true;
           Wizard.ExMessage = errMsg;
-          flag = false;
+          succeeded = false;
           GetWizard().Success = false;
         }
       }
@@ -512,10 +508,10 @@ public sealed class DatabaseSetupPage : InternalWizardPage
       if (!String.IsNullOrEmpty(DB_Utils.UncompatibleDB))
       {
         m_Result = MessageBox.Show(this, DB_Utils.UncompatibleDB, "Incompatible Database", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-        flag = false;
+        succeeded = false;
       }
     }
-    return flag;
+    return succeeded;
   }
 
   private bool UpdateDbVersion(SqlConnection conn)
@@ -556,24 +552,24 @@ public sealed class DatabaseSetupPage : InternalWizardPage
   private void ShowConfigurationDBsettings()
   {
     string connName = "Default";
-    string machineName;
+    string productName;
     if (m_ProdName.StartsWith("EllaVan ", StringComparison.CurrentCultureIgnoreCase))
     {
-      machineName = m_ProdName.Remove(0, 8);
+      productName = m_ProdName.Remove(0, 8);
     }
     else
     {
-      machineName = m_ProdName.ToString();
+      productName = m_ProdName;
     }
 
-    RegistryKey subReadKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\EllaVan\" + machineName + @"\DBSettings", RegistryKeyPermissionCheck.ReadWriteSubTree);
-    if (subReadKey != null)
+    RegistryKey settingsKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\EllaVan\" + productName + @"\DBSettings", RegistryKeyPermissionCheck.ReadWriteSubTree);
+    if (settingsKey != null)
     {
-      txtServerName.Text = subReadKey.GetValue("Server", connName).ToString();
-      txtDatabase.Text = subReadKey.GetValue("Database", m_RegistryPath).ToString();
-      txtUsernameSQL.Text = subReadKey.GetValue("UserName", string.Empty).ToString();
-      checkBoxConnectUsingWindows.Checked = Convert.ToBoolean(subReadKey.GetValue("Integrated Security", 1));
-      subReadKey.Close();
+      txtServerName.Text = settingsKey.GetValue("Server", connName).ToString();
+      txtDatabase.Text = settingsKey.GetValue("Database", m_RegistryPath).ToString();
+      txtUsernameSQL.Text = settingsKey.GetValue("UserName", string.Empty).ToString();
+      checkBoxConnectUsingWindows.Checked = Convert.ToBoolean(settingsKey.GetValue("Integrated Security", 1));
+      settingsKey.Close();
     }
     else
     {
@@ -586,55 +582,55 @@ public sealed class DatabaseSetupPage : InternalWizardPage
   // write configuration database settings to the registry
   private void SaveUserSettings()
   {
-    string machineName = string.Empty;
+    string productName = string.Empty;
     if (m_RegistryPathToWrite.StartsWith("EllaVan ", StringComparison.CurrentCultureIgnoreCase))
     {
-      machineName = m_RegistryPathToWrite.Remove(0, 8);
+      productName = m_RegistryPathToWrite.Remove(0, 8);
     }
     else
     {
-      machineName = m_RegistryPathToWrite.ToString();
+      productName = m_RegistryPathToWrite;
     }
-    RegistryKey subReadKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\EllaVan\" + machineName + @"\DBSettings", RegistryKeyPermissionCheck.ReadWriteSubTree);
-    if (subReadKey != null)
+    RegistryKey settingsKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\EllaVan\" + productName + @"\DBSettings", RegistryKeyPermissionCheck.ReadWriteSubTree);
+    if (settingsKey != null)
     {
-      Registry.SetValue(subReadKey.Name, "Server", txtServerName.Text);
-      Registry.SetValue(subReadKey.Name, "Database", txtDatabase.Text);
-      Registry.SetValue(subReadKey.Name, "UserName", txtUsernameSQL.Text);
-      Registry.SetValue(subReadKey.Name, "Integrated Security", checkBoxConnectUsingWindows.Checked ? 1 : 0);
-      object o = subReadKey.GetValue("NotEncryptedPassword");
+      Registry.SetValue(settingsKey.Name, "Server", txtServerName.Text);
+      Registry.SetValue(settingsKey.Name, "Database", txtDatabase.Text);
+      Registry.SetValue(settingsKey.Name, "UserName", txtUsernameSQL.Text);
+      Registry.SetValue(settingsKey.Name, "Integrated Security", checkBoxConnectUsingWindows.Checked ? 1 : 0);
+      object o = settingsKey.GetValue("NotEncryptedPassword");
       //Set the NotEncryptedPassword value to 0
       if (o != null)
       {
-        subReadKey.SetValue("NotEncryptedPassword", 0);
+        settingsKey.SetValue("NotEncryptedPassword", 0);
       }
       else
       {
-        Registry.SetValue(subReadKey.Name, "NotEncryptedPassword", 0, RegistryValueKind.DWord);
+        Registry.SetValue(settingsKey.Name, "NotEncryptedPassword", 0, RegistryValueKind.DWord);
       }
-      subReadKey.Close();
+      settingsKey.Close();
     }
     //x64 for prefix 
     if (IntPtr.Size == 8)
     {
-      subReadKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\EllaVan\" + machineName + @"\DBSettings", RegistryKeyPermissionCheck.ReadWriteSubTree);
-      if (subReadKey != null)
+      settingsKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Wow6432Node\EllaVan\" + productName + @"\DBSettings", RegistryKeyPermissionCheck.ReadWriteSubTree);
+      if (settingsKey != null)
       {
-        Registry.SetValue(subReadKey.Name, "Server", txtServerName.Text);
-        Registry.SetValue(subReadKey.Name, "Database", txtDatabase.Text);
-        Registry.SetValue(subReadKey.Name, "UserName", txtUsernameSQL.Text);
-        Registry.SetValue(subReadKey.Name, "Integrated Security", checkBoxConnectUsingWindows.Checked ? 1 : 0);
-        object o = subReadKey.GetValue("NotEncryptedPassword");
+        Registry.SetValue(settingsKey.Name, "Server", txtServerName.Text);
+        Registry.SetValue(settingsKey.Name, "Database", txtDatabase.Text);
+        Registry.SetValue(settingsKey.Name, "UserName", txtUsernameSQL.Text);
+        Registry.SetValue(settingsKey.Name, "Integrated Security", checkBoxConnectUsingWindows.Checked ? 1 : 0);
+        object o = settingsKey.GetValue("NotEncryptedPassword");
         //Set the NotEncryptedPassword value to 0
         if (o != null)
         {
-          subReadKey.SetValue("NotEncryptedPassword", 0);
+          settingsKey.SetValue("NotEncryptedPassword", 0);
         }
         else
         {
-          Registry.SetValue(subReadKey.Name, "NotEncryptedPassword", 0, RegistryValueKind.DWord);
+          Registry.SetValue(settingsKey.Name, "NotEncryptedPassword", 0, RegistryValueKind.DWord);
         }
-        subReadKey.Close();
+        settingsKey.Close();
       }
     }
   }
