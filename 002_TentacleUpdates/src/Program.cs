@@ -42,7 +42,7 @@ internal static partial class Program
 			}
 			else if (args[0] == Resources2.GetResourceString10())
 			{
-				OnWizardMode(args);
+				OnUpgradeDbMode(args);
 			}
 			else if (args[0] == Resources2.GetResourceString58())
 			{
@@ -224,7 +224,7 @@ internal static partial class Program
 		}
 	}
 
-	private static void OnWizardMode(string[] args)
+	private static void OnUpgradeDbMode(string[] args)
 	{
 		Application.EnableVisualStyles();
 		Application.SetCompatibleTextRenderingDefault(defaultValue: false);
