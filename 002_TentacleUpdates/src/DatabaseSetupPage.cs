@@ -295,7 +295,7 @@ public sealed class DatabaseSetupPage : InternalWizardPage
     try
     {
       SetWizardButtons(WizardButtons.None);
-      ((System.ComponentModel.CancelEventArgs)(e)).Cancel = true;
+      e.Cancel = true;
       GetWizard().SetActivePage("PrereqWizardPage");
       //Empty data
       txtServerName.Text = string.Empty;
