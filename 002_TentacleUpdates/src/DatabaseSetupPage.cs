@@ -463,19 +463,19 @@ public sealed class DatabaseSetupPage : InternalWizardPage
             {
               dr1 = drc[0];
             }
-            int number = -1;
+            int dbVersion = -1;
             if (dr1 != null)
             {
-              number = Convert.ToInt32(dr1["version"]);
+              dbVersion = Convert.ToInt32(dr1["version"]);
             }
             string msg = string.Empty;
-            if (number != -1)
+            if (dbVersion != -1)
             {
-              if (number < m_VersionDB)
+              if (dbVersion < m_VersionDB)
               {
                 msg = String.Format(Resources2.GetResourceString19(), txtDatabase.Text, txtServerName.Text);
               }
-              if (number > m_VersionDB)
+              if (dbVersion > m_VersionDB)
               {
                 msg = String.Format(Resources2.GetResourceString18(), txtDatabase.Text, txtServerName.Text);
               }
@@ -532,10 +532,10 @@ public sealed class DatabaseSetupPage : InternalWizardPage
       DataTable dt = ds.Tables["Settings"];
       DataRowCollection drc = dt.Rows;
       DataRow dr = drc[0];
-      int number = Convert.ToInt32(dr["version"]);
-      if (number < m_VersionDB)
+      int dbVersion = Convert.ToInt32(dr["version"]);
+      if (dbVersion < m_VersionDB)
       {
-        string commandString = "update [dbo].[Settings] set version = " + m_VersionDB.ToString() + " where version = " + number.ToString();
+        string commandString = "update [dbo].[Settings] set version = " + m_VersionDB.ToString() + " where version = " + dbVersion.ToString();
         SqlCommand cmd1 = new SqlCommand(commandString, conn);
         cmd1.ExecuteNonQuery();
       }
