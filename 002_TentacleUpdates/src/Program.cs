@@ -42,11 +42,11 @@ internal static partial class Program
 			}
 			else if (args[0] == Resources2.GetResourceString10())
 			{
-				OnWizardMode(args);
+				OnUpgradeDbMode(args);
 			}
 			else if (args[0] == Resources2.GetResourceString58())
 			{
-				OnGuiMode(args);
+				OnAccountMode(args);
 			}
 			else if (args[0] == Resources2.GetResourceString59())
 			{
@@ -109,14 +109,14 @@ internal static partial class Program
 		}
 	}
 
-	private static void OnGuiMode(string[] args)
+	private static void OnAccountMode(string[] args)
 	{
 		Trace.TraceInformation(Resources2.GetResourceString25());
-		string text = StringDecoder.Decode(-1707844253);
-		string text2 = string.Empty;
-		string str = string.Empty;
-		string str2 = string.Empty;
-		string text3 = string.Empty;
+		string arguments = StringDecoder.Decode(-1707844253);
+		string taskError = string.Empty;
+		string accountError = string.Empty;
+		string userName = string.Empty;
+		string password = string.Empty;
 		bool interactive = args.Length < 3;
 		SetupOutcome outcome = SetupOutcome.None;
 		if (interactive)
@@ -129,24 +129,24 @@ internal static partial class Program
 			{
 				return;
 			}
-			str2 = credentialForm.ctrlUserName.Text;
-			text3 = credentialForm.ctrlPasswd.Text;
+			userName = credentialForm.ctrlUserName.Text;
+			password = credentialForm.ctrlPasswd.Text;
 		}
 		else
 		{
-			str2 = args[1];
-			string[] array = new string[args.Length - 2];
-			Array.Copy(args, 2, array, 0, array.Length);
-			text3 = string.Join(StringDecoder.Decode(-1707847646), array).Trim(' ');
+			userName = args[1];
+			string[] passwordParts = new string[args.Length - 2];
+			Array.Copy(args, 2, passwordParts, 0, passwordParts.Length);
+			password = string.Join(StringDecoder.Decode(-1707847646), passwordParts).Trim(' ');
 		}
 		try
 		{
-			text = string.Format(text, str2, text3);
+			arguments = string.Format(arguments, userName, password);
 			Process process = new Process();
 			ProcessStartInfo processStartInfo = new ProcessStartInfo();
 			processStartInfo.WorkingDirectory = Path.GetDirectoryName(Application.ExecutablePath);
 			processStartInfo.FileName = Path.Combine(processStartInfo.WorkingDirectory, StringDecoder.Decode(-1707844326));
-			processStartInfo.Arguments = text;
+			processStartInfo.Arguments = arguments;
 			processStartInfo.CreateNoWindow = true;
 			processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 			process.StartInfo = processStartInfo;
@@ -158,36 +158,36 @@ internal static partial class Program
 			if (exitCode == 0)
 			{
 				Trace.TraceInformation(StringDecoder.Decode(-1707851059));
-				string[] array2 = str2.Split(StringDecoder.Decode(-1707851085).ToCharArray());
-				if (array2.Length == 2)
+				string[] nameParts = userName.Split(StringDecoder.Decode(-1707851085).ToCharArray());
+				if (nameParts.Length == 2)
 				{
-					accountName = array2[1];
-					accountDomain = array2[0];
+					accountName = nameParts[1];
+					accountDomain = nameParts[0];
 				}
 				GrantRegistryAccess();
-				StorePassword(text3);
+				StorePassword(password);
 				outcome |= SetupOutcome.AccountConfigured;
 			}
 			else
 			{
-				str = Win32SDK.GetErrorMessage(exitCode);
+				accountError = Win32SDK.GetErrorMessage(exitCode);
 				if (interactive)
 				{
-					MessageBox.Show(string.Format(Resources2.GetResourceString16(), str), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(string.Format(Resources2.GetResourceString16(), accountError), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 				else
 				{
-					Trace.TraceError(Resources2.GetResourceString16(), str);
+					Trace.TraceError(Resources2.GetResourceString16(), accountError);
 				}
 				outcome = SetupOutcome.Failed;
 			}
-			if (string.IsNullOrEmpty(str))
+			if (string.IsNullOrEmpty(accountError))
 			{
 				Trace.TraceInformation(StringDecoder.Decode(-1707851093));
 				CScheduledTaskMaster.SetJobName(MessageCaption);
 				try
 				{
-					if (CredentialService.InstallTask(str2, text3))
+					if (CredentialService.InstallTask(userName, password))
 					{
 						outcome |= SetupOutcome.TaskInstalled;
 					}
@@ -195,21 +195,21 @@ internal static partial class Program
 				catch (Exception ex)
 				{
 					Trace.TraceError(ex.ToString());
-					text2 = ex.Message;
+					taskError = ex.Message;
 				}
 			}
 		}
 		catch (Exception ex2)
 		{
 			Trace.TraceError(ex2.ToString());
-			str = ex2.Message;
+			accountError = ex2.Message;
 		}
 		if (interactive)
 		{
 			switch (outcome)
 			{
 				case SetupOutcome.None:
-					MessageBox.Show(string.Format(Resources2.GetResourceString14(), str + StringDecoder.Decode(-1707851127) + text2), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(string.Format(Resources2.GetResourceString14(), accountError + StringDecoder.Decode(-1707851127) + taskError), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					break;
 				case SetupOutcome.AccountConfigured | SetupOutcome.TaskInstalled:
 					MessageBox.Show(Resources2.GetResourceString15(), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -218,13 +218,13 @@ internal static partial class Program
 					MessageBox.Show(Resources2.GetResourceString53(), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					break;
 				case SetupOutcome.TaskInstalled:
-					MessageBox.Show(string.Format(Resources2.GetResourceString14(), str), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(string.Format(Resources2.GetResourceString14(), accountError), MessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					break;
 			}
 		}
 	}
 
-	private static void OnWizardMode(string[] args)
+	private static void OnUpgradeDbMode(string[] args)
 	{
 		Application.EnableVisualStyles();
 		Application.SetCompatibleTextRenderingDefault(defaultValue: false);
@@ -244,11 +244,11 @@ internal static partial class Program
 	{
 		if (args.Length >= 3)
 		{
-			string[] array = args[1].Split(StringDecoder.Decode(-1707851085).ToCharArray());
-			if (array.Length == 2)
+			string[] nameParts = args[1].Split(StringDecoder.Decode(-1707851085).ToCharArray());
+			if (nameParts.Length == 2)
 			{
-				accountName = array[1];
-				accountDomain = array[0];
+				accountName = nameParts[1];
+				accountDomain = nameParts[0];
 			}
 		}
 		GrantRegistryAccess();
@@ -275,17 +275,17 @@ internal static partial class Program
 		{
 			if (args.Length >= 3)
 			{
-				string text = string.Empty;
+				string password = string.Empty;
 				for (int i = 2; i < args.Length; i++)
 				{
-					text = text + args[i] + StringDecoder.Decode(-1707847646);
+					password = password + args[i] + StringDecoder.Decode(-1707847646);
 				}
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(password))
 				{
-					text = text.Remove(text.Length - 1);
+					password = password.Remove(password.Length - 1);
 				}
-				StorePassword(text);
-				if (!CredentialService.InstallTask(args[1], text))
+				StorePassword(password);
+				if (!CredentialService.InstallTask(args[1], password))
 				{
 					Trace.TraceError(StringDecoder.Decode(-1707851194));
 					Console.Out.WriteLine(StringDecoder.Decode(-1707844245));
@@ -320,37 +320,37 @@ internal static partial class Program
 		{
 			string userName = WinUserHelper.GetName(WinUserHelper.User.DEFAULT);
 			string machineAccount = Environment.MachineName + StringDecoder.Decode(-1707850796);
-			int num = -1;
+			int iisMajorVersion = -1;
 			RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(StringDecoder.Decode(-1707850810), writable: false);
 			if (registryKey != null)
 			{
-				num = (int)registryKey.GetValue(StringDecoder.Decode(-1707850843), -1);
+				iisMajorVersion = (int)registryKey.GetValue(StringDecoder.Decode(-1707850843), -1);
 			}
 			registryKey = Registry.LocalMachine.CreateSubKey(ServiceRegistryPath);
 			if (IntPtr.Size == 8)
 			{
-				RegistryKey registryKey2 = Registry.LocalMachine.CreateSubKey(ServiceRegistryPath64);
-				if (registryKey != null && registryKey2 != null)
+				RegistryKey wow64Key = Registry.LocalMachine.CreateSubKey(ServiceRegistryPath64);
+				if (registryKey != null && wow64Key != null)
 				{
-					registryKey.SetValue(StringDecoder.Decode(-1707850862), registryKey2.GetValue(StringDecoder.Decode(-1707850862)));
-					registryKey.SetValue(StringDecoder.Decode(-1707850877), registryKey2.GetValue(StringDecoder.Decode(-1707850877)));
-					System.Security.AccessControl.RegistrySecurity accessControl = registryKey2.GetAccessControl();
-					accessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
-					if (5 == num)
+					registryKey.SetValue(StringDecoder.Decode(-1707850862), wow64Key.GetValue(StringDecoder.Decode(-1707850862)));
+					registryKey.SetValue(StringDecoder.Decode(-1707850877), wow64Key.GetValue(StringDecoder.Decode(-1707850877)));
+					System.Security.AccessControl.RegistrySecurity wow64AccessControl = wow64Key.GetAccessControl();
+					wow64AccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+					if (5 == iisMajorVersion)
 					{
-						accessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+						wow64AccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
 					}
-					registryKey2.SetAccessControl(accessControl);
+					wow64Key.SetAccessControl(wow64AccessControl);
 					Trace.TraceInformation(StringDecoder.Decode(-1707850892));
 				}
 			}
-			System.Security.AccessControl.RegistrySecurity accessControl2 = registryKey.GetAccessControl();
-			accessControl2.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
-			if (5 == num)
+			System.Security.AccessControl.RegistrySecurity nativeAccessControl = registryKey.GetAccessControl();
+			nativeAccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(userName, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+			if (5 == iisMajorVersion)
 			{
-				accessControl2.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
+				nativeAccessControl.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(machineAccount, System.Security.AccessControl.RegistryRights.ExecuteKey, System.Security.AccessControl.AccessControlType.Allow));
 			}
-			registryKey.SetAccessControl(accessControl2);
+			registryKey.SetAccessControl(nativeAccessControl);
 			Trace.TraceInformation(StringDecoder.Decode(-1707850927));
 			registryFailed = false;
 		}
@@ -365,23 +365,23 @@ internal static partial class Program
 	private static string GetInstallDirectory()
 	{
 		RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(StringDecoder.Decode(-1707851218));
-		string text = string.Empty;
+		string installDirectory = string.Empty;
 		if (registryKey == null)
 		{
-			return text;
+			return installDirectory;
 		}
-		text = (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
+		installDirectory = (string)registryKey.GetValue(StringDecoder.Decode(-1707846714));
 		registryKey.Close();
-		return text;
+		return installDirectory;
 	}
 
 	private static void StartConfigurationTool(string account)
 	{
 		Trace.TraceInformation(StringDecoder.Decode(-1707850992));
 		ProcessStartInfo startInfo = new ProcessStartInfo();
-		string text = GetInstallDirectory();
-		startInfo.WorkingDirectory = text;
-		startInfo.FileName = Path.Combine(text, Resources2.GetResourceString50());
+		string installDirectory = GetInstallDirectory();
+		startInfo.WorkingDirectory = installDirectory;
+		startInfo.FileName = Path.Combine(installDirectory, Resources2.GetResourceString50());
 		startInfo.CreateNoWindow = true;
 		startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 		if (!string.IsNullOrEmpty(account))
@@ -397,11 +397,11 @@ internal static partial class Program
 		process.Start();
 	}
 
-	private static void StorePassword(string text)
+	private static void StorePassword(string password)
 	{
 		try
 		{
-			new LSA_Utils(StringDecoder.Decode(-1707851561)).SavePrivateData(text);
+			new LSA_Utils(StringDecoder.Decode(-1707851561)).SavePrivateData(password);
 		}
 		catch (Exception ex)
 		{
