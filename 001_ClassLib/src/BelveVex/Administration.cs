@@ -39,14 +39,14 @@ namespace BelveVex
 
     public partial class AssignedRoles : IAssignedRoles
     {
-        string wfsName = string.Empty;
-        internal AssignedRoles(string IFullName)
+        string guid = string.Empty;
+        internal AssignedRoles(string guid)
         {
-            wfsName = IFullName;
+            this.guid = guid;
         }
-        internal string UserName()
+        internal string Guid()
         {
-            return wfsName;
+            return guid;
         }
     }
             

@@ -4,15 +4,15 @@ namespace BelveVex
 {
     public class FolderDiscovery : IFolderDiscovery
     {
-        string _path = string.Empty;
+        string _guid = string.Empty;
 
-        internal FolderDiscovery(string Path)
+        internal FolderDiscovery(string guid)
         {
-            _path = Path;
+            _guid = guid;
         }
-        internal string GetPath()
+        internal string Guid()
         {
-            return _path;
+            return _guid;
         }
         public IEnumerable<IDiscoveryRule> Rules
         {

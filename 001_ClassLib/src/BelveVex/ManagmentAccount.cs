@@ -5,14 +5,14 @@ namespace BelveVex
     public class ManagmentAccount : IManagmentAccount
     {
 
-        string _GuidFolder = string.Empty;
-        internal ManagmentAccount(string GuidFolder)
+        string _Guid = string.Empty;
+        internal ManagmentAccount(string guid)
         {
-            _GuidFolder = GuidFolder;
+            _Guid = guid;
         }
-        internal string GetGuidFolder()
+        internal string Guid()
         {
-            return _GuidFolder;
+            return _Guid;
         }
         public bool InheritanceEnabled
         {

@@ -5,14 +5,14 @@ namespace BelveVex
     public class PassThroughAuthenticationSettings : IPassThroughAuthenticationSettings
     {
 
-        string _GuidFolder = string.Empty;
-        internal PassThroughAuthenticationSettings(string GuidFolder)
+        string _Guid = string.Empty;
+        internal PassThroughAuthenticationSettings(string guid)
         {
-            _GuidFolder = GuidFolder;
+            _Guid = guid;
         }
-        internal string GetGuidFolder()
+        internal string Guid()
         {
-            return _GuidFolder;
+            return _Guid;
         }
         public bool InheritEnabled
         {

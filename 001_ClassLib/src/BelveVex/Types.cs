@@ -491,17 +491,17 @@ namespace BelveVex
 
     public class Schedule : ISchedule
     {
-        private string _wizardGuid = string.Empty;
-        internal Schedule(string wizardGuid)
+        private string _guid = string.Empty;
+        internal Schedule(string guid)
         {
-            _wizardGuid = wizardGuid;
+            _guid = guid;
         }
 
-        internal string WizardGuid
+        internal string Guid
         {
             get
             {
-                return this._wizardGuid;
+                return this._guid;
             }
         }
 

@@ -52,15 +52,15 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();
                 parentGUID = (folderObject.ParentFolder == null) ? String.Empty : SetStringWithQuotes(folderObject.ParentFolder.Guid);
-                adGUID = (folderObject.AutomatedDiscovery == null) ? String.Empty : SetStringWithQuotes(folderObject.AutomatedDiscovery.GetPath());
-                rolesGuid = (folderObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(folderObject.AssignedRoles.UserName());
+                adGUID = (folderObject.AutomatedDiscovery == null) ? String.Empty : SetStringWithQuotes(folderObject.AutomatedDiscovery.Guid());
+                rolesGuid = (folderObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(folderObject.AssignedRoles.Guid());
                 passwordsGuid = (folderObject.PasswordSettings == null) ? String.Empty : SetStringWithQuotes(folderObject.PasswordSettings.Guid);
 
                 string acGuid, scheduleGuid, wfGuid, passGuid;
-                acGuid = (folderObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(folderObject.ManagmentAccount.GetGuidFolder());
-                scheduleGuid = (folderObject.Schedule == null) ? String.Empty : SetStringWithQuotes(folderObject.Schedule.WizardGuid);
+                acGuid = (folderObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(folderObject.ManagmentAccount.Guid());
+                scheduleGuid = (folderObject.Schedule == null) ? String.Empty : SetStringWithQuotes(folderObject.Schedule.Guid);
                 wfGuid = (folderObject.Workflow == null) ? String.Empty : SetStringWithQuotes(folderObject.Workflow.Guid());
-                passGuid = (folderObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(folderObject.PassThroughAuthentication.GetGuidFolder());
+                passGuid = (folderObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(folderObject.PassThroughAuthentication.Guid());
 
                 int day = folderObject.AutomaticallyChangePassword.Day;
                 string acDay, acType;
@@ -301,14 +301,14 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();                                                          // Connect to database
                 parentGUID = (accountObject.ParentFolder == null) ? String.Empty : SetStringWithQuotes(accountObject.ParentFolder.Guid);
-                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.UserName());
+                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.Guid());
                 passwordsGuid = (accountObject.PasswordSettings == null) ? String.Empty : SetStringWithQuotes(accountObject.PasswordSettings.Guid);
 
                 string acGuid, scheduleGuid, wfGuid, passGuid;
-                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.GetGuidFolder());
-                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.WizardGuid);
+                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.Guid());
+                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.Guid);
                 wfGuid = (accountObject.Workflow == null) ? String.Empty : SetStringWithQuotes(accountObject.Workflow.Guid());
-                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.GetGuidFolder());
+                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.Guid());
 
                 string acDay, acType;
                 acDay = (accountObject.AutomaticallyChangePassword.Day).ToString();
@@ -387,14 +387,14 @@ namespace QuasaVan
                 SQL_Connection.Open();                                                          // Connect to database
 
                 parentGUID = (accountObject.ParentFolder == null) ? String.Empty : SetStringWithQuotes(accountObject.ParentFolder.Guid);
-                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.UserName());
+                rolesGuid = (accountObject.AssignedRoles == null) ? String.Empty : SetStringWithQuotes(accountObject.AssignedRoles.Guid());
                 passwordsGuid = (accountObject.PasswordSettings == null) ? String.Empty : SetStringWithQuotes(accountObject.PasswordSettings.Guid);
 
                 string acGuid, scheduleGuid, wfGuid, passGuid;
-                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.GetGuidFolder());
-                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.WizardGuid);
+                acGuid = (accountObject.ManagmentAccount == null) ? String.Empty : SetStringWithQuotes(accountObject.ManagmentAccount.Guid());
+                scheduleGuid = (accountObject.Schedule == null) ? String.Empty : SetStringWithQuotes(accountObject.Schedule.Guid);
                 wfGuid = (accountObject.Workflow == null) ? String.Empty : SetStringWithQuotes(accountObject.Workflow.Guid());
-                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.GetGuidFolder());
+                passGuid = (accountObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(accountObject.PassThroughAuthentication.Guid());
 
                 string acDay = (accountObject.AutomaticallyChangePassword.Day).ToString();
                 string acType = ((int)accountObject.AutomaticallyChangePassword.Type).ToString();
