@@ -1,5 +1,4 @@
 using System;
-using ah = BelveVex.AdminUser;
 using System.Runtime.Serialization;
 namespace BelveVex
 {
@@ -9,8 +8,8 @@ namespace BelveVex
         DBSettings _DBSettings;
         PasswordRules _PasswordRules;        
         SMTPSettings _SMTPSettings;        
-        ah CurrentUser;
-        internal Administration( ah currentUser)
+        AdminUser CurrentUser;
+        internal Administration( AdminUser currentUser)
         {
             CurrentUser= currentUser;
             _DBSettings = new DBSettings(CurrentUser);
