@@ -19,57 +19,57 @@ namespace BelveVex
 {
     public class Account : IAccount
     {
-        private string mb = string.Empty;
-        private string mc = string.Empty;
-        private string md = string.Empty;
-        private Folder me;
-        private bool mf;
-        private string mg = string.Empty;
-        private string mh = string.Empty;
-        private ManagedSystems mi;
-        private bool mj = true;
-        private AssignedRoles mk;
-        private bool ml = true;
-        private CheckinBehavior mm = CheckinBehavior.ChangePassword;
-        private bool mn = true;
-        private int mo = int.Parse(Properties.Resources.MAX_PASS_CHKOUT_DURATION);
-        private AutomaticallyChangePassword mp;
-        private PasswordSettings mq;
-        private ManagmentAccount mr;
-        private Schedule ms;
-        private Workflow mt;
-        private PassThroughAuthenticationSettings mu;
-        private IDataProvider mv;
+        private string _guid = string.Empty;
+        private string _name = string.Empty;
+        private string _accountType = string.Empty;
+        private Folder _parentFolder;
+        private bool _isCheckedOut;
+        private string _managerEMail = string.Empty;
+        private string _description = string.Empty;
+        private ManagedSystems _managedSystems;
+        private bool _rolesInheritanceEnabled = true;
+        private AssignedRoles _assignedRoles;
+        private bool _passwordMaintenanceInheritanceEnabled = true;
+        private CheckinBehavior _checkinBehavior = CheckinBehavior.ChangePassword;
+        private bool _maximumPasswordCheckoutDurationEnabled = true;
+        private int _maximumPasswordCheckoutDuration = int.Parse(Properties.Resources.MAX_PASS_CHKOUT_DURATION);
+        private AutomaticallyChangePassword _automaticallyChangePassword;
+        private PasswordSettings _passwordSettings;
+        private ManagmentAccount _managmentAccount;
+        private Schedule _schedule;
+        private Workflow _workflow;
+        private PassThroughAuthenticationSettings _passThroughAuthentication;
+        private IDataProvider dataProvider;
 
         #region Constructors
 
         internal Account(IDataProvider provider)
         {
-            mv = provider;
+            dataProvider = provider;
         }
 
         internal Account(string accountGuid, IDataProvider provider)
         {
-            mb = accountGuid;
-            mv = provider;
+            _guid = accountGuid;
+            dataProvider = provider;
         }
 
         internal Account(string accountName, string accountType, Folder parentFolder, IDataProvider provider)
         {
-            mc = accountName;
-            md = accountType;
-            me = parentFolder;
-            this.mb = System.Guid.NewGuid().ToString();
-            mv = provider;
+            _name = accountName;
+            _accountType = accountType;
+            _parentFolder = parentFolder;
+            this._guid = System.Guid.NewGuid().ToString();
+            dataProvider = provider;
         }
 
         internal Account(string accountName, string accountType, Folder parentFolder, string accountGuid, IDataProvider provider)
         {
-            mc = accountName;
-            md = accountType;
-            me = parentFolder;
-            this.mb = accountGuid;
-            mv = provider;
+            _name = accountName;
+            _accountType = accountType;
+            _parentFolder = parentFolder;
+            this._guid = accountGuid;
+            dataProvider = provider;
         }
 
         #endregion
@@ -78,25 +78,25 @@ namespace BelveVex
 
         public string Guid
         {
-            get { return mb; }
+            get { return _guid; }
             set { }
         }
 
         public string Name
         {
-            get { return mc; }
+            get { return _name; }
             set { }
         }
 
         public string AccountType
         {
-            get { return md; }
+            get { return _accountType; }
             set { }
         }
 
         public Folder ParentFolder
         {
-            get {return me;}
+            get {return _parentFolder;}
             set { }
         }
 
@@ -108,18 +108,18 @@ namespace BelveVex
         {
             Load();
             DestinationFolder.Load();
-            mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTMOVE, Name,
+            dataProvider.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTMOVE, Name,
                 DestinationFolder.Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
-            me = DestinationFolder;
+            _parentFolder = DestinationFolder;
             Save();
-            AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTMOVE, Name,
+            AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTMOVE, Name,
                 DestinationFolder.Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
         }
 
         public bool Validate(string Name, string type, List<ACCOUNT_TYPE> PAMAccountTypes)
         {
-            IEnumerable<Account> Accounts = DataBaseManager.FindAccount(Name, type, mv);
+            IEnumerable<Account> Accounts = DataBaseManager.FindAccount(Name, type, dataProvider);
             if (Accounts.Count() > 0)
             {
                 Account fa = Accounts.ToList()[0];
@@ -208,7 +208,7 @@ namespace BelveVex
                 {
                     domainName = System.Environment.UserDomainName;
                     User = Name;
-                    IEnumerable<Account> e = DataBaseManager.FindAccount(domainName + @"\" + Name, type, mv);
+                    IEnumerable<Account> e = DataBaseManager.FindAccount(domainName + @"\" + Name, type, dataProvider);
                     if (e.Count() > 0)
                     {
                         List<Account> list = (List<Account>)e;
@@ -301,10 +301,10 @@ namespace BelveVex
         public void Delete()
         {
             Load();
-            mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTDELETE, Name,Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
+            dataProvider.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTDELETE, Name,Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
             ParentFolder.Load();
             DataBaseManager.DeleteAccount(ParentFolder.Guid, Guid, false);
-            AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTDELETE, Name, ParentFolder.Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
+            AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTDELETE, Name, ParentFolder.Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
         }
 
         #region Checkout
@@ -363,10 +363,10 @@ namespace BelveVex
             if (!string.IsNullOrEmpty(temp))
             {
                 temp = new EncAndDec().EncryptString(Converter.StringToSecurityString(temp));
-                DataBaseManager.AccountCheckOut(this, mv.GetCurrentUser(), temp, Duration);
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
-                mf = true;
-                return mf;
+                DataBaseManager.AccountCheckOut(this, dataProvider.GetCurrentUser(), temp, Duration);
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
+                _isCheckedOut = true;
+                return _isCheckedOut;
             }
 
             string str = Converter.SecurityStringToString(this.PasswordSettings.GetNewPassword());
@@ -379,7 +379,7 @@ namespace BelveVex
             helper.SetProcessArgs(args);
             if (!string.IsNullOrEmpty(helper.Error()))
             {
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, helper.Error()), false, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, helper.Error()), false, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, helper.Error()));
             }
             if (!helper.Result())
@@ -395,9 +395,9 @@ namespace BelveVex
                     warning = true;
                     Duration = Duration2;
                 }
-                DataBaseManager.AccountCheckOut(this, mv.GetCurrentUser(), str, Duration);
-                mf = true;
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
+                DataBaseManager.AccountCheckOut(this, dataProvider.GetCurrentUser(), str, Duration);
+                _isCheckedOut = true;
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 if (warning)
                 {
                     throw new IndexOutOfRangeException(String.Format(Properties.Resources.STR_ERROR_CHECKOUT_DURATION, Name));
@@ -405,12 +405,12 @@ namespace BelveVex
             }
             else
             {
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, helper.Error()), false, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, helper.Error()), false, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, helper.Error()));
             }
 
 
-            return mf;
+            return _isCheckedOut;
         }
 
         private bool CheckOutPassword(string Reason, TimeSpan Duration)
@@ -467,7 +467,7 @@ namespace BelveVex
             {
                 throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name, ex.Message));
             }
-            PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
+            PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, dataProvider);
             int pLength = ps.Length;
             if (dLength > pLength)
             {
@@ -502,7 +502,7 @@ namespace BelveVex
             {
                 throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKOUT_ERROR, Name));
             }
-            mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name,Properties.Resources.STR_ERROR_ACCESSDENIED), Reason, Guid);
+            dataProvider.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_CHECKOUT, Name,Properties.Resources.STR_ERROR_ACCESSDENIED), Reason, Guid);
 
             if (this.PasswordSettings == null)
             {
@@ -524,8 +524,8 @@ namespace BelveVex
 
             if (AccountType == systemType)
             {
-                DataBaseManager.GenericAccountCheckOut(this, mv.GetCurrentUser(), Duration);
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
+                DataBaseManager.GenericAccountCheckOut(this, dataProvider.GetCurrentUser(), Duration);
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 return;
             }
 
@@ -555,7 +555,7 @@ namespace BelveVex
             {
                 return;
             }
-            mv.CheckInPermissionDemand(String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
+            dataProvider.CheckInPermissionDemand(String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
             string cPass = string.Empty;
             if (this.CheckinBehavior == CheckinBehavior.ChangePassword)
             {
@@ -601,7 +601,7 @@ namespace BelveVex
                         DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
                         SearchResult res = ds.FindOne();
 
-                        PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
+                        PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, dataProvider);
                         dLength = Convert.ToInt32(res.Properties["minPwdLength"][0]);
                         pLength = ps.Length;
                     }
@@ -637,19 +637,19 @@ namespace BelveVex
                     helper.SetProcessArgs(args);
                     if (!string.IsNullOrEmpty(helper.Error()))
                     {
-                        AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
+                        AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
                         throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()));
                     }
                     if (!helper.Result())
                     {
                         DataBaseManager.AccountCheckin(this, cPass);
-                        mf = false;
-                        AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
+                        _isCheckedOut = false;
+                        AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
                         DataBaseManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
                     }
                     else
                     {
-                        AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
+                        AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
                         throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()));
                     }
                     return;
@@ -695,19 +695,19 @@ namespace BelveVex
                     helper.SetProcessArgs(args);
                     if (!string.IsNullOrEmpty(helper.Error()))
                     {
-                        AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
+                        AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
                         throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()));
                     }
                     if (!helper.Result())
                     {
                         DataBaseManager.AccountCheckin(this, cPass);
-                        mf = false;
-                        AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
+                        _isCheckedOut = false;
+                        AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
                         DataBaseManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
                     }
                     else
                     {
-                        AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
+                        AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
                         throw new Exception(String.Format(Properties.Resources.STR_ERROR_CHECKIN, Name, helper.Error()));
                     }
 
@@ -723,8 +723,8 @@ namespace BelveVex
                 cPass = new EncAndDec().EncryptString(GetCurrentPassword(true));
 
                 DataBaseManager.AccountCheckin(this, cPass);
-                mf = false;
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
+                _isCheckedOut = false;
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKIN, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKIN_PASS);
                 DataBaseManager.CreateManagedSystemEvent(this.Guid, MANAGED_SYSTEM_EVENT_CATEGORY.AUTOMATION_TASKS, MANAGED_SYSTEM_EVENT_TYPE.REMOTE_PASSWORD_CHANGE_REQUEST, MANAGED_SYSTEM_EVENT_TYPE.REQUEST_CREATED, System.DateTime.Now.ToUniversalTime());
             }
         }
@@ -737,11 +737,11 @@ namespace BelveVex
         public System.Security.SecureString GetCurrentPassword(bool skipAudit)
         {
             Load();
-            mv.PasswordPermissionDemand(String.Format(Properties.Resources.STR_ERROR_GETPASSWORD, Name, Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
-            if ((IsCheckedOut && (CheckedOutTo().ToLower() == mv.GetCurrentUser().ToLower())) || mv.IsAdministrator())
+            dataProvider.PasswordPermissionDemand(String.Format(Properties.Resources.STR_ERROR_GETPASSWORD, Name, Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
+            if ((IsCheckedOut && (CheckedOutTo().ToLower() == dataProvider.GetCurrentUser().ToLower())) || dataProvider.IsAdministrator())
             {
                 if(!skipAudit)
-                    AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_GETPASSWORD, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_VIEW_PASS);
+                    AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_GETPASSWORD, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_VIEW_PASS);
                 return DataBaseManager.GetAccountPassword(this);
             }
             return null;
@@ -750,8 +750,8 @@ namespace BelveVex
         public System.Security.SecureString GetCurrentPasswordTask()
         {
             Load();
-            mv.PasswordPermissionDemand(String.Format(Properties.Resources.STR_ERROR_GETPASSWORD, Name, Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
-            if ((IsCheckedOut && (CheckedOutTo().ToLower() == mv.GetCurrentUser().ToLower())) || mv.IsAdministrator())
+            dataProvider.PasswordPermissionDemand(String.Format(Properties.Resources.STR_ERROR_GETPASSWORD, Name, Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
+            if ((IsCheckedOut && (CheckedOutTo().ToLower() == dataProvider.GetCurrentUser().ToLower())) || dataProvider.IsAdministrator())
             {
                 return DataBaseManager.GetAccountPasswordRaw(this);
             }
@@ -760,7 +760,7 @@ namespace BelveVex
 
         public bool IsCheckedOut
         {
-            get { return mf; }
+            get { return _isCheckedOut; }
             set {  }
         }
 
@@ -790,11 +790,11 @@ namespace BelveVex
         {
             get
             {
-                return mg;
+                return _managerEMail;
             }
             set
             {
-                mg = value;
+                _managerEMail = value;
             }
         }
 
@@ -802,11 +802,11 @@ namespace BelveVex
         {
             get
             {
-                return mh;
+                return _description;
             }
             set
             {
-                mh = value;
+                _description = value;
             }
         }
 
@@ -819,11 +819,11 @@ namespace BelveVex
                     {
                         throw new NullReferenceException();
                     }
-                    if (mi == null)
+                    if (_managedSystems == null)
                     {
-                        mi = new ManagedSystems(Guid, mv);
+                        _managedSystems = new ManagedSystems(Guid, dataProvider);
                     }
-                    return mi;
+                    return _managedSystems;
             }
             set
             {
@@ -849,11 +849,11 @@ namespace BelveVex
         {
             get
             {
-                return mj;
+                return _rolesInheritanceEnabled;
             }
             set
             {
-                mj = value;
+                _rolesInheritanceEnabled = value;
             }
         }
 
@@ -865,7 +865,7 @@ namespace BelveVex
                 {
                     return ParentFolder.AssignedRoles;
                 }
-                return mk;
+                return _assignedRoles;
             }
             set
             {
@@ -876,11 +876,11 @@ namespace BelveVex
         {
             get
             {
-                return ml;
+                return _passwordMaintenanceInheritanceEnabled;
             }
             set
             {
-                ml = value;
+                _passwordMaintenanceInheritanceEnabled = value;
             }
         }
 
@@ -895,12 +895,12 @@ namespace BelveVex
                 }
                 else
                 {
-                    return mm;
+                    return _checkinBehavior;
                 }
             }
             set
             {
-                mm = value;
+                _checkinBehavior = value;
             }
         }
 
@@ -914,12 +914,12 @@ namespace BelveVex
                 }
                 else
                 {
-                    return mn;
+                    return _maximumPasswordCheckoutDurationEnabled;
                 }
             }
             set
             {
-                mn = value;
+                _maximumPasswordCheckoutDurationEnabled = value;
             }
         }
 
@@ -933,7 +933,7 @@ namespace BelveVex
                 }
                 else
                 {
-                    return mo;
+                    return _maximumPasswordCheckoutDuration;
                 }
             }
             set
@@ -942,7 +942,7 @@ namespace BelveVex
                 {
                     value = 0;
                 }
-                mo = value;
+                _maximumPasswordCheckoutDuration = value;
             }
         }
 
@@ -954,17 +954,17 @@ namespace BelveVex
                 {
                     return this.ParentFolder.AutomaticallyChangePassword;
                 }
-                if (mp == null)
+                if (_automaticallyChangePassword == null)
                 {
-                    mp = new AutomaticallyChangePassword(this.Guid, mv);
+                    _automaticallyChangePassword = new AutomaticallyChangePassword(this.Guid, dataProvider);
                 }
-                return mp;
+                return _automaticallyChangePassword;
             }
             set
             {
                 if (value != null)
                 {
-                    mp = value;
+                    _automaticallyChangePassword = value;
                 }
             }
         }
@@ -980,14 +980,14 @@ namespace BelveVex
                 }
                 else
                 {
-                    return mq;
+                    return _passwordSettings;
                 }
             }
             set
             {
                 if (value != null)
                 {
-                    mq = value;
+                    _passwordSettings = value;
                 }
             }
         }
@@ -996,11 +996,11 @@ namespace BelveVex
         {
             get
             {
-                return mr;
+                return _managmentAccount;
             }
             set
             {
-                mr = value;
+                _managmentAccount = value;
             }
         }
 
@@ -1008,11 +1008,11 @@ namespace BelveVex
         {
             get
             {
-                return ms;
+                return _schedule;
             }
             set
             {
-                ms = value;
+                _schedule = value;
             }
         }
 
@@ -1020,11 +1020,11 @@ namespace BelveVex
         {
             get
             {
-                return mt;
+                return _workflow;
             }
             set
             {
-                mt = value;
+                _workflow = value;
             }
         }
 
@@ -1032,7 +1032,7 @@ namespace BelveVex
         {
             get
             {
-                return mu;
+                return _passThroughAuthentication;
             }
         }
 
@@ -1057,30 +1057,30 @@ namespace BelveVex
             {
                 throw new NullReferenceException();
             }
-            mv.LoadPermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTLOAD, Name,
+            dataProvider.LoadPermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTLOAD, Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
-            Account appObject = DataBaseManager.LoadAccountByGuid(Guid, mv);
+            Account appObject = DataBaseManager.LoadAccountByGuid(Guid, dataProvider);
             if (appObject.Name == string.Empty)
                 throw new Exception(Properties.Resources.STR_ERR_NOTFIND_ACC_BD);
-            mc = appObject.Name;
-            md = appObject.AccountType;
-            me = appObject.ParentFolder;
-            mf = appObject.IsCheckedOut;
-            mg = appObject.ManagerEMail;
-            mh = appObject.Description;
-            mi = appObject.ManagedSystems;
-            mj = appObject.RolesInherititanceEnable;
-            mk = appObject.AssignedRoles;
-            ml = appObject.PasswordMaintenanceInheritanceEnabled;
-            mm = appObject.CheckinBehavior;
-            mn = appObject.MaximumPasswordCheckoutDurationEnabled;
-            mo = appObject.MaximumPasswordCheckoutDuration;
-            mp = appObject.AutomaticallyChangePassword;
-            mq = appObject.PasswordSettings;
-            mr = appObject.ManagmentAccount;
-            ms = appObject.Schedule;
-            mt = appObject.Workflow;
-            mu = appObject.PassThroughAuthentication;
+            _name = appObject.Name;
+            _accountType = appObject.AccountType;
+            _parentFolder = appObject.ParentFolder;
+            _isCheckedOut = appObject.IsCheckedOut;
+            _managerEMail = appObject.ManagerEMail;
+            _description = appObject.Description;
+            _managedSystems = appObject.ManagedSystems;
+            _rolesInheritanceEnabled = appObject.RolesInherititanceEnable;
+            _assignedRoles = appObject.AssignedRoles;
+            _passwordMaintenanceInheritanceEnabled = appObject.PasswordMaintenanceInheritanceEnabled;
+            _checkinBehavior = appObject.CheckinBehavior;
+            _maximumPasswordCheckoutDurationEnabled = appObject.MaximumPasswordCheckoutDurationEnabled;
+            _maximumPasswordCheckoutDuration = appObject.MaximumPasswordCheckoutDuration;
+            _automaticallyChangePassword = appObject.AutomaticallyChangePassword;
+            _passwordSettings = appObject.PasswordSettings;
+            _managmentAccount = appObject.ManagmentAccount;
+            _schedule = appObject.Schedule;
+            _workflow = appObject.Workflow;
+            _passThroughAuthentication = appObject.PassThroughAuthentication;
         }
 
         public void SaveGenericPassword(string Newpassword)
@@ -1089,11 +1089,11 @@ namespace BelveVex
             {
                 throw new NullReferenceException();
             }
-            mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTSAVE, Name,
+            dataProvider.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTSAVE, Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
             string Cur = new EncAndDec().EncryptString(Converter.StringToSecurityString(Newpassword));
             DataBaseManager.SaveGenericAccount(this, true, Cur);
-            AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTSAVE, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
+            AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTSAVE, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
         }
 
         public void Save()
@@ -1103,50 +1103,50 @@ namespace BelveVex
             {
                 throw new NullReferenceException();
             }
-            mv.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTSAVE, Name,
+            dataProvider.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTSAVE, Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
             DataBaseManager.SaveAccount(this, true);
-            AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTSAVE, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
+            AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTSAVE, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
 
         }
         internal void SetAcaountState(String Guid, String Name, String AccountType, String ParentFolderGuid, Boolean IsCheckedOut, String ManagerEMail, String Description, Boolean RolesInherititanceEnable, String AssignedRolesId, Boolean PasswordMaintenanceInheritancedEnable, Int32 CheckinBehavior, Boolean MaximumPasswordCheckoutDurationEnable, Int32 MaximumPasswordCheckoutDuration, string PasswordSettingsId, string ManagmentAccountId, string ScheduleId, string WorkflowId, string PassThroughAuthenticationSettingsId)
         {
-            mb = Guid;
-            mc = Name;
-            md = AccountType;
-            me = (!String.IsNullOrEmpty(ParentFolderGuid)) ? new Folder(ParentFolderGuid, mv) : null;
-            mf = IsCheckedOut;
-            mg = ManagerEMail;
-            mh = Description;
-            mj = RolesInherititanceEnable;
-            mk = (!String.IsNullOrEmpty(AssignedRolesId)) ? new AssignedRoles(AssignedRolesId) : null;
-            ml = PasswordMaintenanceInheritancedEnable;
-            mm = (BelveVex.CheckinBehavior)(CheckinBehavior);
-            mn = MaximumPasswordCheckoutDurationEnable;
-            mo = MaximumPasswordCheckoutDuration;
-            mq = (!String.IsNullOrEmpty(PasswordSettingsId)) ? new PasswordSettings(PasswordSettingsId, mv) : null;
-            mr = (!String.IsNullOrEmpty(ManagmentAccountId)) ? new ManagmentAccount(ManagmentAccountId) : null;
-            ms = (!String.IsNullOrEmpty(ScheduleId)) ? new Schedule(ScheduleId) : null;
-            mt = (!String.IsNullOrEmpty(WorkflowId)) ? new Workflow(WorkflowId) : null;
-            mu = (!String.IsNullOrEmpty(PassThroughAuthenticationSettingsId)) ? new PassThroughAuthenticationSettings(PassThroughAuthenticationSettingsId) : null;
+            _guid = Guid;
+            _name = Name;
+            _accountType = AccountType;
+            _parentFolder = (!String.IsNullOrEmpty(ParentFolderGuid)) ? new Folder(ParentFolderGuid, dataProvider) : null;
+            _isCheckedOut = IsCheckedOut;
+            _managerEMail = ManagerEMail;
+            _description = Description;
+            _rolesInheritanceEnabled = RolesInherititanceEnable;
+            _assignedRoles = (!String.IsNullOrEmpty(AssignedRolesId)) ? new AssignedRoles(AssignedRolesId) : null;
+            _passwordMaintenanceInheritanceEnabled = PasswordMaintenanceInheritancedEnable;
+            _checkinBehavior = (BelveVex.CheckinBehavior)(CheckinBehavior);
+            _maximumPasswordCheckoutDurationEnabled = MaximumPasswordCheckoutDurationEnable;
+            _maximumPasswordCheckoutDuration = MaximumPasswordCheckoutDuration;
+            _passwordSettings = (!String.IsNullOrEmpty(PasswordSettingsId)) ? new PasswordSettings(PasswordSettingsId, dataProvider) : null;
+            _managmentAccount = (!String.IsNullOrEmpty(ManagmentAccountId)) ? new ManagmentAccount(ManagmentAccountId) : null;
+            _schedule = (!String.IsNullOrEmpty(ScheduleId)) ? new Schedule(ScheduleId) : null;
+            _workflow = (!String.IsNullOrEmpty(WorkflowId)) ? new Workflow(WorkflowId) : null;
+            _passThroughAuthentication = (!String.IsNullOrEmpty(PassThroughAuthenticationSettingsId)) ? new PassThroughAuthenticationSettings(PassThroughAuthenticationSettingsId) : null;
         }
         private void SetNullAccountState()
         {
-            mb = null;
-            mc = null;
-            md = null;
-            me = null;
-            mg = null;
-            mh = null;
-            mi = null;
-            mk = null;
-            mp = null;
-            mq = null;
-            mr = null;
-            ms = null;
-            mt = null;
-            mu = null;
-            mv = null;
+            _guid = null;
+            _name = null;
+            _accountType = null;
+            _parentFolder = null;
+            _managerEMail = null;
+            _description = null;
+            _managedSystems = null;
+            _assignedRoles = null;
+            _automaticallyChangePassword = null;
+            _passwordSettings = null;
+            _managmentAccount = null;
+            _schedule = null;
+            _workflow = null;
+            _passThroughAuthentication = null;
+            dataProvider = null;
         }
 
         internal void AutoChangePassword( List<ACCOUNT_TYPE> PAMAccountTypes)
@@ -1183,7 +1183,7 @@ namespace BelveVex
                     DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
                     SearchResult res = ds.FindOne();
 
-                    PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, mv);
+                    PasswordSettings ps = DataBaseManager.LoadPasswordSettingsByGuid(this.PasswordSettings.Guid, dataProvider);
                     dLength = Convert.ToInt32(res.Properties["minPwdLength"][0]);
                     pLength = ps.Length;
                 }
@@ -1203,7 +1203,7 @@ namespace BelveVex
             helper.SetProcessArgs(args);
             if (!string.IsNullOrEmpty(helper.Error()))
             {
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_TASKAUTOCHANGEPASSWORD, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUTO_PASS_CHANGE);
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_TASKAUTOCHANGEPASSWORD, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUTO_PASS_CHANGE);
                 throw new Exception(String.Format(Properties.Resources.STR_ERROR_TASKAUTOCHANGEPASSWORD, Name, helper.Error()));
             }
             if (!helper.Result())
@@ -1214,11 +1214,11 @@ namespace BelveVex
                     Duration = new TimeSpan(0, this.MaximumPasswordCheckoutDuration, 0);
                 }
                 DataBaseManager.AccountAutoChange(this, cpass, Duration);
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_TASKAUTOCHANGEPASSWORD, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUTO_PASS_CHANGE);
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_TASKAUTOCHANGEPASSWORD, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUTO_PASS_CHANGE);
             }
             else
             {
-                AuditLog.Add(mv.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_TASKAUTOCHANGEPASSWORD, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUTO_PASS_CHANGE);
+                AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ERROR_TASKAUTOCHANGEPASSWORD, Name, helper.Error()), false, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUTO_PASS_CHANGE);
                 throw new Exception(String.Format(Properties.Resources.STR_ERROR_TASKAUTOCHANGEPASSWORD, Name, helper.Error()));
             }
         }
