@@ -125,8 +125,8 @@ namespace BelveVex
                 Account fa = Accounts.ToList()[0];
                 Folder fo = fa.ParentFolder;
                 fo.Load();
-                string ex = fo.Name;
-                throw new Exception(String.Format(Properties.Resources.STR_ERROR_ADD_USER_INTABLE, Name, ex));
+                string parentName = fo.Name;
+                throw new Exception(String.Format(Properties.Resources.STR_ERROR_ADD_USER_INTABLE, Name, parentName));
             }
 
 
@@ -146,12 +146,12 @@ namespace BelveVex
             if (type == localDevice)
             {
                 string systemName = String.Empty;
-                string System = String.Empty;
+                string userName = String.Empty;
 
                 if ((Name.IndexOf(@"\") != -1) && (Name.IndexOf(@"\") != 0))
                 {
                     systemName = Name.Substring(0, Name.IndexOf(@"\"));
-                    System = Name.Substring(Name.IndexOf(@"\") + 1);
+                    userName = Name.Substring(Name.IndexOf(@"\") + 1);
                     try
                     {
                         string devicePath = String.Format("WinNT://{0}", systemName.ToUpper());
@@ -166,11 +166,11 @@ namespace BelveVex
                     try
                     {
 
-                        string userPath = String.Format("WinNT://{0}/{1}", systemName.ToUpper(), System.ToUpper());
+                        string userPath = String.Format("WinNT://{0}/{1}", systemName.ToUpper(), userName.ToUpper());
                         DirectoryEntry userEntry = new DirectoryEntry(userPath);
                         if (userEntry.SchemaClassName.ToLower() != "user")
                             throw new Exception();
-                        if ((userEntry.Name.ToUpper() == System.ToUpper()) && (userEntry.Parent.Name.ToUpper() == systemName.ToUpper()))
+                        if ((userEntry.Name.ToUpper() == userName.ToUpper()) && (userEntry.Parent.Name.ToUpper() == systemName.ToUpper()))
                             return true;
                     }
                     catch
@@ -214,18 +214,18 @@ namespace BelveVex
                         List<Account> list = (List<Account>)e;
                         Folder fo = list[0].ParentFolder;
                         fo.Load();
-                        string ex = fo.Name;
-                        throw new Exception(String.Format(Properties.Resources.STR_ERROR_ADD_USER_INTABLE, Name, ex));
+                        string parentName = fo.Name;
+                        throw new Exception(String.Format(Properties.Resources.STR_ERROR_ADD_USER_INTABLE, Name, parentName));
                     }
                 }
                 DirectoryEntry root = null;
-                string domainDN = string.Empty, forestDN = string.Empty, domainShortName = string.Empty;
+                string userFilter = string.Empty, netbiosName = string.Empty, ldapDomain = string.Empty;
                 try
                 {
-                    EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref forestDN, ref domainShortName);
-                    string domainPath = String.Format("LDAP://{0}", domainShortName);
+                    EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref netbiosName, ref ldapDomain);
+                    string domainPath = String.Format("LDAP://{0}", ldapDomain);
                     root = new DirectoryEntry(domainPath);
-                    domainDN = String.Format("(&(objectClass=user)(cn={0}))", EscapeLdapFilterValue(User));
+                    userFilter = String.Format("(&(objectClass=user)(cn={0}))", EscapeLdapFilterValue(User));
                     System.Object o = root.Name; //caqt't find WorkGroup
                 }
                 catch
@@ -235,7 +235,7 @@ namespace BelveVex
                 }
                 try
                 {
-                    DirectorySearcher ds = new DirectorySearcher(root, domainDN);
+                    DirectorySearcher ds = new DirectorySearcher(root, userFilter);
                     SearchResult res = ds.FindOne();
                     if (res != null)
                         return true;
@@ -338,10 +338,10 @@ namespace BelveVex
 
         private static int GetWindowsMinPassLengthSetting(string domainName)
         {
-            string domainDN = string.Empty;
-            string forestDN = string.Empty;
-            EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref forestDN, ref domainDN);
-            string domainPath = String.Format("LDAP://{0}", domainDN);
+            string ldapDomain = string.Empty;
+            string netbiosName = string.Empty;
+            EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref netbiosName, ref ldapDomain);
+            string domainPath = String.Format("LDAP://{0}", ldapDomain);
             using (DirectoryEntry root = new DirectoryEntry(domainPath))
             {
                 string[] properties = new[] { "minPwdLength" };
@@ -358,21 +358,21 @@ namespace BelveVex
         private bool CheckOutPasswordComplete(string Reason,TimeSpan Duration)
         {
             bool warning = false;
-            string temp = Converter.SecurityStringToString(DataBaseManager.GetAccountPassword(this));
+            string currentPassword = Converter.SecurityStringToString(DataBaseManager.GetAccountPassword(this));
 
-            if (!string.IsNullOrEmpty(temp))
+            if (!string.IsNullOrEmpty(currentPassword))
             {
-                temp = new EncAndDec().EncryptString(Converter.StringToSecurityString(temp));
-                DataBaseManager.AccountCheckOut(this, dataProvider.GetCurrentUser(), temp, Duration);
+                currentPassword = new EncAndDec().EncryptString(Converter.StringToSecurityString(currentPassword));
+                DataBaseManager.AccountCheckOut(this, dataProvider.GetCurrentUser(), currentPassword, Duration);
                 AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 _isCheckedOut = true;
                 return _isCheckedOut;
             }
 
-            string str = Converter.SecurityStringToString(this.PasswordSettings.GetNewPassword());
-            string args = String.Format(Properties.Resources.PATH_LINE, GetProperUsername(Name), this.AccountType, str);
+            string newPassword = Converter.SecurityStringToString(this.PasswordSettings.GetNewPassword());
+            string args = String.Format(Properties.Resources.PATH_LINE, GetProperUsername(Name), this.AccountType, newPassword);
 
-            str = new EncAndDec().EncryptString(Converter.StringToSecurityString(str));
+            newPassword = new EncAndDec().EncryptString(Converter.StringToSecurityString(newPassword));
 
 
             ProcessHelper helper = new ProcessHelper();
@@ -385,17 +385,17 @@ namespace BelveVex
             if (!helper.Result())
             {
 
-                TimeSpan  Duration2 = new TimeSpan();
+                TimeSpan  maximumDuration = new TimeSpan();
                 if (this.MaximumPasswordCheckoutDurationEnabled)
                 {
-                    Duration2 =  new TimeSpan(0, this.MaximumPasswordCheckoutDuration, 0);
+                    maximumDuration =  new TimeSpan(0, this.MaximumPasswordCheckoutDuration, 0);
                 }
-                if (Duration2.Ticks != 0 && Duration2.Ticks < Duration.Ticks)
+                if (maximumDuration.Ticks != 0 && maximumDuration.Ticks < Duration.Ticks)
                 {
                     warning = true;
-                    Duration = Duration2;
+                    Duration = maximumDuration;
                 }
-                DataBaseManager.AccountCheckOut(this, dataProvider.GetCurrentUser(), str, Duration);
+                DataBaseManager.AccountCheckOut(this, dataProvider.GetCurrentUser(), newPassword, Duration);
                 _isCheckedOut = true;
                 AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_CHECKOUT, Name), true, Reason, Guid, AUDIT_ENTRY_TYPE.AUDIT_CHECKOUT_PASS);
                 if (warning)
@@ -475,9 +475,9 @@ namespace BelveVex
             }
             try
             {
-                string forestDN = string.Empty, domainShortName = string.Empty;
-                EllaVanLib.AD_Utils.GetDomainParameters(device, ref forestDN, ref domainShortName);
-                string domainPath = String.Format("LDAP://{0}", domainShortName);
+                string netbiosName = string.Empty, ldapDomain = string.Empty;
+                EllaVanLib.AD_Utils.GetDomainParameters(device, ref netbiosName, ref ldapDomain);
+                string domainPath = String.Format("LDAP://{0}", ldapDomain);
                 DirectoryEntry root = new DirectoryEntry(domainPath);
                 string userFilter = String.Format("(&(objectClass=user)(cn={0}))", EscapeLdapFilterValue(user));
                 DirectorySearcher ds = new DirectorySearcher(root, userFilter);
@@ -585,7 +585,7 @@ namespace BelveVex
                 {
 
 
-                    string domainDN = string.Empty, forestDN = string.Empty, domainShortName = string.Empty;
+                    string userFilter = string.Empty, netbiosName = string.Empty, ldapDomain = string.Empty;
                     int dLength = 1;
                     int pLength = 2;
                     if ((Name.IndexOf(@"\") != -1) && (Name.IndexOf(@"\") != 0))
@@ -594,8 +594,8 @@ namespace BelveVex
                     }
                     try
                     {
-                        EllaVanLib.AD_Utils.GetDomainParameters(device, ref forestDN, ref domainShortName);
-                        string domainPath = String.Format("LDAP://{0}", domainShortName);
+                        EllaVanLib.AD_Utils.GetDomainParameters(device, ref netbiosName, ref ldapDomain);
+                        string domainPath = String.Format("LDAP://{0}", ldapDomain);
                         DirectoryEntry root = new DirectoryEntry(domainPath);
                         string[] properties = new[] { "minPwdLength" };
                         DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
@@ -612,11 +612,11 @@ namespace BelveVex
 
                     try
                     {
-                        EllaVanLib.AD_Utils.GetDomainParameters(device, ref forestDN, ref domainShortName);
-                        string domainPath = String.Format("LDAP://{0}", domainShortName);
+                        EllaVanLib.AD_Utils.GetDomainParameters(device, ref netbiosName, ref ldapDomain);
+                        string domainPath = String.Format("LDAP://{0}", ldapDomain);
                         DirectoryEntry root = new DirectoryEntry(domainPath);
-                        domainDN = String.Format("(&(objectClass=user)(cn={0}))", EscapeLdapFilterValue(user));
-                        DirectorySearcher ds = new DirectorySearcher(root, domainDN);
+                        userFilter = String.Format("(&(objectClass=user)(cn={0}))", EscapeLdapFilterValue(user));
+                        DirectorySearcher ds = new DirectorySearcher(root, userFilter);
                         SearchResult res = ds.FindOne();
                         if (res == null)
                             throw new Exception(String.Format(Properties.Resources.STR_ERROR_ADD_USER_INDC, Name));
@@ -1091,8 +1091,8 @@ namespace BelveVex
             }
             dataProvider.PermissionDemand(String.Format(Properties.Resources.STR_ERROR_ACCOUNTSAVE, Name,
                 Properties.Resources.STR_ERROR_ACCESSDENIED), Guid);
-            string Cur = new EncAndDec().EncryptString(Converter.StringToSecurityString(Newpassword));
-            DataBaseManager.SaveGenericAccount(this, true, Cur);
+            string encryptedPassword = new EncAndDec().EncryptString(Converter.StringToSecurityString(Newpassword));
+            DataBaseManager.SaveGenericAccount(this, true, encryptedPassword);
             AuditLog.Add(dataProvider.GetCurrentUser(), String.Format(Properties.Resources.STR_ACCOUNTSAVE, Name), true, String.Empty, Guid, AUDIT_ENTRY_TYPE.AUDIT_EDIT);
         }
 
@@ -1167,7 +1167,7 @@ namespace BelveVex
             }
             if (AccountType == activeDirectory)
             {
-                string forestDN = string.Empty, domainShortName = string.Empty, device = string.Empty;
+                string netbiosName = string.Empty, ldapDomain = string.Empty, device = string.Empty;
                 int dLength = 1;
                 int pLength = 2;
                 if ((Name.IndexOf(@"\") != -1) && (Name.IndexOf(@"\") != 0))
@@ -1176,8 +1176,8 @@ namespace BelveVex
                 }
                 try
                 {
-                    EllaVanLib.AD_Utils.GetDomainParameters(device, ref forestDN, ref domainShortName);
-                    string domainPath = String.Format("LDAP://{0}", domainShortName);
+                    EllaVanLib.AD_Utils.GetDomainParameters(device, ref netbiosName, ref ldapDomain);
+                    string domainPath = String.Format("LDAP://{0}", ldapDomain);
                     DirectoryEntry root = new DirectoryEntry(domainPath);
                     string[] properties = new[] { "minPwdLength" };
                     DirectorySearcher ds = new DirectorySearcher(root, "(objectClass=domain)", properties, SearchScope.Base);
