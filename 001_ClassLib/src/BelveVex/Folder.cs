@@ -111,8 +111,6 @@ namespace BelveVex
         // Delete folder with its accounts and child folders
         public void Delete()
         {
-            Folder Folder;
-
             Load();
             if (ParentFolder == null)
             {
@@ -130,8 +128,7 @@ namespace BelveVex
             // Delete child folders
             foreach (Folder FolderItem in ChildFolders)
             {
-                Folder = FolderItem;
-                Folder.Delete();
+                FolderItem.Delete();
             }
 
             // Delete folder
@@ -196,13 +193,13 @@ namespace BelveVex
             for (int i = 0; i < accName.Count; i++)
             {
                 Name = accName[i];
-                string[] str2 = Name.Split('\\');
-                if (str2.Length > 1)
+                string[] nameParts = Name.Split('\\');
+                if (nameParts.Length > 1)
                 {
-                    string[] str3 = str2[0].Split('.');
-                    if (str3.Length > 1)
+                    string[] systemParts = nameParts[0].Split('.');
+                    if (systemParts.Length > 1)
                     {
-                        Name = str3[0] + @"\" + str2[1];
+                        Name = systemParts[0] + @"\" + nameParts[1];
                     }
                 }
                 else
@@ -369,14 +366,14 @@ namespace BelveVex
                 GMSAName = AccountName;
                 AccountName = domainName + @"\" + AccountName;
             }
-            string DomainControllerName = String.Empty;
-            string domainDNSName = String.Empty;
+            string netbiosName = String.Empty;
+            string ldapDomain = String.Empty;
             DirectoryEntry rootEntry = null;
             try
             {
-                EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref DomainControllerName, ref domainDNSName);
-                string s = String.Concat("LDAP://", domainDNSName);
-                rootEntry = new DirectoryEntry(s);
+                EllaVanLib.AD_Utils.GetDomainParameters(domainName, ref netbiosName, ref ldapDomain);
+                string ldapPath = String.Concat("LDAP://", ldapDomain);
+                rootEntry = new DirectoryEntry(ldapPath);
                 rootEntry.Name.ToString();
             }
             catch (Exception ex)
@@ -389,15 +386,15 @@ namespace BelveVex
             {
                 string filter = String.Concat("(SAMAccountName=", EscapeLdapFilterValue(GMSAName), ")");
                 DirectorySearcher searcher = new DirectorySearcher(rootEntry, filter);
-                SearchResult _result = searcher.FindOne();
-                if (_result == null)
+                SearchResult result = searcher.FindOne();
+                if (result == null)
                 {
                     Trace.TraceWarning("GMSA - {0} not found!", GMSAName);
                     throw new Exception(Resources.STR_ERROR_ADD_USER_TO_PAM);
                 }
                 else
                 {
-                    //step3: check exist in pam
+                    //check exist in pam
                     m_belveVexParamsController.GetAccessToFolderEnforcePermissions(string.Format(Resources.STR_ERROR_FOLDERADDACCOUNT, Name, AccountName, Resources.STR_ERROR_ACCESSDENIED), Guid);
                     Account l_account = new Account(AccountName, AccountTypeGuid, this, m_belveVexParamsController);
                     DataBaseManager.SaveAccount(l_account, false);
@@ -418,7 +415,7 @@ namespace BelveVex
 
             try
             {
-                //2 Take computer and user nameds from given text
+                //Take computer and user nameds from given text
                 //<param name="AccountName">Computer\User</param>
                 if ((Name.IndexOf('\\') != -1) & (Name.IndexOf('\\') != 0))
                 {
@@ -431,16 +428,16 @@ namespace BelveVex
                 }
 
 
-                //3 Check that the given system is a computer.
+                //Check that the given system is a computer.
                 string hostName = string.Format("WinNT://{0}", @SystemName.ToUpper());
                 DirectoryEntry localMachine = new DirectoryEntry(hostName);
 
                 if (localMachine.SchemaClassName.ToLower() != "computer")
                     throw new Exception(String.Format(Resources.STR_ERROR_ICORRECT_SYSTEM_NAME, SystemName));
 
-                //5 Use directory service again to find the account on that system.
-                string s2 = string.Format("WinNT://{0}/{1}", @SystemName.ToUpper(), @localAccountName.ToUpper());
-                DirectoryEntry localAccount = new DirectoryEntry(s2);
+                //Use directory service again to find the account on that system.
+                string accountPath = string.Format("WinNT://{0}/{1}", @SystemName.ToUpper(), @localAccountName.ToUpper());
+                DirectoryEntry localAccount = new DirectoryEntry(accountPath);
                 if (localAccount.SchemaClassName.ToLower() != "user")
                     throw new Exception(String.Format(Resources.STR_ERROR_ADD_USER_COMP, Name));
 
