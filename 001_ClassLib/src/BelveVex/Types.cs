@@ -289,27 +289,27 @@ namespace BelveVex
             Load();
 
             string domainTrustee;
-            string dc = null;
+            string userName = null;
 
             //разделяем username на доменное имя и само имя
             if (Name.IndexOf("\\") != -1 && Name.IndexOf("\\") != 0)
             {
                 domainTrustee = Name.Substring(0, Name.IndexOf("\\"));
-                dc = Name.Substring(Name.IndexOf("\\") + 1);
+                userName = Name.Substring(Name.IndexOf("\\") + 1);
             }
             else
             {
                 domainTrustee = Environment.UserDomainName;
-                dc = Name;
+                userName = Name;
             }
 
             //Проверка, есть ли имя в таблице
-            List<Trustee> tr = (List<Trustee>)DataBaseManager.FindTrusteeByName(domainTrustee + "\\" + dc, adminUser);
-            if (tr.Count == 0)
+            List<Trustee> trustees = (List<Trustee>)DataBaseManager.FindTrusteeByName(domainTrustee + "\\" + userName, adminUser);
+            if (trustees.Count == 0)
             {
                 //проверяем содержит ли введенное имя (индификатор пользователя) имя домена, если содержит, то ищем в нем
                 //также проверяем имя пользователя в домене, в котором был запущен сервер
-                string filter = string.Format(AD_Utils.filter, dc);
+                string filter = string.Format(AD_Utils.filter, userName);
 
                 DirectoryEntry de = null;
                 string netbiosName = null, ldapDomain = null;
@@ -337,7 +337,7 @@ namespace BelveVex
                     }
                     else
                     {
-                        filter = string.Format(AD_Utils.filter_anr, dc);
+                        filter = string.Format(AD_Utils.filter_anr, userName);
 
                         de = new DirectoryEntry("LDAP://" + ldapDomain);
 
@@ -691,8 +691,7 @@ namespace BelveVex
                 {
                     adminUser.CheckRoleViewPermissions(string.Empty, string.Empty);
 
-                    IEnumerable<Role> result = DataBaseManager.GetChildRoles(null, adminUser);
-                    return result;
+                    return DataBaseManager.GetChildRoles(null, adminUser);
                 }
                 catch (Exception ex)
                 {
