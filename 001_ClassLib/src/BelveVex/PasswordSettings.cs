@@ -20,7 +20,6 @@ namespace BelveVex
         int countLower ;
         int countNumber ;
         int countSymbols ;
-        Random random; 
         string[] Symbol;
         string[] chars;
 
@@ -242,42 +241,42 @@ namespace BelveVex
         {
             Load();
             countUpper = countLower = countNumber = countSymbols = 0;
-            int length1 = Length / 4;
-            int length2 = Length - length1 * 2;
-            int length3 = length1;
-            string str1 = string.Empty;
-            string str2 = string.Empty;
-            string str3 = string.Empty;
-            bool isNoAdd1 = false;
-            bool isNoAdd2 = false;
-            bool isNoAdd3 = false;
-            while (str1.Length + str2.Length + str3.Length < Length)
+            int firstLength = Length / 4;
+            int middleLength = Length - firstLength * 2;
+            int lastLength = firstLength;
+            string first = string.Empty;
+            string middle = string.Empty;
+            string last = string.Empty;
+            bool firstNotAdded = false;
+            bool middleNotAdded = false;
+            bool lastNotAdded = false;
+            while (first.Length + middle.Length + last.Length < Length)
             {
                 switch (NextRandom(0, 3))
                 {
                     case 0:
-                        str1 = AddSymbols(FirstSymbols, str1, length1, out isNoAdd1);
+                        first = AddSymbols(FirstSymbols, first, firstLength, out firstNotAdded);
                         break;
                     case 1:
-                        str2 = AddSymbols(MiddleSymbols, str2, length2, out isNoAdd2);
+                        middle = AddSymbols(MiddleSymbols, middle, middleLength, out middleNotAdded);
                         break;
                     case 2:
-                        str3 = AddSymbols(LastSymbols, str3, length3, out isNoAdd3);
+                        last = AddSymbols(LastSymbols, last, lastLength, out lastNotAdded);
                         break;
                 }
-                if (isNoAdd1 && isNoAdd2 && isNoAdd3)
+                if (firstNotAdded && middleNotAdded && lastNotAdded)
                 {
-                    str1 = Random(FirstSymbols, str1, length1);
-                    str2 = Random(MiddleSymbols, str2, length2);
-                    str3 = Random(LastSymbols, str3, length3);
+                    first = Random(FirstSymbols, first, firstLength);
+                    middle = Random(MiddleSymbols, middle, middleLength);
+                    last = Random(LastSymbols, last, lastLength);
                     break;
                 }
             }
 
-            SecureString result = Converter.StringToSecurityString(str1 + str2 + str3);
-            str1 = null;
-            str2 = null;
-            str3 = null;
+            SecureString result = Converter.StringToSecurityString(first + middle + last);
+            first = null;
+            middle = null;
+            last = null;
             return result;
         }
         private string AddSymbols(SymbolSettings settings, string str, int length, out bool isNoAdd)
@@ -335,7 +334,7 @@ namespace BelveVex
         }
         private string GetSymbol()
         {
-            return Symbol[NextRandom(0, 8)];
+            return Symbol[NextRandom(0, Symbol.Length)];
         }
         private string GetNumber()
         {
@@ -351,7 +350,7 @@ namespace BelveVex
         }
         private string GetChar()
         {
-            return chars[NextRandom(0, 26)];
+            return chars[NextRandom(0, chars.Length)];
         }
         private static int NextRandom(int minValue, int maxValue)
         {
