@@ -44,12 +44,12 @@ namespace BelveVex
         {
             try
             {
-                string[] user1 = UserName.Split('\\');
+                string[] nameParts = UserName.Split('\\');
 
-                if (user1.Length != 2 || user1[0] != Environment.UserDomainName)
+                if (nameParts.Length != 2 || nameParts[0] != Environment.UserDomainName)
                     throw new Exception(Resources.STR_ERROR_ACCESSDENIED);
 
-                adminUser = new AdminUser(user1[0], user1[1]);
+                adminUser = new AdminUser(nameParts[0], nameParts[1]);
                 _localRoles = new SecurityRoles(AdminConnection);
                 _localAdministration = new Administration(AdminConnection);
 
@@ -102,9 +102,7 @@ namespace BelveVex
                 {
                     AdminConnection.CheckFolderViewPermissions(string.Empty, string.Empty);
 
-                    IEnumerable<Folder> result = DataBaseManager.GetChildBelveVex(null, AdminConnection);
-
-                    return result;
+                    return DataBaseManager.GetChildBelveVex(null, AdminConnection);
                 }
                 catch (Exception ex)
                 {
@@ -221,8 +219,7 @@ namespace BelveVex
                 {
                     AdminConnection.CheckRoleViewPermissions(string.Empty, string.Empty);
 
-                    SecurityRoles result = _localRoles;
-                    return result;
+                    return _localRoles;
                 }
                 catch (Exception ex)
                 {
@@ -250,8 +247,7 @@ namespace BelveVex
                 {
                     AdminConnection.CheckAdministrationPermissions(string.Empty, string.Empty);
 
-                    Administration result = _localAdministration;
-                    return result;
+                    return _localAdministration;
                 }
                 catch (Exception ex)
                 {
@@ -266,7 +262,7 @@ namespace BelveVex
             {
                 AdminConnection.CheckTaskPermissions();
 
-                string testName;
+                string message;
                 List<Account> assignments = new List<Account>();
 
                 try
@@ -316,15 +312,15 @@ namespace BelveVex
                 }
                 catch (Exception ex)
                 {
-                    testName = string.Format(Resources.STR_ERROR_TASKS, ex.Message, ex.StackTrace);
-                    AuditLog.Error(testName);
+                    message = string.Format(Resources.STR_ERROR_TASKS, ex.Message, ex.StackTrace);
+                    AuditLog.Error(message);
                     return new List<SystemTask>();
                 }
             }
             catch (Exception ex)
             {
-                string testName = string.Format(Resources.STR_ERROR_TASKS, ex.Message, ex.StackTrace);
-                AuditLog.Error(testName);
+                string message = string.Format(Resources.STR_ERROR_TASKS, ex.Message, ex.StackTrace);
+                AuditLog.Error(message);
             }
             return new List<SystemTask>();
         }
@@ -343,16 +339,16 @@ namespace BelveVex
             }
             catch (Exception ex)
             {
-                string testName = string.Format(Resources.STR_ERROR_TASKS, ex.Message, ex.StackTrace);
-                AuditLog.Error(testName);
+                string message = string.Format(Resources.STR_ERROR_TASKS, ex.Message, ex.StackTrace);
+                AuditLog.Error(message);
             }
 
         }
 
         // Predicate delegate method for list search.
-        private bool ContainsName(SystemTask acc)
+        private bool ContainsName(SystemTask task)
         {
-            return acc.Name == currentTaskName;
+            return task.Name == currentTaskName;
         }
 
         public List<Reports> GetReports()
@@ -377,15 +373,15 @@ namespace BelveVex
             string ldapPrefix = "LDAP://";
             //получаем список всеъ доменных имен
             string server = RootDomainDistinguishedName.Substring(0, RootDomainDistinguishedName.IndexOf('/') + 1);
-            DirectoryEntry deRootDSE = new DirectoryEntry(ldapPrefix + server + "CN=Partitions,CN=Configuration," + RootDomainDistinguishedName.Substring(server.Length));
+            DirectoryEntry partitions = new DirectoryEntry(ldapPrefix + server + "CN=Partitions,CN=Configuration," + RootDomainDistinguishedName.Substring(server.Length));
 
-            foreach (DirectoryEntry de in deRootDSE.Children)
+            foreach (DirectoryEntry de in partitions.Children)
             {
                 if (de.Properties["dnsRoot"].Value != null)
                     result.Add(de.Properties["dnsRoot"][0].ToString().ToLower());
                 de.Dispose();
             }
-            deRootDSE.Dispose();
+            partitions.Dispose();
 
             return result;
         }
