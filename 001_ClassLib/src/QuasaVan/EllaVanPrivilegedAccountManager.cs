@@ -112,14 +112,14 @@ namespace QuasaVan
             try
             {
                 Trace.TraceInformation(Constants.AddCurrentUserToAccountAdministratorsRole);
-                List<Role> lrt = GetRootRoles();               
-                for (int i=0;i<lrt.Count;i++)                                  
+                List<Role> rootRoles = GetRootRoles();               
+                for (int i=0;i<rootRoles.Count;i++)                                  
                 {                  
-                    if (lrt[i].Name == Constants.AccountAdministrators)                                  
+                    if (rootRoles[i].Name == Constants.AccountAdministrators)                                  
                     {                                   
                         AddTrustee(string.Format(Environment.UserDomainName+@"\"+Environment.UserName), 
                                    "", 
-                                   lrt[i].Guid.ToString());
+                                   rootRoles[i].Guid);
                     }                   
                 }                   
                 }                    
@@ -170,18 +170,14 @@ namespace QuasaVan
         #region DISCOVERY
         public List<DISCOVER_TYPE> GetReportOUDiscover()
         {
-            List<DISCOVER_TYPE> Origin = DataBaseManager.GetDISCOVER_TYPEItems();
-            
-            return Origin;
+            return DataBaseManager.GetDISCOVER_TYPEItems();
         }
 
         public DISCOVER_TYPE GetStatusDiscover()
         {
             try
             {
-                DISCOVER_TYPE tempResoult = new DISCOVER_TYPE();
-                tempResoult = DataBaseManager.CheckDiscoveryStatus();
-                return tempResoult;
+                return DataBaseManager.CheckDiscoveryStatus();
             }
             catch (Exception ex)
             {
@@ -205,8 +201,8 @@ namespace QuasaVan
             try
             {
                 Trace.TraceInformation(Constants.InitializeVariablesForPrivilegedAccountManagement);
-                bool bIsAceptRulesSite = HttpContext.Current.Session.IsNewSession;
-                this.PAM = new BelveVex.PrivilegedAccountManager(OperationContext.Current.ServiceSecurityContext.PrimaryIdentity.Name, bIsAceptRulesSite);
+                bool isNewSession = HttpContext.Current.Session.IsNewSession;
+                this.PAM = new BelveVex.PrivilegedAccountManager(OperationContext.Current.ServiceSecurityContext.PrimaryIdentity.Name, isNewSession);
                 Trace.TraceInformation(Constants.InitializeVariablesForPrivilegedAccountManagementSuccessfuly);
                 
             }
@@ -268,8 +264,7 @@ namespace QuasaVan
         {
             try
             {
-                List<BelveVex.ACCOUNT_TYPE> viewModelAccountTypes = (List < BelveVex.ACCOUNT_TYPE >)this.PAM.AccountTypes;              
-                return viewModelAccountTypes;
+                return (List < BelveVex.ACCOUNT_TYPE >)this.PAM.AccountTypes;
             }
             catch (Exception e)
             {
@@ -283,14 +278,14 @@ namespace QuasaVan
         {
             try
             {
-                List<BelveVex.Role> viewModelRootFolder = (List < BelveVex.Role >)this.PAM.Roles.RootRoles;
-                List<Role> viewRootFolder = new List<Role>();
-                for (int i = 0; i < viewModelRootFolder.Count; i++)
+                List<BelveVex.Role> viewModelRootRoles = (List < BelveVex.Role >)this.PAM.Roles.RootRoles;
+                List<Role> viewRootRoles = new List<Role>();
+                for (int i = 0; i < viewModelRootRoles.Count; i++)
                 {
-                    viewModelRootFolder[i].Load();                  
-                    viewRootFolder.Add(new Role(viewModelRootFolder[i]));
+                    viewModelRootRoles[i].Load();                  
+                    viewRootRoles.Add(new Role(viewModelRootRoles[i]));
                 }
-                return viewRootFolder;
+                return viewRootRoles;
             }
             catch (Exception e)
             {
@@ -307,9 +302,7 @@ namespace QuasaVan
                 this.PAM.Administration.SMTPSettings.Port = port;
                 this.PAM.Administration.SMTPSettings.SenderAddress = Sadress;
                 this.PAM.Administration.SMTPSettings.Server = SMPTserver;
-                BelveVex.Administration administration = (BelveVex.Administration)this.PAM.Administration;
-               
-                return administration;
+                return this.PAM.Administration;
             }
             catch (Exception e)
             {
@@ -323,8 +316,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Administration administration = (BelveVex.Administration)this.PAM.Administration;             
-                return administration;
+                return this.PAM.Administration;
             }
             catch (Exception e)
             {
@@ -337,11 +329,9 @@ namespace QuasaVan
         public Folder AddRootFolder(string Name)
         {
             Trace.TraceError(Constants.CreatingNewInstanceFolder);
-            Folder emFolder;
             BelveVex.Folder vmFolder;
             this.PAM.AddRootFolder(Name, out vmFolder);
-            emFolder = new Folder(vmFolder);
-            return emFolder;
+            return new Folder(vmFolder);
         }
         public List<Account> FindAccounts(string WildcardAccountName, string GuidAccountType)
         {
@@ -1038,9 +1028,7 @@ namespace QuasaVan
             try
             {
                 BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
-                BelveVex.ManagedSystem vmManagedSystem = vmAccount.ManagedSystems.Add(Name, description);
-                BelveVex.ManagedSystem viewModelManagedSystem = (BelveVex.ManagedSystem)vmManagedSystem;
-                return viewModelManagedSystem;
+                return vmAccount.ManagedSystems.Add(Name, description);
             }
             catch (Exception e)
             {
@@ -1068,8 +1056,7 @@ namespace QuasaVan
                     }
                 }
                
-                BelveVex.ManagedSystem viewModelManagedSystem = (BelveVex.ManagedSystem)vmManagedSystem;
-                return viewModelManagedSystem;
+                return vmManagedSystem;
             }
             catch (Exception e)
             {
@@ -1244,8 +1231,7 @@ namespace QuasaVan
                 }
                 else
                 {
-                    Role view = null;
-                    return view;
+                    return null;
                 }
             }
             catch (Exception e)
@@ -1278,8 +1264,7 @@ namespace QuasaVan
                 BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.EMDbContext);
                 BelveVex. Trustee vmTrustee;
                 vmRole.AddTrustee(Name, Description, out vmTrustee);
-                BelveVex.Trustee viewTrustee =  vmTrustee;
-                return viewTrustee;
+                return vmTrustee;
             }
             catch (Exception e)
             {
@@ -1380,18 +1365,18 @@ namespace QuasaVan
             }
         }
 
-        private string GetGUIDFromName(string p)
+        private string GetGUIDFromName(string displayName)
         {
-            string r = string.Empty;
+            string guid = string.Empty;
             foreach (BelveVex.ACCOUNT_TYPE t in PAM.AccountTypes)
             {
-                if (t.DisplayName == p)
+                if (t.DisplayName == displayName)
                 {
-                    r = t.GUID;
+                    guid = t.GUID;
                     break;
                 }
             }
-            return r;
+            return guid;
         }
 
         public void DiscoveryDomainImport(string FolderGui, List<string> ImportList, string IPRange)
@@ -1649,10 +1634,10 @@ namespace QuasaVan
                             continue;
                         }
                         string server = Dns.GetHostEntry(ip).HostName;
-                        List<string> l = ADUtil.GetLocalAccounts(server);
-                        if (isInclude) l = ADUtil.GetInclude(l, acclist);
-                        else l = ADUtil.GetWithoutStr(l, acclist);
-                        myFolder.AddListLocalAcc(l, (List<BelveVex.ACCOUNT_TYPE>)this.PAM.AccountTypes);
+                        List<string> localAccounts = ADUtil.GetLocalAccounts(server);
+                        if (isInclude) localAccounts = ADUtil.GetInclude(localAccounts, acclist);
+                        else localAccounts = ADUtil.GetWithoutStr(localAccounts, acclist);
+                        myFolder.AddListLocalAcc(localAccounts, (List<BelveVex.ACCOUNT_TYPE>)this.PAM.AccountTypes);
 
                     }
                     catch (Exception e)
@@ -2032,8 +2017,7 @@ namespace QuasaVan
         {
             try
             {
-                List < BelveVex.Reports >viewReports= PAM.GetReports();
-                return viewReports;
+                return PAM.GetReports();
             }
             catch (Exception e)
             {
