@@ -1,5 +1,4 @@
 using System;
-using ah = BelveVex.AdminUser;
 using System.Runtime.Serialization;
 namespace BelveVex
 {
@@ -9,8 +8,8 @@ namespace BelveVex
         DBSettings _DBSettings;
         PasswordRules _PasswordRules;        
         SMTPSettings _SMTPSettings;        
-        ah CurrentUser;
-        internal Administration( ah currentUser)
+        AdminUser CurrentUser;
+        internal Administration( AdminUser currentUser)
         {
             CurrentUser= currentUser;
             _DBSettings = new DBSettings(CurrentUser);
@@ -39,14 +38,14 @@ namespace BelveVex
 
     public partial class AssignedRoles : IAssignedRoles
     {
-        string wfsName = string.Empty;
-        internal AssignedRoles(string IFullName)
+        string guid = string.Empty;
+        internal AssignedRoles(string guid)
         {
-            wfsName = IFullName;
+            this.guid = guid;
         }
-        internal string UserName()
+        internal string Guid()
         {
-            return wfsName;
+            return guid;
         }
     }
             
