@@ -175,7 +175,7 @@ namespace BelveVex
                 try
                 {
                     m_belveVexParamsController.GetAccessToFolder(String.Empty, String.Empty);
-                    Folders = DataBaseManager.GetChildBelveVex(null, m_belveVexParamsController);
+                    Folders = DataBaseManager.GetChildFolders(null, m_belveVexParamsController);
                 }
                 catch (Exception)
                 {
@@ -818,7 +818,7 @@ namespace BelveVex
             FOLDER_PASSWORD_MAINTENANCE_SCHEDULE = l_Folder.Schedule;
             FOLDER_WORKFLOW_ROLE = l_Folder.Workflow;
             passThroughAuthenticationSettings = l_Folder.PassThroughAuthentication;
-            m_ChildFolders = DataBaseManager.GetChildBelveVex(this, m_belveVexParamsController);
+            m_ChildFolders = DataBaseManager.GetChildFolders(this, m_belveVexParamsController);
         }
         public void Save()
         {

@@ -102,7 +102,7 @@ namespace BelveVex
                 {
                     AdminConnection.CheckFolderViewPermissions(string.Empty, string.Empty);
 
-                    IEnumerable<Folder> result = DataBaseManager.GetChildBelveVex(null, AdminConnection);
+                    IEnumerable<Folder> result = DataBaseManager.GetChildFolders(null, AdminConnection);
 
                     return result;
                 }

@@ -109,7 +109,7 @@ namespace QuasaVan
         /// </summary>
         /// <param name="folderObject">Folder object</param>
         /// <returns>Collection of child folders</returns>
-        internal static IEnumerable<BelveVex.Folder> GetChildBelveVex(BelveVex.Folder folderObject, UserAccount userAccount)
+        internal static IEnumerable<BelveVex.Folder> GetChildFolders(BelveVex.Folder folderObject, UserAccount userAccount)
         {
             List<BelveVex.Folder> foldersList;                                                    // Lists for storing objects from database          
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
