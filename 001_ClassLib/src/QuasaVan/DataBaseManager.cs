@@ -511,12 +511,12 @@ namespace QuasaVan
         }
 
         /// <summary>
-        /// Returns collection of Account objects found by name and parent guid
+        /// Returns collection of Account objects found by name and account type
         /// </summary>
-        /// <param name="guid">account name</param>
-        /// <param name="parentGuid">parent guid</param>
+        /// <param name="name">account name</param>
+        /// <param name="accountType">account type</param>
         /// <returns>Collection of accounts</returns>
-        internal static List<BelveVex.Account> FindAccount(string guid, string parentGuid, UserAccount userAccount)
+        internal static List<BelveVex.Account> FindAccount(string name, string accountType, UserAccount userAccount)
         {
             List<BelveVex.Account> Accounts_list;                               // Lists for storing objects from database
             string query;                                                                  // SQL queries
@@ -527,9 +527,9 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 Accounts_list = new List<BelveVex.Account>();                              // Create lists
-                String tempguid = parentGuid != null ? SetStringWithQuotes(parentGuid) : String.Empty;
+                String type = accountType != null ? SetStringWithQuotes(accountType) : String.Empty;
 
-                query = String.Format(Properties.Resources.SP_FINDACCOUNTNAME, SetStringWithQuotesQ(guid), tempguid);
+                query = String.Format(Properties.Resources.SP_FINDACCOUNTNAME, SetStringWithQuotesQ(name), type);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
                 Data_Reader = Transaction_Command.ExecuteReader();                                         // Execute sql command and return data reader
 
