@@ -1498,10 +1498,10 @@ namespace QuasaVan
         /// Returns collection of Trustee objects
         /// </summary>
         /// <param name="roleGuid">role guid</param>
-        /// <param name="trusteeGuid">trustee guid</param>
+        /// <param name="trusteeSid">trustee sid</param>
         /// <param name="userAccount">user account that is passed to trustee objects</param>
         /// <returns>Collection of trustees</returns>
-        internal static List<BelveVex.Trustee> FindTrustees(string roleGuid, string trusteeGuid, UserAccount userAccount)
+        internal static List<BelveVex.Trustee> FindTrustees(string roleGuid, string trusteeSid, UserAccount userAccount)
         {
             List<BelveVex.Trustee> trusteesCollection;
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
@@ -1512,10 +1512,10 @@ namespace QuasaVan
                 SQL_Connection.Open();
 
                 String tmp_RoleGuid = !String.IsNullOrEmpty(roleGuid) ? SetStringWithQuotes(roleGuid) : String.Empty;
-                trusteeGuid = !String.IsNullOrEmpty(trusteeGuid) ? trusteeGuid : String.Empty;
+                trusteeSid = !String.IsNullOrEmpty(trusteeSid) ? trusteeSid : String.Empty;
                 trusteesCollection = new List<BelveVex.Trustee>();
 
-                string query = String.Format(Properties.Resources.SP_GETTRUSTEE, tmp_RoleGuid, SetStringWithQuotesQ(trusteeGuid));   // Create SQL query
+                string query = String.Format(Properties.Resources.SP_GETTRUSTEE, tmp_RoleGuid, SetStringWithQuotesQ(trusteeSid));   // Create SQL query
                 Transaction_Command = new SqlCommand(query, SQL_Connection);                  // Create new SQL Command
                 Data_Reader = Transaction_Command.ExecuteReader();                  // Execute SQL Command and return data reader
 
