@@ -186,10 +186,10 @@ namespace QuasaVan
                     folder.AssignLoadedValues(
                         Data_Reader["folder_guid"].ToString(),
                         Data_Reader["folder_name"].ToString(),
-                        IsValueEmpty(Data_Reader["folder_ad_enable"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_roleinher"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_update_guid"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_undock_enable"].ToString()),
+                        IsValueTrue(Data_Reader["folder_ad_enable"].ToString()),
+                        IsValueTrue(Data_Reader["folder_roleinher"].ToString()),
+                        IsValueTrue(Data_Reader["folder_update_guid"].ToString()),
+                        IsValueTrue(Data_Reader["folder_undock_enable"].ToString()),
                         Convert.ToInt32(Data_Reader["folder_undock_duration"]),
                         Convert.ToInt32(Data_Reader["folder_chek_behavior"]),
                         Data_Reader["folder_guid"].ToString(),
@@ -662,14 +662,14 @@ namespace QuasaVan
                         Data_Reader["account_name"].ToString(), 
                         Data_Reader["account_type"].ToString(),
                         Data_Reader["account_parentid"].ToString(),
-                        IsValueEmpty(Data_Reader["account_checkout"].ToString()),
+                        IsValueTrue(Data_Reader["account_checkout"].ToString()),
                         Data_Reader["account_manager"].ToString(),
                         Data_Reader["account_description"].ToString(),
-                        IsValueEmpty(Data_Reader["account_roleinher"].ToString()),
+                        IsValueTrue(Data_Reader["account_roleinher"].ToString()),
                         Data_Reader["account_roles_guid"].ToString(),
-                        IsValueEmpty(Data_Reader["account_update_guid"].ToString()),
+                        IsValueTrue(Data_Reader["account_update_guid"].ToString()),
                         Convert.ToInt32(Data_Reader["account_chek_behavior"]),
-                        IsValueEmpty(Data_Reader["account_undock_enable"].ToString()),
+                        IsValueTrue(Data_Reader["account_undock_enable"].ToString()),
                         Convert.ToInt32(Data_Reader["account_undock_duration"]),
                         Data_Reader["account_pass_guid"].ToString(),
                         Data_Reader["account_manage_guid"].ToString(),
@@ -731,7 +731,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
-                    IsValueEmpty(Data_Reader["account_encrypt"].ToString());
+                    IsValueTrue(Data_Reader["account_encrypt"].ToString());
                     pass = new BelveVex.ConfigurationCommon.EncAndDec().DecryptString(Data_Reader["account_password"].ToString());
                 }
 
@@ -784,7 +784,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
-                    IsValueEmpty(Data_Reader["account_encrypt"].ToString());
+                    IsValueTrue(Data_Reader["account_encrypt"].ToString());
                     pass = new BelveVex.ConfigurationCommon.EncAndDec().DecryptString(Data_Reader["account_password"].ToString());
                 }
 
@@ -1362,7 +1362,7 @@ namespace QuasaVan
                     trusteesCollection.Add(new BelveVex.Trustee(
                         Data_Reader["trustee_name"].ToString(),
                         Data_Reader["user_sid"].ToString(),
-                        IsValueEmpty(Data_Reader["user_type"].ToString()),
+                        IsValueTrue(Data_Reader["user_type"].ToString()),
                         new BelveVex.Role(Data_Reader["trustee_roleguid"].ToString(), userAccount),
                         Data_Reader["trustee_description"].ToString(),
                         userAccount)
@@ -1420,7 +1420,7 @@ namespace QuasaVan
                     trusteesCollection.Add(new BelveVex.Trustee(
                         Data_Reader["trustee_name"].ToString(),
                         Data_Reader["user_sid"].ToString(),
-                        IsValueEmpty(Data_Reader["user_type"].ToString()),
+                        IsValueTrue(Data_Reader["user_type"].ToString()),
                         new BelveVex.Role(Data_Reader["trustee_roleguid"].ToString(), userAccount),
                         Data_Reader["trustee_description"].ToString(),
                         userAccount)
@@ -1524,7 +1524,7 @@ namespace QuasaVan
                     BelveVex.Trustee tempTrustee = new BelveVex.Trustee(
                         Data_Reader["trustee_name"].ToString(),
                         Data_Reader["user_sid"].ToString(),
-                        IsValueEmpty(Data_Reader["user_type"].ToString()),
+                        IsValueTrue(Data_Reader["user_type"].ToString()),
                         new BelveVex.Role(Data_Reader["trustee_roleguid"].ToString(), (RoleType)Convert.ToInt32(Data_Reader["role_type"]), userAccount),
                         Data_Reader["trustee_description"].ToString(),
                         userAccount);
@@ -1732,18 +1732,18 @@ namespace QuasaVan
                         Data_Reader["options_name"].ToString(), 
                         Convert.ToInt32(Data_Reader["options_length"]),
                         Convert.ToDouble(Data_Reader["options_time"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startusymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startlsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startnsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startspsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middleusymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middlelsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middlensymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middlespsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endusymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endlsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endnsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endspsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startusymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startlsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startnsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startspsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middleusymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middlelsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middlensymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middlespsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endusymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endlsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endnsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endspsymb"].ToString()),
                         Convert.ToInt32(Data_Reader["options_minus"]),
                         Convert.ToInt32(Data_Reader["options_minls"]),
                         Convert.ToInt32(Data_Reader["options_minns"]),
@@ -1802,7 +1802,7 @@ namespace QuasaVan
                 {
                     returnAccount = new BelveVex.AutomaticallyChangePassword(guid, useraccount);
                     returnAccount.LoadFromDatabase(Data_Reader["acp_guid"].ToString(),
-                        IsValueEmpty(Data_Reader["acp_protectedstring"].ToString()),
+                        IsValueTrue(Data_Reader["acp_protectedstring"].ToString()),
                         Convert.ToDouble(Data_Reader["acp_changetime"].ToString()),
                         Convert.ToInt32(Data_Reader["acp_daytochange"]),
                         (AutomaticallyChangeType)Convert.ToInt32(Data_Reader["acp_type"]));
@@ -2021,7 +2021,7 @@ namespace QuasaVan
                     tempEntryObject.operationtext = Data_Reader["description"].ToString();
                     tempEntryObject.timestamp = Convert.ToDateTime(Data_Reader["timestamp"]).ToLocalTime();
                     tempEntryObject.username = Data_Reader["username"].ToString();
-                    tempEntryObject.success = IsValueEmpty(Data_Reader["success"].ToString());
+                    tempEntryObject.success = IsValueTrue(Data_Reader["success"].ToString());
                     tempEntryObject.checkout_reason = Data_Reader["reason"].ToString();
                     TempAudit.Add(tempEntryObject);
                 }
@@ -3409,7 +3409,7 @@ namespace QuasaVan
 
         }
 
-        private static bool IsValueEmpty(string s)
+        private static bool IsValueTrue(string s)
         {
             return (s == "1" || s.Equals(Boolean.TrueString, StringComparison.OrdinalIgnoreCase));
         }
