@@ -2427,9 +2427,9 @@ namespace QuasaVan
 
                 sqlConnection.Open();
                 query += String.Format(@"DECLARE @versionid INTEGER" + Environment.NewLine, uniqueID);
-                query += String.Format(Properties.Resources.SP_LOCK, 2, 0, uniqueID);
+                query += String.Format(Properties.Resources.SP_LOCK, (int)TypeDiscovery.StatusDiscovery, 0, uniqueID);
                 query += String.Format(@"UPDATE process_container SET container_currentver = @versionid WHERE container_id = '{0}' AND container_type= {1}",
-                    uniqueID, 2, 0);
+                    uniqueID, (int)TypeDiscovery.StatusDiscovery, 0);
                 SqlCommand SQL_Command = new SqlCommand(query, sqlConnection);
                 SQL_Command.ExecuteNonQuery();
             }
@@ -2486,7 +2486,7 @@ namespace QuasaVan
 
             try
             {
-                query = String.Format(Properties.Resources.SP_GETSTATUSDISCOVER, 2, uniqueID);
+                query = String.Format(Properties.Resources.SP_GETSTATUSDISCOVER, (int)TypeDiscovery.StatusDiscovery, uniqueID);
                 SqlDataReader SQL_Reader = null;
                 SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
                 SQL_Reader = _TransactionCommand.ExecuteReader();
@@ -2533,7 +2533,7 @@ namespace QuasaVan
                 DISCOVER_TYPE discover = CheckDiscoveryStatus();
                 if ((discover.Status == TypeDiscoveryStatus.Cancelled) && (status != TypeDiscoveryStatus.Complited)) return;
                 query = String.Empty;
-                query = String.Format(Properties.Resources.SP_CHANGESTATUSCONTAINER, (int)status, EscapeQuotes(description), 2, uniqueID);
+                query = String.Format(Properties.Resources.SP_CHANGESTATUSCONTAINER, (int)status, EscapeQuotes(description), (int)TypeDiscovery.StatusDiscovery, uniqueID);
                 SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
                 _TransactionCommand.ExecuteNonQuery();
             }
@@ -2618,7 +2618,7 @@ namespace QuasaVan
             {
                 string query = String.Empty;
 
-                query = String.Format(Properties.Resources.SP_GETDISCOVERITEMS, 1, EscapeQuotes(guid), uniqueID);
+                query = String.Format(Properties.Resources.SP_GETDISCOVERITEMS, (int)TypeDiscovery.System, EscapeQuotes(guid), uniqueID);
 
                 SqlDataReader SQL_Reader = null;
                 SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
@@ -2652,7 +2652,7 @@ namespace QuasaVan
         {
             List<BelveVex.DISCOVER_TYPE> _DISCOVER_TYPE = new List<BelveVex.DISCOVER_TYPE>();
             string query = string.Empty;
-            query = string.Format(Properties.Resources.SQLQUERY_GETDISCOVER_TYPEITEMS, uniqueID, 2);
+            query = string.Format(Properties.Resources.SQLQUERY_GETDISCOVER_TYPEITEMS, uniqueID, (int)TypeDiscovery.StatusDiscovery);
             SqlDataReader SQL_Reader = null;
             SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
             SQL_Reader = _TransactionCommand.ExecuteReader();
