@@ -62,9 +62,8 @@ namespace QuasaVan
                 wfGuid = (folderObject.Workflow == null) ? String.Empty : SetStringWithQuotes(folderObject.Workflow.Guid());
                 passGuid = (folderObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(folderObject.PassThroughAuthentication.GetGuidFolder());
 
-                int day = folderObject.AutomaticallyChangePassword.Day;
                 string acDay, acType;
-                acDay = day.ToString();
+                acDay = folderObject.AutomaticallyChangePassword.Day.ToString();
                 acType = ((int)folderObject.AutomaticallyChangePassword.Type).ToString();
 
                 string query = String.Empty;
@@ -837,8 +836,7 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();
 
-                String tt = checkoutTill.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat());
-                String dateTime = SetStringWithQuotes(tt);
+                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
 
                 query = String.Format(Properties.Resources.SP_CHECKOUT, SetStringWithQuotes(accountObject.Guid), SetStringWithQuotes(user), SetStringWithQuotes(password), dateTime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
@@ -1848,8 +1846,7 @@ namespace QuasaVan
             try
             {
                 SQL_Connection.Open();
-                int day = account.Day;
-                string acDay = day.ToString();
+                string acDay = account.Day.ToString();
                 string acType = ((int)account.Type).ToString();
                 string query = String.Empty;
                 if (updateObject)    // Update existing settings
@@ -2320,9 +2317,8 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();
                 Accounts = new List<BelveVex.Account>();
-                DateTime temp = time.ToUniversalTime();
-                String ttime = SetStringWithQuotes(temp.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
-                string query = String.Format(Properties.Resources.SP_FINDACCOUNTTASKS, String.Empty, ((int)status).ToString(), ((int)type).ToString(), ttime);
+                String stime = SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                string query = String.Format(Properties.Resources.SP_FINDACCOUNTTASKS, String.Empty, ((int)status).ToString(), ((int)type).ToString(), stime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
 
@@ -3336,11 +3332,10 @@ namespace QuasaVan
             }
             else
             {
-                string temp = ProjectConstants.CONNECTIONSTRING_REGULAR;
                 object[] args = new object[4] {dbSettings.Server, 
                         dbSettings.DatabaseName, dbSettings.UserName, BelveVex.Converter.SecurityStringToString(dbSettings.Password)};
 
-                sqlConnectionString = String.Format(temp, args);
+                sqlConnectionString = String.Format(ProjectConstants.CONNECTIONSTRING_REGULAR, args);
             }
         }
 
@@ -3427,8 +3422,7 @@ namespace QuasaVan
 
         internal static string SetStringWithQuotes(string s)
         {
-            string returnString = "'" + EscapeQuotes(s ?? String.Empty) + "'";
-            return returnString;
+            return "'" + EscapeQuotes(s ?? String.Empty) + "'";
         }
 
         /// <summary>
