@@ -829,8 +829,8 @@ namespace QuasaVan
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;
             DateTime timeNow = DateTime.Now;
-            DateTime possibleTime = timeNow.ToUniversalTime();
-            DateTime checkoutTill = possibleTime.Add(duration);
+            DateTime current = timeNow.ToUniversalTime();
+            DateTime checkoutTill = current.Add(duration);
             
             try
             {
@@ -1791,15 +1791,15 @@ namespace QuasaVan
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 String query = String.Format(Properties.Resources.SP_GETACP, SetStringWithQuotes(guid));
                 
-                BelveVex.AutomaticallyChangePassword returnAccount = null;
+                BelveVex.AutomaticallyChangePassword changePassword = null;
 
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
                 Data_Reader = Transaction_Command.ExecuteReader(CommandBehavior.SingleRow);                // Execute sql command and return data reader
 
                 while (Data_Reader.Read())                                              // Set parameters from database
                 {
-                    returnAccount = new BelveVex.AutomaticallyChangePassword(guid, useraccount);
-                    returnAccount.LoadFromDatabase(Data_Reader["acp_guid"].ToString(),
+                    changePassword = new BelveVex.AutomaticallyChangePassword(guid, useraccount);
+                    changePassword.LoadFromDatabase(Data_Reader["acp_guid"].ToString(),
                         IsValueTrue(Data_Reader["acp_protectedstring"].ToString()),
                         Convert.ToDouble(Data_Reader["acp_changetime"].ToString()),
                         Convert.ToInt32(Data_Reader["acp_daytochange"]),
@@ -1816,7 +1816,7 @@ namespace QuasaVan
                 SQL_Connection.Close();                                                     // Close SqlConnection
                 SQL_Connection.Dispose();                                                   // Destroy SqlConnection
 
-                return returnAccount;                                                       // Return Automaticaly change password object
+                return changePassword;                                                       // Return Automaticaly change password object
             }
             catch (Exception ex)
             {
@@ -1839,26 +1839,26 @@ namespace QuasaVan
         /// <summary>
         /// Writes automatic password change settings to database
         /// </summary>
-        internal static void SaveAccountAutomaticalChangePassword(BelveVex.AutomaticallyChangePassword account, bool updateObject)
+        internal static void SaveAccountAutomaticalChangePassword(BelveVex.AutomaticallyChangePassword changePassword, bool updateObject)
         {
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;
             try
             {
                 SQL_Connection.Open();
-                string acDay = account.Day.ToString();
-                string acType = ((int)account.Type).ToString();
+                string acDay = changePassword.Day.ToString();
+                string acType = ((int)changePassword.Type).ToString();
                 string query = String.Empty;
                 if (updateObject)    // Update existing settings
                 {
                     query = String.Format(Properties.Resources.SP_UPDATEACP,
-                        SetStringWithQuotes(account.Guid), SetBooleanString(account.Enabled), SetStringWithQuotes(account.ChangeTime.ToString()),
+                        SetStringWithQuotes(changePassword.Guid), SetBooleanString(changePassword.Enabled), SetStringWithQuotes(changePassword.ChangeTime.ToString()),
                         acDay, acType);
                 }
                 else                    // Create new settings
                 {
                     query = String.Format(Properties.Resources.SP_CREATEACP,
-                        SetStringWithQuotes(account.Guid), SetBooleanString(account.Enabled), SetStringWithQuotes(account.ChangeTime.ToString()),
+                        SetStringWithQuotes(changePassword.Guid), SetBooleanString(changePassword.Enabled), SetStringWithQuotes(changePassword.ChangeTime.ToString()),
                         acDay, acType);
                 }
 
@@ -1916,7 +1916,7 @@ namespace QuasaVan
         /// <returns>Managed Systems</returns>
         internal static IEnumerable<BelveVex.ManagedSystem> FindManagedSystems(string name, UserAccount userAccount)
         {
-            List<BelveVex.ManagedSystem> tempList;                                       // Lists for storing objects from database
+            List<BelveVex.ManagedSystem> systemsList;                                       // Lists for storing objects from database
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;                                                           // Command to database
             SqlDataReader Data_Reader = null;                                                      // Objects for storing readed data
@@ -1924,7 +1924,7 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 // Create lists
-                tempList = new List<BelveVex.ManagedSystem>();
+                systemsList = new List<BelveVex.ManagedSystem>();
 
                 string query = String.Format(Properties.Resources.SP_FINDMANAGEDSYSTEMS, SetStringWithQuotesQ(name));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
@@ -1932,7 +1932,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // Add all readed values to list
                 {
-                    tempList.Add(new BelveVex.ManagedSystem(Data_Reader["system_name"].ToString(), Data_Reader["system_parentguid"].ToString(),
+                    systemsList.Add(new BelveVex.ManagedSystem(Data_Reader["system_name"].ToString(), Data_Reader["system_parentguid"].ToString(),
                         Data_Reader["system_guid"].ToString(), Data_Reader["system_description"].ToString(), userAccount));
                 }
 
@@ -1945,7 +1945,7 @@ namespace QuasaVan
                 SQL_Connection.Close();                                                     // Close SQL connection
                 SQL_Connection.Dispose();                                                   // Destroy SqlConnection
 
-                return tempList;                               // return managed systems
+                return systemsList;                               // return managed systems
             }
             catch (Exception ex)
             {
@@ -1998,7 +1998,7 @@ namespace QuasaVan
         /// <returns>returns list of audit entries</returns>
         internal static IEnumerable<BelveVex.AUDIT_ENTRY> GetAuditEntries(string objectGuid)
         {
-            List<BelveVex.AUDIT_ENTRY> TempAudit;
+            List<BelveVex.AUDIT_ENTRY> auditList;
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;
             SqlDataReader Data_Reader = null;
@@ -2006,21 +2006,21 @@ namespace QuasaVan
             {
                
                 SQL_Connection.Open();
-                TempAudit = new List<BelveVex.AUDIT_ENTRY>();
+                auditList = new List<BelveVex.AUDIT_ENTRY>();
                 string query = String.Format(Properties.Resources.SP_FINDAUDIT, SetStringWithQuotes(objectGuid));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
 
                 while (Data_Reader.Read())
                 {
-                    BelveVex.AUDIT_ENTRY tempEntryObject = new BelveVex.AUDIT_ENTRY();
+                    BelveVex.AUDIT_ENTRY entry = new BelveVex.AUDIT_ENTRY();
 
-                    tempEntryObject.operationtext = Data_Reader["description"].ToString();
-                    tempEntryObject.timestamp = Convert.ToDateTime(Data_Reader["timestamp"]).ToLocalTime();
-                    tempEntryObject.username = Data_Reader["username"].ToString();
-                    tempEntryObject.success = IsValueTrue(Data_Reader["success"].ToString());
-                    tempEntryObject.checkout_reason = Data_Reader["reason"].ToString();
-                    TempAudit.Add(tempEntryObject);
+                    entry.operationtext = Data_Reader["description"].ToString();
+                    entry.timestamp = Convert.ToDateTime(Data_Reader["timestamp"]).ToLocalTime();
+                    entry.username = Data_Reader["username"].ToString();
+                    entry.success = IsValueTrue(Data_Reader["success"].ToString());
+                    entry.checkout_reason = Data_Reader["reason"].ToString();
+                    auditList.Add(entry);
                 }
 
                 Transaction_Command = null;
@@ -2032,7 +2032,7 @@ namespace QuasaVan
 
                 SQL_Connection.Close();
                 SQL_Connection.Dispose();
-                return TempAudit;
+                return auditList;
             }
 
             catch (Exception ex)
@@ -2257,9 +2257,9 @@ namespace QuasaVan
                     }
                     if (!systemExists)
                     {
-                        BelveVex.SystemTask tempObject = new BelveVex.SystemTask(new BelveVex.Account(Data_Reader["account_guid"].ToString(), userAccount), userAccount);
-                        tempObject.AddSystem(Data_Reader["system_guid"].ToString(), Data_Reader["system_name"].ToString());
-                        SystemTasks.Add(tempObject);
+                        BelveVex.SystemTask task = new BelveVex.SystemTask(new BelveVex.Account(Data_Reader["account_guid"].ToString(), userAccount), userAccount);
+                        task.AddSystem(Data_Reader["system_guid"].ToString(), Data_Reader["system_name"].ToString());
+                        SystemTasks.Add(task);
                     }
 
                 }
@@ -2362,7 +2362,7 @@ namespace QuasaVan
             SqlCommand Transaction_Command;
             SqlDataReader Data_Reader = null;
 
-            List<string> tempObject = new List<string>();
+            List<string> versions = new List<string>();
             try
             {
                 SQL_Connection.Open();
@@ -2372,7 +2372,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())
                 {
-                    tempObject.Add(Data_Reader["setting_value"].ToString());
+                    versions.Add(Data_Reader["setting_value"].ToString());
                 }
 
                 Transaction_Command = null;
@@ -2384,7 +2384,7 @@ namespace QuasaVan
 
                 SQL_Connection.Close();
                 SQL_Connection.Dispose();
-                return tempObject;
+                return versions;
             }
             catch (Exception ex)
             {
@@ -3370,33 +3370,33 @@ namespace QuasaVan
         
         internal static void CheckServerStatus()
         {
-            SqlConnection c1 = new SqlConnection(GetConnectionString());
+            SqlConnection connection = new SqlConnection(GetConnectionString());
 
             try
             {
                 // Check if connection is alive
-                c1.Open();
-                c1.Close();
-                c1.Dispose();
+                connection.Open();
+                connection.Close();
+                connection.Dispose();
             }
             catch
             {
                 // If disconnected, reconnect and connect if possible; otherwise throw exception
-                c1.Close();
-                c1.Dispose();
+                connection.Close();
+                connection.Dispose();
 
                 ConnectToDb();
                 try
                 {
-                    c1 = new SqlConnection(GetConnectionString());
-                    c1.Open();
-                    c1.Close();
-                    c1.Dispose();
+                    connection = new SqlConnection(GetConnectionString());
+                    connection.Open();
+                    connection.Close();
+                    connection.Dispose();
                 }
                 catch (Exception ex)
                 {
-                    c1.Close();
-                    c1.Dispose();
+                    connection.Close();
+                    connection.Dispose();
 
                     throw ex;
                 }
