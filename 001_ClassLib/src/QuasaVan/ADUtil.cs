@@ -58,7 +58,7 @@ namespace QuasaVan
             return accounts.FindAll(a => IsNamed(a, names));
         }
 
-        internal static List<string> GetWithoutStr(List<string> accounts, List<string> names)
+        internal static List<string> GetExclude(List<string> accounts, List<string> names)
         {
             return accounts.FindAll(a => !IsNamed(a, names));
         }

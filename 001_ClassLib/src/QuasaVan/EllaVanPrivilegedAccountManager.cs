@@ -1651,7 +1651,7 @@ namespace QuasaVan
                         string server = Dns.GetHostEntry(ip).HostName;
                         List<string> l = ADUtil.GetLocalAccounts(server);
                         if (isInclude) l = ADUtil.GetInclude(l, acclist);
-                        else l = ADUtil.GetWithoutStr(l, acclist);
+                        else l = ADUtil.GetExclude(l, acclist);
                         myFolder.AddListLocalAcc(l, (List<BelveVex.ACCOUNT_TYPE>)this.PAM.AccountTypes);
 
                     }
