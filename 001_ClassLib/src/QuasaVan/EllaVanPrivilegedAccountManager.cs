@@ -391,7 +391,7 @@ namespace QuasaVan
         public void RunProvidersTool()
         {
             ScriptRunner myscript = new ScriptRunner();
-            myscript.myEXEHelper(string.Empty);
+            myscript.Run(string.Empty);
         }
 
 

@@ -44,7 +44,7 @@ namespace QuasaVan
     /// </summary>
     internal class ScriptRunner
     {
-        internal void myEXEHelper(string args)
+        internal void Run(string args)
         {
             Process.Start(Path.Combine(DBSettings.InstallPath, Resources.PATH_TOOL), args);
         }
