@@ -836,7 +836,7 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();
 
-                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat()));
 
                 query = String.Format(Properties.Resources.SP_CHECKOUT, SetStringWithQuotes(accountObject.Guid), SetStringWithQuotes(user), SetStringWithQuotes(password), dateTime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
@@ -876,7 +876,7 @@ namespace QuasaVan
             try
             {
                 SQL_Connection.Open();
-                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat()));
                 query = String.Format(Properties.Resources.SP_GENERICCHECKOUT, SetStringWithQuotes(accountObject.Guid), SetStringWithQuotes(user), dateTime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 
@@ -2069,7 +2069,7 @@ namespace QuasaVan
 
                 DateTime alteredTime = entry.timestamp.ToUniversalTime();
                 
-                string time = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                string time = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
 
                 objectGuid = !String.IsNullOrEmpty(objectGuid) ? SetStringWithQuotes(objectGuid) : String.Empty;
                 string query = String.Format(Properties.Resources.SP_CREATEAUDIT, objectGuid, time, SetStringWithQuotesQ(entry.username),
@@ -2107,7 +2107,7 @@ namespace QuasaVan
 
                 DateTime alteredTime = time.ToUniversalTime();
 
-                string stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                string stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
 
                 string query = String.Format(Properties.Resources.SP_CREATETASK, SetStringWithQuotes(objGuid), ((int)type).ToString(), stime);        // Create query
                 Transaction_Command = new SqlCommand(query, SQL_Connection);                 // Create new sql command
@@ -2152,7 +2152,7 @@ namespace QuasaVan
                 else
                 {
                     DateTime alteredTime = time.ToUniversalTime();
-                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
                 }
 
                 string query = String.Format(Properties.Resources.SP_UPDATETASK, SetStringWithQuotes(objGuid), ((int)type).ToString(), 
@@ -2197,7 +2197,7 @@ namespace QuasaVan
                 else
                 {
                     DateTime alteredTime = time.ToUniversalTime();
-                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
                 }
 
                 string query = String.Format(Properties.Resources.SP_UPDATETASK, SetStringWithQuotes(objGuid), ((int)type).ToString(),
@@ -2235,7 +2235,7 @@ namespace QuasaVan
                 SQL_Connection.Open();
                 SystemTasks = new List<BelveVex.SystemTask>();
                 
-                String current = DateTime.UtcNow.ToString(LogWriter.GetCurrentCultureDateTimeFormat());
+                String current = DateTime.UtcNow.ToString(LogWriter.GetDateTimeFormat());
                 string query = String.Format(Properties.Resources.SP_FINDMANAGEDSYSTEMTASKS, String.Empty, 0.ToString(), ((int)type).ToString(), SetStringWithQuotes(current));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
@@ -2317,7 +2317,7 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();
                 Accounts = new List<BelveVex.Account>();
-                String stime = SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                String stime = SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat()));
                 string query = String.Format(Properties.Resources.SP_FINDACCOUNTTASKS, String.Empty, ((int)status).ToString(), ((int)type).ToString(), stime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
@@ -3498,7 +3498,7 @@ namespace QuasaVan
                 {
                     SQL_Connection.Open();
                     string query = String.Format(Properties.Resources.SP_CREATESYSTEMTASKS, SetStringWithQuotes(accountGuid), ((int)type).ToString(), ((int)request).ToString(),
-                        ((int)state).ToString(), SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat())));
+                        ((int)state).ToString(), SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat())));
                     new SqlCommand(query, SQL_Connection).ExecuteNonQuery();
                 }
                 catch (Exception ex)

@@ -33,7 +33,7 @@ namespace QuasaVan
         /// <summary>
         /// Format of the times sent to SQL Server (ISO 8601, read the same whatever the server's language).
         /// </summary>
-        internal static string GetCurrentCultureDateTimeFormat()
+        internal static string GetDateTimeFormat()
         {
             return "yyyy-MM-ddTHH:mm:ss";
         }
