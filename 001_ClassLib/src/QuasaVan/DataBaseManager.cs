@@ -573,7 +573,7 @@ namespace QuasaVan
             }
         }
 
-        internal static IEnumerable<BelveVex.Account> FindAccounts(string parentGuid, Sort_By_Column sortColumn, Sort_Order sortType, string param, bool searchInSubTree, BelveVex.Folder currentFolder, UserAccount userAccount)
+        internal static IEnumerable<BelveVex.Account> FindAccounts(string filter, Sort_By_Column sortColumn, Sort_Order sortType, string accountType, bool searchInSubTree, BelveVex.Folder currentFolder, UserAccount userAccount)
         {
             List<BelveVex.Account> Accounts_list;                               // Lists for storing objects from database
             string query;                                                                  // SQL queries
@@ -585,12 +585,12 @@ namespace QuasaVan
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 Accounts_list = new List<BelveVex.Account>();                              // Create lists
 
-                String tempguid = !String.IsNullOrEmpty(param) ? SetStringWithQuotes(param) : String.Empty;
+                String type = !String.IsNullOrEmpty(accountType) ? SetStringWithQuotes(accountType) : String.Empty;
 
                 String folderGuid = (currentFolder != null) ? SetStringWithQuotes(currentFolder.Guid) : String.Empty;
 
-                query = String.Format(Properties.Resources.SP_FINDACCOUNT, "'" + SetStringWithQuotesQ(parentGuid) + "'", folderGuid, 
-                    (int)sortColumn, (int)sortType, tempguid, SetBooleanString(searchInSubTree));
+                query = String.Format(Properties.Resources.SP_FINDACCOUNT, "'" + SetStringWithQuotesQ(filter) + "'", folderGuid, 
+                    (int)sortColumn, (int)sortType, type, SetBooleanString(searchInSubTree));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
                 Data_Reader = Transaction_Command.ExecuteReader();                // Execute sql command and return data reader
 
