@@ -2221,10 +2221,10 @@ namespace QuasaVan
         /// <summary>
         /// Gets user activity collection on a managed system
         /// </summary>
-        /// <param name="type">type of the activity</param>
+        /// <param name="state">state of the activity</param>
         /// <param name="userAccount">userAccount object</param>
         /// <returns>returns list of user activities on a managed system</returns>
-        internal static List<BelveVex.SystemTask> GetManagedSystemTasks(TaskReason type, UserAccount userAccount)
+        internal static List<BelveVex.SystemTask> GetManagedSystemTasks(TaskReason state, UserAccount userAccount)
         {
             List<BelveVex.SystemTask> SystemTasks;
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
@@ -2236,7 +2236,7 @@ namespace QuasaVan
                 SystemTasks = new List<BelveVex.SystemTask>();
                 
                 String current = DateTime.UtcNow.ToString(LogWriter.GetDateTimeFormat());
-                string query = String.Format(Properties.Resources.SP_FINDMANAGEDSYSTEMTASKS, String.Empty, 0.ToString(), ((int)type).ToString(), SetStringWithQuotes(current));
+                string query = String.Format(Properties.Resources.SP_FINDMANAGEDSYSTEMTASKS, String.Empty, 0.ToString(), ((int)state).ToString(), SetStringWithQuotes(current));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
 
@@ -2301,12 +2301,12 @@ namespace QuasaVan
         /// <summary>
         /// Gets user activity collection
         /// </summary>
-        /// <param name="type">type of the activity</param>
-        /// <param name="status">activity kind</param>
+        /// <param name="state">state of the activity</param>
+        /// <param name="type">activity kind</param>
         /// <param name="time">current datetime of the server</param>
         /// <param name="userAccount">userAccount object</param>
         /// <returns>returns list of accounts</returns>
-        internal static List<BelveVex.Account> GetUserTasks(TaskReason type, ManagedObjectType status, DateTime time, UserAccount userAccount)
+        internal static List<BelveVex.Account> GetUserTasks(TaskReason state, ManagedObjectType type, DateTime time, UserAccount userAccount)
         {
             List<BelveVex.Account> Accounts;
             
@@ -2318,7 +2318,7 @@ namespace QuasaVan
                 SQL_Connection.Open();
                 Accounts = new List<BelveVex.Account>();
                 String stime = SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat()));
-                string query = String.Format(Properties.Resources.SP_FINDACCOUNTTASKS, String.Empty, ((int)status).ToString(), ((int)type).ToString(), stime);
+                string query = String.Format(Properties.Resources.SP_FINDACCOUNTTASKS, String.Empty, ((int)type).ToString(), ((int)state).ToString(), stime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
 
