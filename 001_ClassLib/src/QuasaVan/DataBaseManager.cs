@@ -2646,7 +2646,7 @@ namespace QuasaVan
         /// <returns></returns>
         internal static List<BelveVex.DISCOVER_TYPE> GetDISCOVER_TYPEItems()
         {
-            List<BelveVex.DISCOVER_TYPE> _DISCOVER_TYPE = new List<BelveVex.DISCOVER_TYPE>();
+            List<BelveVex.DISCOVER_TYPE> retList = new List<BelveVex.DISCOVER_TYPE>();
             string query = string.Empty;
             query = string.Format(Properties.Resources.SQLQUERY_GETDISCOVER_TYPEITEMS, uniqueID, (int)TypeDiscovery.StatusDiscovery);
             SqlDataReader SQL_Reader = null;
@@ -2662,12 +2662,12 @@ namespace QuasaVan
                     _DiscoverType.Description = SQL_Reader["process_description"].ToString();
                     _DiscoverType.Status = (TypeDiscoveryStatus)int.Parse(SQL_Reader["process_status"].ToString());
                     _DiscoverType.Type = (TypeDiscovery)int.Parse(SQL_Reader["container_type"].ToString());
-                    _DISCOVER_TYPE.Add(_DiscoverType);
+                    retList.Add(_DiscoverType);
                 }
                 catch{}
             }
             SQL_Reader.Close();
-            return _DISCOVER_TYPE;
+            return retList;
         }
 
         /// <summary>
