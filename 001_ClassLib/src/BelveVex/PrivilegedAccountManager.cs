@@ -102,7 +102,7 @@ namespace BelveVex
                 {
                     AdminConnection.CheckFolderViewPermissions(string.Empty, string.Empty);
 
-                    return DataBaseManager.GetChildBelveVex(null, AdminConnection);
+                    return DataBaseManager.GetChildFolders(null, AdminConnection);
                 }
                 catch (Exception ex)
                 {

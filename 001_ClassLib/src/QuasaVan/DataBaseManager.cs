@@ -62,9 +62,8 @@ namespace QuasaVan
                 wfGuid = (folderObject.Workflow == null) ? String.Empty : SetStringWithQuotes(folderObject.Workflow.Guid());
                 passGuid = (folderObject.PassThroughAuthentication == null) ? String.Empty : SetStringWithQuotes(folderObject.PassThroughAuthentication.Guid());
 
-                int day = folderObject.AutomaticallyChangePassword.Day;
                 string acDay, acType;
-                acDay = day.ToString();
+                acDay = folderObject.AutomaticallyChangePassword.Day.ToString();
                 acType = ((int)folderObject.AutomaticallyChangePassword.Type).ToString();
 
                 string query = String.Empty;
@@ -109,7 +108,7 @@ namespace QuasaVan
         /// </summary>
         /// <param name="folderObject">Folder object</param>
         /// <returns>Collection of child folders</returns>
-        internal static IEnumerable<BelveVex.Folder> GetChildBelveVex(BelveVex.Folder folderObject, UserAccount userAccount)
+        internal static IEnumerable<BelveVex.Folder> GetChildFolders(BelveVex.Folder folderObject, UserAccount userAccount)
         {
             List<BelveVex.Folder> foldersList;                                                    // Lists for storing objects from database          
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
@@ -186,10 +185,10 @@ namespace QuasaVan
                     folder.AssignLoadedValues(
                         Data_Reader["folder_guid"].ToString(),
                         Data_Reader["folder_name"].ToString(),
-                        IsValueEmpty(Data_Reader["folder_ad_enable"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_roleinher"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_update_guid"].ToString()),
-                        IsValueEmpty(Data_Reader["folder_undock_enable"].ToString()),
+                        IsValueTrue(Data_Reader["folder_ad_enable"].ToString()),
+                        IsValueTrue(Data_Reader["folder_roleinher"].ToString()),
+                        IsValueTrue(Data_Reader["folder_update_guid"].ToString()),
+                        IsValueTrue(Data_Reader["folder_undock_enable"].ToString()),
                         Convert.ToInt32(Data_Reader["folder_undock_duration"]),
                         Convert.ToInt32(Data_Reader["folder_chek_behavior"]),
                         Data_Reader["folder_guid"].ToString(),
@@ -511,12 +510,12 @@ namespace QuasaVan
         }
 
         /// <summary>
-        /// Returns collection of Account objects found by name and parent guid
+        /// Returns collection of Account objects found by name and account type
         /// </summary>
-        /// <param name="guid">account name</param>
-        /// <param name="parentGuid">parent guid</param>
+        /// <param name="name">account name</param>
+        /// <param name="accountType">account type</param>
         /// <returns>Collection of accounts</returns>
-        internal static List<BelveVex.Account> FindAccount(string guid, string parentGuid, UserAccount userAccount)
+        internal static List<BelveVex.Account> FindAccount(string name, string accountType, UserAccount userAccount)
         {
             List<BelveVex.Account> Accounts_list;                               // Lists for storing objects from database
             string query;                                                                  // SQL queries
@@ -527,9 +526,9 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 Accounts_list = new List<BelveVex.Account>();                              // Create lists
-                String tempguid = parentGuid != null ? SetStringWithQuotes(parentGuid) : String.Empty;
+                String type = accountType != null ? SetStringWithQuotes(accountType) : String.Empty;
 
-                query = String.Format(Properties.Resources.SP_FINDACCOUNTNAME, SetStringWithQuotesQ(guid), tempguid);
+                query = String.Format(Properties.Resources.SP_FINDACCOUNTNAME, SetStringWithQuotesQ(name), type);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
                 Data_Reader = Transaction_Command.ExecuteReader();                                         // Execute sql command and return data reader
 
@@ -574,7 +573,7 @@ namespace QuasaVan
             }
         }
 
-        internal static IEnumerable<BelveVex.Account> FindAccounts(string parentGuid, Sort_By_Column sortColumn, Sort_Order sortType, string param, bool searchInSubTree, BelveVex.Folder currentFolder, UserAccount userAccount)
+        internal static IEnumerable<BelveVex.Account> FindAccounts(string filter, Sort_By_Column sortColumn, Sort_Order sortType, string accountType, bool searchInSubTree, BelveVex.Folder currentFolder, UserAccount userAccount)
         {
             List<BelveVex.Account> Accounts_list;                               // Lists for storing objects from database
             string query;                                                                  // SQL queries
@@ -586,12 +585,12 @@ namespace QuasaVan
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 Accounts_list = new List<BelveVex.Account>();                              // Create lists
 
-                String tempguid = !String.IsNullOrEmpty(param) ? SetStringWithQuotes(param) : String.Empty;
+                String type = !String.IsNullOrEmpty(accountType) ? SetStringWithQuotes(accountType) : String.Empty;
 
                 String folderGuid = (currentFolder != null) ? SetStringWithQuotes(currentFolder.Guid) : String.Empty;
 
-                query = String.Format(Properties.Resources.SP_FINDACCOUNT, "'" + SetStringWithQuotesQ(parentGuid) + "'", folderGuid, 
-                    (int)sortColumn, (int)sortType, tempguid, SetBooleanString(searchInSubTree));
+                query = String.Format(Properties.Resources.SP_FINDACCOUNT, "'" + SetStringWithQuotesQ(filter) + "'", folderGuid, 
+                    (int)sortColumn, (int)sortType, type, SetBooleanString(searchInSubTree));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
                 Data_Reader = Transaction_Command.ExecuteReader();                // Execute sql command and return data reader
 
@@ -662,14 +661,14 @@ namespace QuasaVan
                         Data_Reader["account_name"].ToString(), 
                         Data_Reader["account_type"].ToString(),
                         Data_Reader["account_parentid"].ToString(),
-                        IsValueEmpty(Data_Reader["account_checkout"].ToString()),
+                        IsValueTrue(Data_Reader["account_checkout"].ToString()),
                         Data_Reader["account_manager"].ToString(),
                         Data_Reader["account_description"].ToString(),
-                        IsValueEmpty(Data_Reader["account_roleinher"].ToString()),
+                        IsValueTrue(Data_Reader["account_roleinher"].ToString()),
                         Data_Reader["account_roles_guid"].ToString(),
-                        IsValueEmpty(Data_Reader["account_update_guid"].ToString()),
+                        IsValueTrue(Data_Reader["account_update_guid"].ToString()),
                         Convert.ToInt32(Data_Reader["account_chek_behavior"]),
-                        IsValueEmpty(Data_Reader["account_undock_enable"].ToString()),
+                        IsValueTrue(Data_Reader["account_undock_enable"].ToString()),
                         Convert.ToInt32(Data_Reader["account_undock_duration"]),
                         Data_Reader["account_pass_guid"].ToString(),
                         Data_Reader["account_manage_guid"].ToString(),
@@ -731,7 +730,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
-                    IsValueEmpty(Data_Reader["account_encrypt"].ToString());
+                    IsValueTrue(Data_Reader["account_encrypt"].ToString());
                     pass = new BelveVex.ConfigurationCommon.EncAndDec().DecryptString(Data_Reader["account_password"].ToString());
                 }
 
@@ -784,7 +783,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // If any rows returned
                 {
-                    IsValueEmpty(Data_Reader["account_encrypt"].ToString());
+                    IsValueTrue(Data_Reader["account_encrypt"].ToString());
                     pass = new BelveVex.ConfigurationCommon.EncAndDec().DecryptString(Data_Reader["account_password"].ToString());
                 }
 
@@ -830,15 +829,14 @@ namespace QuasaVan
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;
             DateTime timeNow = DateTime.Now;
-            DateTime possibleTime = timeNow.ToUniversalTime();
-            DateTime checkoutTill = possibleTime.Add(duration);
+            DateTime current = timeNow.ToUniversalTime();
+            DateTime checkoutTill = current.Add(duration);
             
             try
             {
                 SQL_Connection.Open();
 
-                String tt = checkoutTill.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat());
-                String dateTime = SetStringWithQuotes(tt);
+                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat()));
 
                 query = String.Format(Properties.Resources.SP_CHECKOUT, SetStringWithQuotes(accountObject.Guid), SetStringWithQuotes(user), SetStringWithQuotes(password), dateTime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
@@ -878,7 +876,7 @@ namespace QuasaVan
             try
             {
                 SQL_Connection.Open();
-                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                String dateTime = SetStringWithQuotes(checkoutTill.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat()));
                 query = String.Format(Properties.Resources.SP_GENERICCHECKOUT, SetStringWithQuotes(accountObject.Guid), SetStringWithQuotes(user), dateTime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 
@@ -1362,7 +1360,7 @@ namespace QuasaVan
                     trusteesCollection.Add(new BelveVex.Trustee(
                         Data_Reader["trustee_name"].ToString(),
                         Data_Reader["user_sid"].ToString(),
-                        IsValueEmpty(Data_Reader["user_type"].ToString()),
+                        IsValueTrue(Data_Reader["user_type"].ToString()),
                         new BelveVex.Role(Data_Reader["trustee_roleguid"].ToString(), userAccount),
                         Data_Reader["trustee_description"].ToString(),
                         userAccount)
@@ -1420,7 +1418,7 @@ namespace QuasaVan
                     trusteesCollection.Add(new BelveVex.Trustee(
                         Data_Reader["trustee_name"].ToString(),
                         Data_Reader["user_sid"].ToString(),
-                        IsValueEmpty(Data_Reader["user_type"].ToString()),
+                        IsValueTrue(Data_Reader["user_type"].ToString()),
                         new BelveVex.Role(Data_Reader["trustee_roleguid"].ToString(), userAccount),
                         Data_Reader["trustee_description"].ToString(),
                         userAccount)
@@ -1498,10 +1496,10 @@ namespace QuasaVan
         /// Returns collection of Trustee objects
         /// </summary>
         /// <param name="roleGuid">role guid</param>
-        /// <param name="trusteeGuid">trustee guid</param>
+        /// <param name="trusteeSid">trustee sid</param>
         /// <param name="userAccount">user account that is passed to trustee objects</param>
         /// <returns>Collection of trustees</returns>
-        internal static List<BelveVex.Trustee> FindTrustees(string roleGuid, string trusteeGuid, UserAccount userAccount)
+        internal static List<BelveVex.Trustee> FindTrustees(string roleGuid, string trusteeSid, UserAccount userAccount)
         {
             List<BelveVex.Trustee> trusteesCollection;
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
@@ -1512,10 +1510,10 @@ namespace QuasaVan
                 SQL_Connection.Open();
 
                 String tmp_RoleGuid = !String.IsNullOrEmpty(roleGuid) ? SetStringWithQuotes(roleGuid) : String.Empty;
-                trusteeGuid = !String.IsNullOrEmpty(trusteeGuid) ? trusteeGuid : String.Empty;
+                trusteeSid = !String.IsNullOrEmpty(trusteeSid) ? trusteeSid : String.Empty;
                 trusteesCollection = new List<BelveVex.Trustee>();
 
-                string query = String.Format(Properties.Resources.SP_GETTRUSTEE, tmp_RoleGuid, SetStringWithQuotesQ(trusteeGuid));   // Create SQL query
+                string query = String.Format(Properties.Resources.SP_GETTRUSTEE, tmp_RoleGuid, SetStringWithQuotesQ(trusteeSid));   // Create SQL query
                 Transaction_Command = new SqlCommand(query, SQL_Connection);                  // Create new SQL Command
                 Data_Reader = Transaction_Command.ExecuteReader();                  // Execute SQL Command and return data reader
 
@@ -1524,7 +1522,7 @@ namespace QuasaVan
                     BelveVex.Trustee tempTrustee = new BelveVex.Trustee(
                         Data_Reader["trustee_name"].ToString(),
                         Data_Reader["user_sid"].ToString(),
-                        IsValueEmpty(Data_Reader["user_type"].ToString()),
+                        IsValueTrue(Data_Reader["user_type"].ToString()),
                         new BelveVex.Role(Data_Reader["trustee_roleguid"].ToString(), (RoleType)Convert.ToInt32(Data_Reader["role_type"]), userAccount),
                         Data_Reader["trustee_description"].ToString(),
                         userAccount);
@@ -1732,18 +1730,18 @@ namespace QuasaVan
                         Data_Reader["options_name"].ToString(), 
                         Convert.ToInt32(Data_Reader["options_length"]),
                         Convert.ToDouble(Data_Reader["options_time"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startusymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startlsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startnsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_startspsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middleusymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middlelsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middlensymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_middlespsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endusymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endlsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endnsymb"].ToString()),
-                        IsValueEmpty(Data_Reader["options_endspsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startusymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startlsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startnsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_startspsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middleusymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middlelsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middlensymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_middlespsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endusymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endlsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endnsymb"].ToString()),
+                        IsValueTrue(Data_Reader["options_endspsymb"].ToString()),
                         Convert.ToInt32(Data_Reader["options_minus"]),
                         Convert.ToInt32(Data_Reader["options_minls"]),
                         Convert.ToInt32(Data_Reader["options_minns"]),
@@ -1793,16 +1791,16 @@ namespace QuasaVan
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 String query = String.Format(Properties.Resources.SP_GETACP, SetStringWithQuotes(guid));
                 
-                BelveVex.AutomaticallyChangePassword returnAccount = null;
+                BelveVex.AutomaticallyChangePassword changePassword = null;
 
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
                 Data_Reader = Transaction_Command.ExecuteReader(CommandBehavior.SingleRow);                // Execute sql command and return data reader
 
                 while (Data_Reader.Read())                                              // Set parameters from database
                 {
-                    returnAccount = new BelveVex.AutomaticallyChangePassword(guid, useraccount);
-                    returnAccount.LoadFromDatabase(Data_Reader["acp_guid"].ToString(),
-                        IsValueEmpty(Data_Reader["acp_protectedstring"].ToString()),
+                    changePassword = new BelveVex.AutomaticallyChangePassword(guid, useraccount);
+                    changePassword.LoadFromDatabase(Data_Reader["acp_guid"].ToString(),
+                        IsValueTrue(Data_Reader["acp_protectedstring"].ToString()),
                         Convert.ToDouble(Data_Reader["acp_changetime"].ToString()),
                         Convert.ToInt32(Data_Reader["acp_daytochange"]),
                         (AutomaticallyChangeType)Convert.ToInt32(Data_Reader["acp_type"]));
@@ -1818,7 +1816,7 @@ namespace QuasaVan
                 SQL_Connection.Close();                                                     // Close SqlConnection
                 SQL_Connection.Dispose();                                                   // Destroy SqlConnection
 
-                return returnAccount;                                                       // Return Automaticaly change password object
+                return changePassword;                                                       // Return Automaticaly change password object
             }
             catch (Exception ex)
             {
@@ -1841,27 +1839,26 @@ namespace QuasaVan
         /// <summary>
         /// Writes automatic password change settings to database
         /// </summary>
-        internal static void SaveAccountAutomaticalChangePassword(BelveVex.AutomaticallyChangePassword account, bool updateObject)
+        internal static void SaveAccountAutomaticalChangePassword(BelveVex.AutomaticallyChangePassword changePassword, bool updateObject)
         {
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;
             try
             {
                 SQL_Connection.Open();
-                int day = account.Day;
-                string acDay = day.ToString();
-                string acType = ((int)account.Type).ToString();
+                string acDay = changePassword.Day.ToString();
+                string acType = ((int)changePassword.Type).ToString();
                 string query = String.Empty;
                 if (updateObject)    // Update existing settings
                 {
                     query = String.Format(Properties.Resources.SP_UPDATEACP,
-                        SetStringWithQuotes(account.Guid), SetBooleanString(account.Enabled), SetStringWithQuotes(account.ChangeTime.ToString()),
+                        SetStringWithQuotes(changePassword.Guid), SetBooleanString(changePassword.Enabled), SetStringWithQuotes(changePassword.ChangeTime.ToString()),
                         acDay, acType);
                 }
                 else                    // Create new settings
                 {
                     query = String.Format(Properties.Resources.SP_CREATEACP,
-                        SetStringWithQuotes(account.Guid), SetBooleanString(account.Enabled), SetStringWithQuotes(account.ChangeTime.ToString()),
+                        SetStringWithQuotes(changePassword.Guid), SetBooleanString(changePassword.Enabled), SetStringWithQuotes(changePassword.ChangeTime.ToString()),
                         acDay, acType);
                 }
 
@@ -1919,7 +1916,7 @@ namespace QuasaVan
         /// <returns>Managed Systems</returns>
         internal static IEnumerable<BelveVex.ManagedSystem> FindManagedSystems(string name, UserAccount userAccount)
         {
-            List<BelveVex.ManagedSystem> tempList;                                       // Lists for storing objects from database
+            List<BelveVex.ManagedSystem> systemsList;                                       // Lists for storing objects from database
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;                                                           // Command to database
             SqlDataReader Data_Reader = null;                                                      // Objects for storing readed data
@@ -1927,7 +1924,7 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();                                                      // Open SqlConnection
                 // Create lists
-                tempList = new List<BelveVex.ManagedSystem>();
+                systemsList = new List<BelveVex.ManagedSystem>();
 
                 string query = String.Format(Properties.Resources.SP_FINDMANAGEDSYSTEMS, SetStringWithQuotesQ(name));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);       // Create new sql command
@@ -1935,7 +1932,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())                                              // Add all readed values to list
                 {
-                    tempList.Add(new BelveVex.ManagedSystem(Data_Reader["system_name"].ToString(), Data_Reader["system_parentguid"].ToString(),
+                    systemsList.Add(new BelveVex.ManagedSystem(Data_Reader["system_name"].ToString(), Data_Reader["system_parentguid"].ToString(),
                         Data_Reader["system_guid"].ToString(), Data_Reader["system_description"].ToString(), userAccount));
                 }
 
@@ -1948,7 +1945,7 @@ namespace QuasaVan
                 SQL_Connection.Close();                                                     // Close SQL connection
                 SQL_Connection.Dispose();                                                   // Destroy SqlConnection
 
-                return tempList;                               // return managed systems
+                return systemsList;                               // return managed systems
             }
             catch (Exception ex)
             {
@@ -2001,7 +1998,7 @@ namespace QuasaVan
         /// <returns>returns list of audit entries</returns>
         internal static IEnumerable<BelveVex.AUDIT_ENTRY> GetAuditEntries(string objectGuid)
         {
-            List<BelveVex.AUDIT_ENTRY> TempAudit;
+            List<BelveVex.AUDIT_ENTRY> auditList;
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
             SqlCommand Transaction_Command;
             SqlDataReader Data_Reader = null;
@@ -2009,21 +2006,21 @@ namespace QuasaVan
             {
                
                 SQL_Connection.Open();
-                TempAudit = new List<BelveVex.AUDIT_ENTRY>();
+                auditList = new List<BelveVex.AUDIT_ENTRY>();
                 string query = String.Format(Properties.Resources.SP_FINDAUDIT, SetStringWithQuotes(objectGuid));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
 
                 while (Data_Reader.Read())
                 {
-                    BelveVex.AUDIT_ENTRY tempEntryObject = new BelveVex.AUDIT_ENTRY();
+                    BelveVex.AUDIT_ENTRY entry = new BelveVex.AUDIT_ENTRY();
 
-                    tempEntryObject.operationtext = Data_Reader["description"].ToString();
-                    tempEntryObject.timestamp = Convert.ToDateTime(Data_Reader["timestamp"]).ToLocalTime();
-                    tempEntryObject.username = Data_Reader["username"].ToString();
-                    tempEntryObject.success = IsValueEmpty(Data_Reader["success"].ToString());
-                    tempEntryObject.checkout_reason = Data_Reader["reason"].ToString();
-                    TempAudit.Add(tempEntryObject);
+                    entry.operationtext = Data_Reader["description"].ToString();
+                    entry.timestamp = Convert.ToDateTime(Data_Reader["timestamp"]).ToLocalTime();
+                    entry.username = Data_Reader["username"].ToString();
+                    entry.success = IsValueTrue(Data_Reader["success"].ToString());
+                    entry.checkout_reason = Data_Reader["reason"].ToString();
+                    auditList.Add(entry);
                 }
 
                 Transaction_Command = null;
@@ -2035,7 +2032,7 @@ namespace QuasaVan
 
                 SQL_Connection.Close();
                 SQL_Connection.Dispose();
-                return TempAudit;
+                return auditList;
             }
 
             catch (Exception ex)
@@ -2072,7 +2069,7 @@ namespace QuasaVan
 
                 DateTime alteredTime = entry.timestamp.ToUniversalTime();
                 
-                string time = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                string time = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
 
                 objectGuid = !String.IsNullOrEmpty(objectGuid) ? SetStringWithQuotes(objectGuid) : String.Empty;
                 string query = String.Format(Properties.Resources.SP_CREATEAUDIT, objectGuid, time, SetStringWithQuotesQ(entry.username),
@@ -2110,7 +2107,7 @@ namespace QuasaVan
 
                 DateTime alteredTime = time.ToUniversalTime();
 
-                string stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                string stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
 
                 string query = String.Format(Properties.Resources.SP_CREATETASK, SetStringWithQuotes(objGuid), ((int)type).ToString(), stime);        // Create query
                 Transaction_Command = new SqlCommand(query, SQL_Connection);                 // Create new sql command
@@ -2155,7 +2152,7 @@ namespace QuasaVan
                 else
                 {
                     DateTime alteredTime = time.ToUniversalTime();
-                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
                 }
 
                 string query = String.Format(Properties.Resources.SP_UPDATETASK, SetStringWithQuotes(objGuid), ((int)type).ToString(), 
@@ -2200,7 +2197,7 @@ namespace QuasaVan
                 else
                 {
                     DateTime alteredTime = time.ToUniversalTime();
-                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
+                    stime = SetStringWithQuotes(alteredTime.ToString(LogWriter.GetDateTimeFormat()));
                 }
 
                 string query = String.Format(Properties.Resources.SP_UPDATETASK, SetStringWithQuotes(objGuid), ((int)type).ToString(),
@@ -2224,10 +2221,10 @@ namespace QuasaVan
         /// <summary>
         /// Gets user activity collection on a managed system
         /// </summary>
-        /// <param name="type">type of the activity</param>
+        /// <param name="state">state of the activity</param>
         /// <param name="userAccount">userAccount object</param>
         /// <returns>returns list of user activities on a managed system</returns>
-        internal static List<BelveVex.SystemTask> GetManagedSystemTasks(TaskReason type, UserAccount userAccount)
+        internal static List<BelveVex.SystemTask> GetManagedSystemTasks(TaskReason state, UserAccount userAccount)
         {
             List<BelveVex.SystemTask> SystemTasks;
             SqlConnection SQL_Connection = new SqlConnection(GetConnectionString());
@@ -2238,8 +2235,8 @@ namespace QuasaVan
                 SQL_Connection.Open();
                 SystemTasks = new List<BelveVex.SystemTask>();
                 
-                String current = DateTime.UtcNow.ToString(LogWriter.GetCurrentCultureDateTimeFormat());
-                string query = String.Format(Properties.Resources.SP_FINDMANAGEDSYSTEMTASKS, String.Empty, 0.ToString(), ((int)type).ToString(), SetStringWithQuotes(current));
+                String current = DateTime.UtcNow.ToString(LogWriter.GetDateTimeFormat());
+                string query = String.Format(Properties.Resources.SP_FINDMANAGEDSYSTEMTASKS, String.Empty, 0.ToString(), ((int)state).ToString(), SetStringWithQuotes(current));
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
 
@@ -2260,9 +2257,9 @@ namespace QuasaVan
                     }
                     if (!systemExists)
                     {
-                        BelveVex.SystemTask tempObject = new BelveVex.SystemTask(new BelveVex.Account(Data_Reader["account_guid"].ToString(), userAccount), userAccount);
-                        tempObject.AddSystem(Data_Reader["system_guid"].ToString(), Data_Reader["system_name"].ToString());
-                        SystemTasks.Add(tempObject);
+                        BelveVex.SystemTask task = new BelveVex.SystemTask(new BelveVex.Account(Data_Reader["account_guid"].ToString(), userAccount), userAccount);
+                        task.AddSystem(Data_Reader["system_guid"].ToString(), Data_Reader["system_name"].ToString());
+                        SystemTasks.Add(task);
                     }
 
                 }
@@ -2304,12 +2301,12 @@ namespace QuasaVan
         /// <summary>
         /// Gets user activity collection
         /// </summary>
-        /// <param name="type">type of the activity</param>
-        /// <param name="status">activity kind</param>
+        /// <param name="state">state of the activity</param>
+        /// <param name="type">activity kind</param>
         /// <param name="time">current datetime of the server</param>
         /// <param name="userAccount">userAccount object</param>
         /// <returns>returns list of accounts</returns>
-        internal static List<BelveVex.Account> GetUserTasks(TaskReason type, ManagedObjectType status, DateTime time, UserAccount userAccount)
+        internal static List<BelveVex.Account> GetUserTasks(TaskReason state, ManagedObjectType type, DateTime time, UserAccount userAccount)
         {
             List<BelveVex.Account> Accounts;
             
@@ -2320,9 +2317,8 @@ namespace QuasaVan
             {
                 SQL_Connection.Open();
                 Accounts = new List<BelveVex.Account>();
-                DateTime temp = time.ToUniversalTime();
-                String ttime = SetStringWithQuotes(temp.ToString(LogWriter.GetCurrentCultureDateTimeFormat()));
-                string query = String.Format(Properties.Resources.SP_FINDACCOUNTTASKS, String.Empty, ((int)status).ToString(), ((int)type).ToString(), ttime);
+                String stime = SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat()));
+                string query = String.Format(Properties.Resources.SP_FINDACCOUNTTASKS, String.Empty, ((int)type).ToString(), ((int)state).ToString(), stime);
                 Transaction_Command = new SqlCommand(query, SQL_Connection);
                 Data_Reader = Transaction_Command.ExecuteReader();
 
@@ -2366,7 +2362,7 @@ namespace QuasaVan
             SqlCommand Transaction_Command;
             SqlDataReader Data_Reader = null;
 
-            List<string> tempObject = new List<string>();
+            List<string> versions = new List<string>();
             try
             {
                 SQL_Connection.Open();
@@ -2376,7 +2372,7 @@ namespace QuasaVan
 
                 while (Data_Reader.Read())
                 {
-                    tempObject.Add(Data_Reader["setting_value"].ToString());
+                    versions.Add(Data_Reader["setting_value"].ToString());
                 }
 
                 Transaction_Command = null;
@@ -2388,7 +2384,7 @@ namespace QuasaVan
 
                 SQL_Connection.Close();
                 SQL_Connection.Dispose();
-                return tempObject;
+                return versions;
             }
             catch (Exception ex)
             {
@@ -2427,9 +2423,9 @@ namespace QuasaVan
 
                 sqlConnection.Open();
                 query += String.Format(@"DECLARE @versionid INTEGER" + Environment.NewLine, uniqueID);
-                query += String.Format(Properties.Resources.SP_LOCK, 2, 0, uniqueID);
+                query += String.Format(Properties.Resources.SP_LOCK, (int)TypeDiscovery.StatusDiscovery, 0, uniqueID);
                 query += String.Format(@"UPDATE process_container SET container_currentver = @versionid WHERE container_id = '{0}' AND container_type= {1}",
-                    uniqueID, 2, 0);
+                    uniqueID, (int)TypeDiscovery.StatusDiscovery, 0);
                 SqlCommand SQL_Command = new SqlCommand(query, sqlConnection);
                 SQL_Command.ExecuteNonQuery();
             }
@@ -2486,7 +2482,7 @@ namespace QuasaVan
 
             try
             {
-                query = String.Format(Properties.Resources.SP_GETSTATUSDISCOVER, 2, uniqueID);
+                query = String.Format(Properties.Resources.SP_GETSTATUSDISCOVER, (int)TypeDiscovery.StatusDiscovery, uniqueID);
                 SqlDataReader SQL_Reader = null;
                 SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
                 SQL_Reader = _TransactionCommand.ExecuteReader();
@@ -2533,7 +2529,7 @@ namespace QuasaVan
                 DISCOVER_TYPE discover = CheckDiscoveryStatus();
                 if ((discover.Status == TypeDiscoveryStatus.Cancelled) && (status != TypeDiscoveryStatus.Complited)) return;
                 query = String.Empty;
-                query = String.Format(Properties.Resources.SP_CHANGESTATUSCONTAINER, (int)status, EscapeQuotes(description), 2, uniqueID);
+                query = String.Format(Properties.Resources.SP_CHANGESTATUSCONTAINER, (int)status, EscapeQuotes(description), (int)TypeDiscovery.StatusDiscovery, uniqueID);
                 SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
                 _TransactionCommand.ExecuteNonQuery();
             }
@@ -2618,7 +2614,7 @@ namespace QuasaVan
             {
                 string query = String.Empty;
 
-                query = String.Format(Properties.Resources.SP_GETDISCOVERITEMS, 1, EscapeQuotes(guid), uniqueID);
+                query = String.Format(Properties.Resources.SP_GETDISCOVERITEMS, (int)TypeDiscovery.System, EscapeQuotes(guid), uniqueID);
 
                 SqlDataReader SQL_Reader = null;
                 SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
@@ -2650,9 +2646,9 @@ namespace QuasaVan
         /// <returns></returns>
         internal static List<BelveVex.DISCOVER_TYPE> GetDISCOVER_TYPEItems()
         {
-            List<BelveVex.DISCOVER_TYPE> _DISCOVER_TYPE = new List<BelveVex.DISCOVER_TYPE>();
+            List<BelveVex.DISCOVER_TYPE> retList = new List<BelveVex.DISCOVER_TYPE>();
             string query = string.Empty;
-            query = string.Format(Properties.Resources.SQLQUERY_GETDISCOVER_TYPEITEMS, uniqueID, 2);
+            query = string.Format(Properties.Resources.SQLQUERY_GETDISCOVER_TYPEITEMS, uniqueID, (int)TypeDiscovery.StatusDiscovery);
             SqlDataReader SQL_Reader = null;
             SqlCommand _TransactionCommand = new SqlCommand(query, sqlConnection);
             SQL_Reader = _TransactionCommand.ExecuteReader();
@@ -2666,12 +2662,12 @@ namespace QuasaVan
                     _DiscoverType.Description = SQL_Reader["process_description"].ToString();
                     _DiscoverType.Status = (TypeDiscoveryStatus)int.Parse(SQL_Reader["process_status"].ToString());
                     _DiscoverType.Type = (TypeDiscovery)int.Parse(SQL_Reader["container_type"].ToString());
-                    _DISCOVER_TYPE.Add(_DiscoverType);
+                    retList.Add(_DiscoverType);
                 }
                 catch{}
             }
             SQL_Reader.Close();
-            return _DISCOVER_TYPE;
+            return retList;
         }
 
         /// <summary>
@@ -3336,11 +3332,10 @@ namespace QuasaVan
             }
             else
             {
-                string temp = ProjectConstants.CONNECTIONSTRING_REGULAR;
                 object[] args = new object[4] {dbSettings.Server, 
                         dbSettings.DatabaseName, dbSettings.UserName, BelveVex.Converter.SecurityStringToString(dbSettings.Password)};
 
-                sqlConnectionString = String.Format(temp, args);
+                sqlConnectionString = String.Format(ProjectConstants.CONNECTIONSTRING_REGULAR, args);
             }
         }
 
@@ -3375,33 +3370,33 @@ namespace QuasaVan
         
         internal static void CheckServerStatus()
         {
-            SqlConnection c1 = new SqlConnection(GetConnectionString());
+            SqlConnection connection = new SqlConnection(GetConnectionString());
 
             try
             {
                 // Check if connection is alive
-                c1.Open();
-                c1.Close();
-                c1.Dispose();
+                connection.Open();
+                connection.Close();
+                connection.Dispose();
             }
             catch
             {
                 // If disconnected, reconnect and connect if possible; otherwise throw exception
-                c1.Close();
-                c1.Dispose();
+                connection.Close();
+                connection.Dispose();
 
                 ConnectToDb();
                 try
                 {
-                    c1 = new SqlConnection(GetConnectionString());
-                    c1.Open();
-                    c1.Close();
-                    c1.Dispose();
+                    connection = new SqlConnection(GetConnectionString());
+                    connection.Open();
+                    connection.Close();
+                    connection.Dispose();
                 }
                 catch (Exception ex)
                 {
-                    c1.Close();
-                    c1.Dispose();
+                    connection.Close();
+                    connection.Dispose();
 
                     throw ex;
                 }
@@ -3409,7 +3404,7 @@ namespace QuasaVan
 
         }
 
-        private static bool IsValueEmpty(string s)
+        private static bool IsValueTrue(string s)
         {
             return (s == "1" || s.Equals(Boolean.TrueString, StringComparison.OrdinalIgnoreCase));
         }
@@ -3427,8 +3422,7 @@ namespace QuasaVan
 
         internal static string SetStringWithQuotes(string s)
         {
-            string returnString = "'" + EscapeQuotes(s ?? String.Empty) + "'";
-            return returnString;
+            return "'" + EscapeQuotes(s ?? String.Empty) + "'";
         }
 
         /// <summary>
@@ -3504,7 +3498,7 @@ namespace QuasaVan
                 {
                     SQL_Connection.Open();
                     string query = String.Format(Properties.Resources.SP_CREATESYSTEMTASKS, SetStringWithQuotes(accountGuid), ((int)type).ToString(), ((int)request).ToString(),
-                        ((int)state).ToString(), SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetCurrentCultureDateTimeFormat())));
+                        ((int)state).ToString(), SetStringWithQuotes(time.ToUniversalTime().ToString(LogWriter.GetDateTimeFormat())));
                     new SqlCommand(query, SQL_Connection).ExecuteNonQuery();
                 }
                 catch (Exception ex)

@@ -381,7 +381,7 @@ namespace QuasaVan
         public void RunProvidersTool()
         {
             ScriptRunner myscript = new ScriptRunner();
-            myscript.myEXEHelper(string.Empty);
+            myscript.Run(string.Empty);
         }
 
 
@@ -1636,7 +1636,7 @@ namespace QuasaVan
                         string server = Dns.GetHostEntry(ip).HostName;
                         List<string> localAccounts = ADUtil.GetLocalAccounts(server);
                         if (isInclude) localAccounts = ADUtil.GetInclude(localAccounts, acclist);
-                        else localAccounts = ADUtil.GetWithoutStr(localAccounts, acclist);
+                        else localAccounts = ADUtil.GetExclude(localAccounts, acclist);
                         myFolder.AddListLocalAcc(localAccounts, (List<BelveVex.ACCOUNT_TYPE>)this.PAM.AccountTypes);
 
                     }
