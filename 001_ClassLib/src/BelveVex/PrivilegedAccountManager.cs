@@ -387,7 +387,5 @@ namespace BelveVex
         }
 
         internal AdminUser AdminConnection { get { return this.adminUser; } }
-
-        internal AdminUser EMDbContext { get { return this.adminUser; } }
     }
 }

@@ -394,7 +394,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccaunt = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccaunt = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccaunt.Load();
                 vmAccaunt.ParentFolder.Load();
                 Folder view = new Folder(vmAccaunt.ParentFolder);
@@ -412,9 +412,9 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccount.Load();
-                vmAccount.Move(new BelveVex.Folder(DestinationFolder, this.PAM.EMDbContext));
+                vmAccount.Move(new BelveVex.Folder(DestinationFolder, this.PAM.AdminConnection));
                 QuasaVan.Account view = new QuasaVan.Account(vmAccount, (List <BelveVex.ACCOUNT_TYPE >)this.PAM.AccountTypes);
                 return view;
             }
@@ -431,7 +431,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccount.ManagedSystems.Load();
                 List<BelveVex.ManagedSystem> managedSystems = (List < BelveVex.ManagedSystem >)vmAccount.ManagedSystems.Systems;
                 for (int i = 0; i < managedSystems.Count; i++)                
@@ -455,7 +455,7 @@ namespace QuasaVan
             {
                 using (HostingEnvironment.Impersonate())
                 {
-                    BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                    BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                     vmAccount.CheckOutNow(Reason, Duration, (List < BelveVex.ACCOUNT_TYPE >)this.PAM.AccountTypes);
                 }
             }
@@ -479,7 +479,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccount.CheckIn((List<BelveVex.ACCOUNT_TYPE>)this.PAM.AccountTypes);
 
             }            
@@ -496,7 +496,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 return BelveVex.Converter.SecurityStringToString(vmAccount.GetCurrentPassword(false));
 
             }
@@ -513,7 +513,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 return vmAccount.IsPasswordSet();
             }
             catch (Exception e)
@@ -529,7 +529,7 @@ namespace QuasaVan
             try
             {
                 
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 return vmAccount.CheckedOutTo();
             }
             catch (Exception e)
@@ -546,7 +546,7 @@ namespace QuasaVan
             try
             {
 
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 return vmAccount.CheckedOutToTime();
             }
             catch (Exception e)
@@ -561,7 +561,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccvount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccvount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccvount.Load();
                 QuasaVan.Account view = new QuasaVan.Account(vmAccvount, (List <BelveVex.ACCOUNT_TYPE >)this.PAM.AccountTypes);
                 view.ManagedSystems.Load();
@@ -579,7 +579,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccount.Load();
                 vmAccount.SaveGenericPassword(Password);
 
@@ -599,7 +599,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccount.Load();
                 vmAccount.ManagerEMail = ManagerEMail;
                 vmAccount.Description = Description;
@@ -616,7 +616,7 @@ namespace QuasaVan
                 {
                     vmAccount.AutomaticallyChangePassword = null;
                 }
-                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.EMDbContext);
+                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.AdminConnection);
                 vmPasswordSettings.Load();
                 vmAccount.PasswordSettings = vmPasswordSettings;
                 vmAccount.Save();
@@ -633,7 +633,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 return vmAccount.Status();
             }
             catch (Exception e)
@@ -649,7 +649,7 @@ namespace QuasaVan
             
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(this.PAM.AdminConnection);
                 return vmAccount.Validate(AccountName, GuidAccountType, (List <BelveVex.ACCOUNT_TYPE >)this.PAM.AccountTypes);
             }
             catch (Exception e)
@@ -664,7 +664,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);                
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);                
                 vmFolder.Load();
                 vmFolder = vmFolder.ParentFolder;                
                 vmFolder.Load();
@@ -683,7 +683,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(ParentFolder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(ParentFolder, this.PAM.AdminConnection);
                 BelveVex.Folder vmFolderChaild;
                 vmFolder.AddChildFolder(Name, out vmFolderChaild);
                 vmFolderChaild.Load();
@@ -702,7 +702,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Load();
                 List<BelveVex.Folder> childFolders =(List <BelveVex.Folder>) vmFolder.ChildFolders;
                 List<QuasaVan.Folder> view = new List<QuasaVan.Folder>();
@@ -725,7 +725,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Delete();
                 QuasaVan.Folder view = new QuasaVan.Folder(vmFolder);
                 return view;
@@ -743,7 +743,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.DeleteAllAccounts();
             }
             catch (Exception e)
@@ -758,7 +758,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Import(ImportStrings, GuidAccountType);
             }
             catch (Exception e)
@@ -773,7 +773,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Load();
                 QuasaVan.Folder view = new QuasaVan.Folder(vmFolder);
                 return view;
@@ -792,7 +792,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Load();
                 vmFolder.PasswordMaintenanceInheritanceEnabled = PasswordMaintenanceInheritanceEnabled;
                 vmFolder.CheckinBehavior = CheckinBehavior;
@@ -807,7 +807,7 @@ namespace QuasaVan
                 {
                     vmFolder.AutomaticallyChangePassword = null;
                 }
-                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.EMDbContext);
+                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.AdminConnection);
                 vmPasswordSettings.Load();
                 vmFolder.PasswordSettings = vmPasswordSettings;
                 vmFolder.Save();
@@ -826,7 +826,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 BelveVex.Account vmAccount;
                 vmFolder.AddGenericAccount(Name, GuidAccountType, out vmAccount, password);
                 if (vmAccount!=null)
@@ -852,7 +852,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 BelveVex.Account vmAccount = vmFolder.AddAccount(Name, GuidAccountType, (List <BelveVex.ACCOUNT_TYPE >)this.PAM.AccountTypes);
                 if (vmAccount !=null)
                 {
@@ -878,7 +878,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Load();
                 List<BelveVex.Account> vmAccountsList =(List < BelveVex.Account >) vmFolder.QueryAccountList(Filter, sortby_column_id, sort_order, num_items_per_page, page_num, out total_pages);
                 List<Account> view = new List<Account>();
@@ -903,7 +903,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Load();
                 List<BelveVex.Account> vmAccountsList =(List < BelveVex.Account >) vmFolder.FindAccounts(Wildcard, GuidAccountType, search_child_folders);
                 List<Account> view = new List<Account>();
@@ -928,7 +928,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.EMDbContext);
+                BelveVex.Folder vmFolder = new BelveVex.Folder(Folder, this.PAM.AdminConnection);
                 vmFolder.Load();
                 List<BelveVex.Account> vmAccountsList = (List<BelveVex.Account>)vmFolder.FindAccounts(Filter, null, false);
                 List<Account> view = new List<Account>();
@@ -956,7 +956,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.EMDbContext);
+                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.AdminConnection);
                 vmPasswordSettings.Delete();
             }
             catch (Exception e)
@@ -971,7 +971,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.EMDbContext);
+                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettings, this.PAM.AdminConnection);
                 vmPasswordSettings.Load();
                 
                 return vmPasswordSettings;
@@ -988,7 +988,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettingsGuid, this.PAM.EMDbContext);
+                BelveVex.PasswordSettings vmPasswordSettings = new BelveVex.PasswordSettings(PasswordSettingsGuid, this.PAM.AdminConnection);
                 vmPasswordSettings.DefaulPasswordChangeTime = PasswordSettings.DefaulPasswordChangeTime;
                 vmPasswordSettings.FirstSymbols = PasswordSettings.FirstSymbols;
                 vmPasswordSettings.LastSymbols = PasswordSettings.LastSymbols;
@@ -1027,7 +1027,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 return vmAccount.ManagedSystems.Add(Name, description);
             }
             catch (Exception e)
@@ -1043,7 +1043,7 @@ namespace QuasaVan
             try
             {
                 BelveVex.ManagedSystem vmManagedSystem=null;
-                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.EMDbContext);
+                BelveVex.Account vmAccount = new BelveVex.Account(Account, this.PAM.AdminConnection);
                 vmAccount.Load();
                 vmAccount.ManagedSystems.Load();
                 List< BelveVex.ManagedSystem> managedSystems = (List < BelveVex.ManagedSystem >)vmAccount.ManagedSystems.Systems;
@@ -1069,13 +1069,13 @@ namespace QuasaVan
         #region Role
         public List<BelveVex.RoleType> GetRolesTypes()
         {
-            return PAM.EMDbContext.DataSource.GetAllRoleTypes();
+            return PAM.AdminConnection.DataSource.GetAllRoleTypes();
         }
         public Role ParentRole(string Role)
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.AdminConnection);
                 vmRole.Load();
                 vmRole = vmRole.ParentRole;
                 vmRole.Load();
@@ -1094,7 +1094,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.AdminConnection);
                 vmRole.Load();
                 List<BelveVex.Role> childRoles = (List < BelveVex.Role >)vmRole.ChildRoles;
                 List<QuasaVan.Role> view = new List<QuasaVan.Role>();
@@ -1117,7 +1117,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.AdminConnection);
                 BelveVex.Role vmRoleChaild;
                 vmRole.AddChildRole (Name, Description, out vmRoleChaild);
                 vmRoleChaild.Load();
@@ -1136,7 +1136,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.AdminConnection);
                 vmRole.Delete();
                 QuasaVan.Role view = new QuasaVan.Role(vmRole);
                 return view;
@@ -1153,7 +1153,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.AdminConnection);
                 vmRole.DeleteAllTrustees();
             }
             catch (Exception e)
@@ -1168,7 +1168,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.AdminConnection);
                 vmRole.Load();               
                 QuasaVan.Role view = new QuasaVan.Role(vmRole);
                 return view;
@@ -1185,7 +1185,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(Role, this.PAM.AdminConnection);
                 vmRole.Load();
                 vmRole.Description = Description;
                 vmRole.Save();
@@ -1202,7 +1202,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.AdminConnection);
                 vmRole.Load();
                 List<BelveVex.Trustee> trustees = (List<BelveVex.Trustee>)vmRole.GetTrusteeList(Filter);
                 return trustees;
@@ -1219,10 +1219,10 @@ namespace QuasaVan
         {
             try
             {
-                this.PAM.EMDbContext.InitTrustee (null, Trustee);
+                this.PAM.AdminConnection.InitTrustee (null, Trustee);
                 List < BelveVex.Trustee > trustees = (List <BelveVex.Trustee>) DataBaseManager.FindTrustees(Trustee,
                                                                                                           (BelveVex.Role)null,
-                                                                                                          this.PAM.EMDbContext);
+                                                                                                          this.PAM.AdminConnection);
                 if (trustees.Count > 0)
                 {
                     trustees[0].Role.Load();
@@ -1246,7 +1246,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.AdminConnection);
                 return vmRole.Validate(Name);
             }
             catch (Exception e)
@@ -1261,7 +1261,7 @@ namespace QuasaVan
         {
             try
             {
-                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.EMDbContext);
+                BelveVex.Role vmRole = new BelveVex.Role(ParentRole, this.PAM.AdminConnection);
                 BelveVex. Trustee vmTrustee;
                 vmRole.AddTrustee(Name, Description, out vmTrustee);
                 return vmTrustee;
@@ -1295,7 +1295,7 @@ namespace QuasaVan
                                          Resources.STR_DISCOVERY_STARTED);
                 DataBaseManager.CheckIfDiscoveryIsCancelled();
                 string myGUIDTypeUser = GetGUIDFromName(Constants.MyTypeDomainUsers);
-                BelveVex.Folder myFolder = new BelveVex.Folder(FolderGUID, this.PAM.EMDbContext);
+                BelveVex.Folder myFolder = new BelveVex.Folder(FolderGUID, this.PAM.AdminConnection);
                 List<IPAddress> myListIP = ADUtil.GetListIP(IPRange);
                 List<string> myListAccount = ADUtil.GetAccounts(OUname, filter);
                 List<BelveVex.Account> CreatedAccounts = new List<BelveVex.Account>();
@@ -1393,7 +1393,7 @@ namespace QuasaVan
                 DataBaseManager.CheckIfDiscoveryIsCancelled();
                 List<string> ListAccounts = SplitAndCheck(ImportList);
                 List<BelveVex.Account> CreatedAccounts = new List<BelveVex.Account>();
-                BelveVex.Folder myFolder = new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
+                BelveVex.Folder myFolder = new BelveVex.Folder(FolderGui, this.PAM.AdminConnection);
                 string myGUIDTypeUser = GetGUIDFromName(Constants.MyTypeDomainUsers);
                 DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddOUAccount);
                 DataBaseManager.CheckIfDiscoveryIsCancelled();
@@ -1616,7 +1616,7 @@ namespace QuasaVan
                 DataBaseManager.CreateDiscoverItem(string.Empty, string.Empty, TypeDiscovery.Trace, TypeDiscoveryStatus.None, Constants.DISCOVERY_STARTED);
                 DataBaseManager.StatusChanged(TypeDiscoveryStatus.SearchSystem);
                 List<IPAddress> myList = ADUtil.GetListIP(IPrange);
-                BelveVex.Folder myFolder = new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
+                BelveVex.Folder myFolder = new BelveVex.Folder(FolderGui, this.PAM.AdminConnection);
                 foreach (IPAddress ip in myList)
                 {
                     DataBaseManager.StatusChanged(TypeDiscoveryStatus.AddLocalAccount,
@@ -1698,7 +1698,7 @@ namespace QuasaVan
                                          Constants.DISCOVERY_STARTED);
 
                 DataBaseManager.CheckIfDiscoveryIsCancelled();
-                BelveVex.Folder myfolder = new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
+                BelveVex.Folder myfolder = new BelveVex.Folder(FolderGui, this.PAM.AdminConnection);
                 string UserAcc = GetGUIDFromName(Constants.LocalUserType);
                 foreach(string acc in acclist)
                 {
@@ -1794,11 +1794,11 @@ namespace QuasaVan
         {
             try
             {
-                if (TrusteeName.ToLower() == this.PAM.EMDbContext.ConnectionIdentity.ToLower())
+                if (TrusteeName.ToLower() == this.PAM.AdminConnection.ConnectionIdentity.ToLower())
                 {
                     throw new Exception(string.Format(Resources.STR_ERROR_MOVE_USER_INROLE));
                 }
-                string[] conIdent = this.PAM.EMDbContext.ConnectionIdentity.Split(@"\".ToCharArray());
+                string[] conIdent = this.PAM.AdminConnection.ConnectionIdentity.Split(@"\".ToCharArray());
                 if (conIdent.Length == 2)
                 {
                     List<BelveVex.Trustee> trusty = new List<BelveVex.Trustee>();
@@ -1806,7 +1806,7 @@ namespace QuasaVan
                     for (int i = 0; i < sidList.Count; i++)
                     {
                         
-                        trusty.AddRange((List < BelveVex.Trustee >) DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
+                        trusty.AddRange((List < BelveVex.Trustee >) DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.AdminConnection));
                     }
                     for (int i = 0; i < trusty.Count; i++)
                     {
@@ -1876,7 +1876,7 @@ namespace QuasaVan
             {
                 DataBaseManager.CreateProcessTask();
                 List<BelveVex.Account> myListAccounts = new List<BelveVex.Account>();
-                BelveVex.Folder myFolder =  new BelveVex.Folder(FolderGui, this.PAM.EMDbContext);
+                BelveVex.Folder myFolder =  new BelveVex.Folder(FolderGui, this.PAM.AdminConnection);
                 myFolder.Load();
                 if (string.IsNullOrEmpty(accountGUI))
                 {
@@ -1884,7 +1884,7 @@ namespace QuasaVan
                 }
                 else
                 {
-                    BelveVex.Account acc = new BelveVex.Account(accountGUI, this.PAM.EMDbContext);
+                    BelveVex.Account acc = new BelveVex.Account(accountGUI, this.PAM.AdminConnection);
                     acc.Load();
                     myListAccounts.Add(acc);
                     
@@ -1926,26 +1926,26 @@ namespace QuasaVan
         {
             try
             {
-                this.PAM.EMDbContext.InitTrustee (null, Trustee);
-                BelveVex.Role vmRoleTo = new BelveVex.Role(DestinationRole, this.PAM.EMDbContext);
+                this.PAM.AdminConnection.InitTrustee (null, Trustee);
+                BelveVex.Role vmRoleTo = new BelveVex.Role(DestinationRole, this.PAM.AdminConnection);
                 vmRoleTo.Load();
                 List<BelveVex.Trustee> trustees = (List<BelveVex.Trustee>) DataBaseManager.FindTrustees(Trustee, 
                                                                                                      (BelveVex.Role)null, 
-                                                                                                     this.PAM.EMDbContext);
+                                                                                                     this.PAM.AdminConnection);
                 if (trustees.Count > 0)
                 {
-                    if (trustees[0].Name.ToLower() == this.PAM.EMDbContext.ConnectionIdentity.ToLower())
+                    if (trustees[0].Name.ToLower() == this.PAM.AdminConnection.ConnectionIdentity.ToLower())
                     {
                         throw new Exception(string.Format(Resources.STR_ERROR_MOVE_USER_INROLE));
                     }
-                    string[] conIdent = this.PAM.EMDbContext.ConnectionIdentity.Split(@"\".ToCharArray());
+                    string[] conIdent = this.PAM.AdminConnection.ConnectionIdentity.Split(@"\".ToCharArray());
                     if (conIdent.Length == 2)
                     {
                         List<BelveVex.Trustee> trusty = new List<BelveVex.Trustee>();
                         List<string> sidList = BelveVex.Role.GetCurUsrSID(conIdent[1], conIdent[0]);
                         for (int i = 0; i < sidList.Count; i++)
                         {
-                            trusty.AddRange((List <BelveVex.Trustee>)DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
+                            trusty.AddRange((List <BelveVex.Trustee>)DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.AdminConnection));
 
                         }
                         for (int i = 0; i < trusty.Count; i++)
@@ -1972,24 +1972,24 @@ namespace QuasaVan
         {
             try
             {
-                this.PAM.EMDbContext.InitTrustee (null, Trustee);
+                this.PAM.AdminConnection.InitTrustee (null, Trustee);
                 List<BelveVex.Trustee> trustees = (List<BelveVex.Trustee>)DataBaseManager.FindTrustees(Trustee,
                                                                                                      (BelveVex.Role)null,
-                                                                                                     this.PAM.EMDbContext);
+                                                                                                     this.PAM.AdminConnection);
                 if (trustees.Count > 0)
                 {
-                    if (trustees[0].Name.ToLower() == this.PAM.EMDbContext.ConnectionIdentity.ToLower())
+                    if (trustees[0].Name.ToLower() == this.PAM.AdminConnection.ConnectionIdentity.ToLower())
                     {
                         throw new Exception(string.Format(Resources.STR_ERROR_MOVE_USER_INROLE));
                     }
-                    string[] conIdent = this.PAM.EMDbContext.ConnectionIdentity.Split(@"\".ToCharArray());
+                    string[] conIdent = this.PAM.AdminConnection.ConnectionIdentity.Split(@"\".ToCharArray());
                     if (conIdent.Length == 2)
                     {
                         List<BelveVex.Trustee> trusty = new List<BelveVex.Trustee>();
                         List<string> sidList = BelveVex.Role.GetCurUsrSID(conIdent[1], conIdent[0]);
                         for (int i = 0; i < sidList.Count; i++)
                         {
-                            trusty.AddRange((List<BelveVex.Trustee>) DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.EMDbContext));
+                            trusty.AddRange((List<BelveVex.Trustee>) DataBaseManager.FindTrustees(string.Empty, conIdent[0].ToString() + @"\" + sidList[i].ToString(), this.PAM.AdminConnection));
 
                         }
                         for (int i = 0; i < trusty.Count; i++)
@@ -2043,7 +2043,7 @@ namespace QuasaVan
         {
             try
             {
-                if (this.PAM.EMDbContext.DataSource.IsLocalAdministrator())
+                if (this.PAM.AdminConnection.DataSource.IsLocalAdministrator())
                 {
                     license.ChangeLicense(company, count, code);
                 }
